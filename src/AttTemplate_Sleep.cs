@@ -1,0 +1,36 @@
+/// <summary>
+/// Status effect on hit, rolled as a percentage. The tooltip reuses the shared attack prefix and
+/// the stun suffix key.
+/// </summary>
+public class AttTemplate_Sleep : EquipmentAttTemplate
+{
+	public AttTemplate_Sleep()
+	{
+		this._weight = 10;
+		this._supportEquipment = (Equipment.EquipmentType)4016;
+	}
+
+	public override void FillEquipmentAtt(EquipmentAtt equipmentAtt)
+	{
+		base.FillEquipmentAtt(equipmentAtt);
+		equipmentAtt._attDesc = Localization.Get("attr_sleep");
+		// "f0" rounds to a whole number, while "#" below prints nothing for a value of 0.
+		equipmentAtt._attExt = equipmentAtt._value.ToString("f0") + "%";
+		equipmentAtt._attFullDesc = Localization.Get("attr_attack_pre") + equipmentAtt._value.ToString("#") + Localization.Get("attr_stun_end");
+	}
+
+	public override EquipmentAtt Generator(int equipmentLevel, int star, Equipment.EquipmentType equipmentType)
+	{
+		return new EquipmentAtt
+		{
+			_type = EquipmentAtt.EquipmentAttType.Sleep,
+			_value = (float)this.GeneratorValue(equipmentLevel, 15f, 30f, true)
+		};
+	}
+
+	public override float GetGs(EquipmentAtt equipmentAtt, int level)
+	{
+		// Gear score is linear: a roll of 20 gives 160.
+		return equipmentAtt._value * 8f;
+	}
+}
