@@ -7,7 +7,7 @@ public class AttTemplate_Attack_Double_Percent : EquipmentAttTemplate
 	public AttTemplate_Attack_Double_Percent()
 	{
 		this._weight = 10;
-		this._supportEquipment = Equipment.EquipmentType.MainWeapon | Equipment.EquipmentType.SubWeapon | Equipment.EquipmentType.HandWeapon;
+		this._supportEquipment = Equipment.EquipmentType.Weapon_Phy | Equipment.EquipmentType.Misc | Equipment.EquipmentType.Guard_Weapon;
 	}
 
 	public override void FillEquipmentAtt(EquipmentAtt equipmentAtt)

@@ -9,7 +9,7 @@ public class AttTemplate_Attack_Magic_Double_Percent : EquipmentAttTemplate
 		this._weight = 10;
 		// HandWeapon and SubWeapon appear in both the physical and magic crit masks, so those
 		// slots can roll either kind.
-		this._supportEquipment = Equipment.EquipmentType.RemoteWeapon | Equipment.EquipmentType.HandWeapon | Equipment.EquipmentType.SubWeapon;
+		this._supportEquipment = Equipment.EquipmentType.Weapon_Mag | Equipment.EquipmentType.Guard_Weapon | Equipment.EquipmentType.Misc;
 	}
 
 	public override void FillEquipmentAtt(EquipmentAtt equipmentAtt)

@@ -7,7 +7,7 @@ public class AttTemplate_Attack_Magic_Double_Value : EquipmentAttTemplate
 	public AttTemplate_Attack_Magic_Double_Value()
 	{
 		this._weight = 10;
-		this._supportEquipment = Equipment.EquipmentType.RemoteWeapon | Equipment.EquipmentType.HandWeapon | Equipment.EquipmentType.SubWeapon;
+		this._supportEquipment = Equipment.EquipmentType.Weapon_Mag | Equipment.EquipmentType.Guard_Weapon | Equipment.EquipmentType.Misc;
 	}
 
 	public override void FillEquipmentAtt(EquipmentAtt equipmentAtt)

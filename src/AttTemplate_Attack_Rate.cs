@@ -6,7 +6,7 @@ public class AttTemplate_Attack_Rate : EquipmentAttTemplate
 	public AttTemplate_Attack_Rate()
 	{
 		this._weight = 10;
-		this._supportEquipment = Equipment.EquipmentType.Boots | Equipment.EquipmentType.Finger;
+		this._supportEquipment = Equipment.EquipmentType.Foot | Equipment.EquipmentType.Ring;
 	}
 
 	public override void FillEquipmentAtt(EquipmentAtt equipmentAtt)

@@ -6,7 +6,7 @@ public class AttTemplate_Dodge : EquipmentAttTemplate
 	public AttTemplate_Dodge()
 	{
 		this._weight = 10;
-		this._supportEquipment = Equipment.EquipmentType.Hat | Equipment.EquipmentType.Clothes | Equipment.EquipmentType.Armor | Equipment.EquipmentType.Shield;
+		this._supportEquipment = Equipment.EquipmentType.Head | Equipment.EquipmentType.Body | Equipment.EquipmentType.Armor | Equipment.EquipmentType.Shield;
 	}
 
 	public override void FillEquipmentAtt(EquipmentAtt equipmentAtt)

@@ -6,7 +6,7 @@ public class AttTemplate_Reduce_Magic : EquipmentAttTemplate
 	public AttTemplate_Reduce_Magic()
 	{
 		this._weight = 5;
-		this._supportEquipment = Equipment.EquipmentType.Hat | Equipment.EquipmentType.Clothes | Equipment.EquipmentType.Armor;
+		this._supportEquipment = Equipment.EquipmentType.Head | Equipment.EquipmentType.Body | Equipment.EquipmentType.Armor;
 	}
 
 	public override void FillEquipmentAtt(EquipmentAtt equipmentAtt)

@@ -6,7 +6,7 @@ public class AttTemplate_Speed : EquipmentAttTemplate
 	public AttTemplate_Speed()
 	{
 		this._weight = 5;
-		this._supportEquipment = Equipment.EquipmentType.Shield | Equipment.EquipmentType.Boots;
+		this._supportEquipment = Equipment.EquipmentType.Shield | Equipment.EquipmentType.Foot;
 	}
 
 	public override void FillEquipmentAtt(EquipmentAtt equipmentAtt)

@@ -274,26 +274,26 @@ public class BagControl : MonoBehaviour
                                     break;
                                 case 4:
                                 case 11:
-                                    if ((equip._type & (Equipment.EquipmentType.Weapon_Gun | Equipment.EquipmentType.Weapon_Rifle)) != 0)
+                                    if ((equip._type & (Equipment.EquipmentType.Weapon_Gun | Equipment.EquipmentType.Weapon_Bow)) != 0)
                                     {
                                         list.Add(equip);
                                     }
                                     break;
                                 case 8:
                                 case 12:
-                                    if ((equip._type & (Equipment.EquipmentType.Weapon_Fan | Equipment.EquipmentType.Weapon_Daggle)) != 0)
+                                    if ((equip._type & (Equipment.EquipmentType.Weapon_Staff | Equipment.EquipmentType.Weapon_Sword)) != 0)
                                     {
                                         list.Add(equip);
                                     }
                                     break;
                                 case 9:
-                                    if ((equip._type & (Equipment.EquipmentType.Weapon_Daggle | Equipment.EquipmentType.Weapon_Blade)) != 0)
+                                    if ((equip._type & (Equipment.EquipmentType.Weapon_Sword | Equipment.EquipmentType.Weapon_Pike)) != 0)
                                     {
                                         list.Add(equip);
                                     }
                                     break;
                                 case 13:
-                                    if ((equip._type & (Equipment.EquipmentType.Weapon_Fan | Equipment.EquipmentType.Weapon_Blade)) != 0)
+                                    if ((equip._type & (Equipment.EquipmentType.Weapon_Staff | Equipment.EquipmentType.Weapon_Pike)) != 0)
                                     {
                                         list.Add(equip);
                                     }
@@ -310,7 +310,7 @@ public class BagControl : MonoBehaviour
                     // Hero 9 uses daggers or blades in the off hand instead of shields.
                     if (charIndex == 9)
                     {
-                        if ((equip._type & (Equipment.EquipmentType.Weapon_Daggle | Equipment.EquipmentType.Weapon_Blade)) != 0)
+                        if ((equip._type & (Equipment.EquipmentType.Weapon_Sword | Equipment.EquipmentType.Weapon_Pike)) != 0)
                         {
                             list.Add(equip);
                         }

@@ -944,7 +944,7 @@ public partial class BattleControl : MonoBehaviour {
         // Items are unsorted until the list is first full; the first replacement compares against
         // whichever was added first.
         if (tombstone.Equips.Count < maxequip) {
-            if (equip._star != Star.Ult) {
+            if ((int)equip._star != 6) {
                 tombstone.Equips.Add(equip);
             }
         }

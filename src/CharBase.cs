@@ -412,7 +412,7 @@ public class CharBase : MonoBehaviour
 		//子弹显示效果
 		if(_bullet_show_obj != null && _bullet > 0)
 		{
-			_bullet_show_parent.ClearChildren();
+			Utils.ClearChildren(_bullet_show_parent);
 			_bullet_shows.Clear();
 			for (int i = 0; i < _charAttribute.Max_bullet(); i++)
 			{
@@ -548,7 +548,7 @@ public class CharBase : MonoBehaviour
 			BattleControl.Instance.ExchangeHero(this, tibuHero);
 			tibuHero._charAttribute.AddBattleStatusMessage(BattleStatusMessage.StatusType.Buffer, Localization.Get("pet_skill_name_TiBu"));
 			GameObject hufushow = Resources.Load<GameObject>("SkillEffects/BattlePet");
-			Utils.Instance.QuickInstantiate(hufushow, tibuHero.gameObject.transform).GetComponent<BattlePet>().Setup(MapControl.Instance._pet_state.GetPet()._iconName);
+			Utils.Instance.QuickInstantiate(hufushow, tibuHero.gameObject.transform).GetComponent<BattlePet>().Setup(MapControl.Instance._pet_state.GetPet()._iconName, true, string.Empty);
 		}
 		yield return null;
 	}
@@ -563,7 +563,7 @@ public class CharBase : MonoBehaviour
 		
 		_charAttribute.AddBattleStatusMessage(BattleStatusMessage.StatusType.Buffer, Localization.Get("pet_skill_name_FuHuo"));
 		GameObject hufushow = Resources.Load<GameObject>("SkillEffects/BattlePet");
-		Utils.Instance.QuickInstantiate(hufushow, transform).GetComponent<BattlePet>().Setup(MapControl.Instance._pet_state.GetPet()._iconName);
+		Utils.Instance.QuickInstantiate(hufushow, transform).GetComponent<BattlePet>().Setup(MapControl.Instance._pet_state.GetPet()._iconName, true, string.Empty);
 	}
 
 	public void SetHp(float hp)

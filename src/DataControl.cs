@@ -122,7 +122,7 @@ public class DataControl: MonoBehaviour
 			for (int i = 0; i < 120; i++) {
 				// Adds 120 random equipments with level 1-59 and star 1-5; Random.Range excludes
 				// its int upper bound. A position of -1 is passed, so BagControl chooses the spot.
-				BagControl.Instance.AddItem (EquipmentGenerator.GetInstance ().GeneratorWithStar (UnityEngine.Random.Range (1, 60), UnityEngine.Random.Range (1, 6)), -1);
+				BagControl.Instance.AddItem (EquipmentGenerator.GetInstance ().GeneratorWithStar (UnityEngine.Random.Range (1, 60), UnityEngine.Random.Range (1, 6)), -1, false);
 			}
 			
 		}
@@ -132,7 +132,7 @@ public class DataControl: MonoBehaviour
 	public void Get6StarEquip ()
 	{
 		if (Instance != null && BagControl.Instance != null) {
-			BagControl.Instance.AddItem (EquipmentGenerator.GetInstance ().GeneratorFixedEquipmentById (609), -1);
+			BagControl.Instance.AddItem (EquipmentGenerator.GetInstance ().GeneratorFixedEquipmentById (609), -1, false);
 		}
 	}
 	
@@ -190,9 +190,9 @@ public class DataControl: MonoBehaviour
 		_old_save_award.SetActive (false);
 		
 		TouchControl.Instance.ShowMapMoveBtns (true);
-		MapControl.Instance.DropHuFuToMap (HuFu.SetupHuFuByType (HuFu.HuFuType.XingMengLingDang));
-		MapControl.Instance.DropHuFuToMap (HuFu.SetupHuFuByType (HuFu.HuFuType.XingYunLiHe));
-		MapControl.Instance.DropExpBookToMap (6);
+		MapControl.Instance.DropHuFuToMap (HuFu.SetupHuFuByType (HuFu.HuFuType.XingMengLingDang), true, null);
+		MapControl.Instance.DropHuFuToMap (HuFu.SetupHuFuByType (HuFu.HuFuType.XingYunLiHe), true, null);
+		MapControl.Instance.DropExpBookToMap (6, null);
 	}
 		
 	
@@ -308,7 +308,7 @@ public class DataControl: MonoBehaviour
 		for (int i = 0; i < _heros.Length; i++) {
 			// Restores heroes bought in the store whose slot data still shows them locked. The
 			// purchase flag is global, so it carries over to every slot.
-			if (ReadInt ("StoreBuy_Hero" + i) == 1 && !_heros [i]._state._unlocked) {
+			if (ReadInt ("StoreBuy_Hero" + i, 0, false) == 1 && !_heros [i]._state._unlocked) {
 				UnlockHero (i);
 			}
 		}
@@ -1417,7 +1417,7 @@ public class DataControl: MonoBehaviour
 		int gs = 0;
 		foreach (CharBase hero in Instance._heros) {
 			if (hero._state._unlocked) {
-				gs = hero._charAttribute._gs;
+				gs += (int)hero._charAttribute._gs;
 			}
 		}
 		return gs;

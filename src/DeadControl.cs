@@ -51,7 +51,7 @@ public class DeadControl : MonoBehaviour {
 		{
 			DataControl.SetDead(false);
 
-			foreach(var hero in DataControl.Instance._heros)
+			foreach(HeroBase hero in DataControl.Instance._heros)
 			{
 				hero.Recover();
 			}

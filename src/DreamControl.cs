@@ -287,7 +287,7 @@ public class DreamControl : MonoBehaviour {
 								// 50%. Example: floor 30 gives 30%.
 								int ratio = Mathf.Min(50,index);
 								if (ratio > Random.Range(0,100)) {
-									Guardian guard = GuardianSpirit.Generat();
+									GuardianSpirit guard = GuardianSpirit.Generat();
 									_chest._guard = guard;
 								}
                             }
@@ -823,7 +823,7 @@ public class DreamControl : MonoBehaviour {
                     if (hufu.GetHuFu()._type == HuFu.HuFuType.XingMengLingDang) {
                         // Only the first unlocked matching charm is consumed.
                         StartCoroutine(hufu.Setup(null,0));
-                        DataControl.Instance.SaveHuFu();
+                        DataControl.Instance.SaveHuFu(0);
                         foreach (HeroBase hero in DataControl.Instance._heros) {
                             hero.Recover();
                         }

@@ -388,7 +388,7 @@ public class GuardianSpirit : ItemBase
             }
 
             List<Transform> targets = new List<Transform>();
-            if (currentSkill._effect_pos_type == SkillBase.EffectPosType.Default)
+            if (currentSkill._effect_pos_type == SkillBase.EffectPosType.SingleTarget)
             {
                 if (targetEnemies.Count > 0)
                 {

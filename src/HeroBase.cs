@@ -87,15 +87,15 @@ public class HeroBase : CharBase {
 
     public Texture2D GetBasicAtkIcon()
     {
-        if(_state._equipments.ContainsKey(EquipmentState.EquipType.WP_wuqi))
+        if(_state._equipments.ContainsKey(6))
         {
             // A weapon icon replaces the basic attack icon; character 9 can also use its skill
             // slot item.
-            return Resources.Load<Texture2D>("Equipments/" + _state._equipments[EquipmentState.EquipType.WP_wuqi]._iconName);
+            return Resources.Load<Texture2D>("Equipments/" + _state._equipments[6]._iconName);
         }
-        else if(_char_index == 9 && _state._equipments.ContainsKey(EquipmentState.EquipType.WP_jineng))
+        else if(_char_index == 9 && _state._equipments.ContainsKey(7))
         {
-            return Resources.Load<Texture2D>("Equipments/" + _state._equipments[EquipmentState.EquipType.WP_jineng]._iconName);
+            return Resources.Load<Texture2D>("Equipments/" + _state._equipments[7]._iconName);
         }
         else
         {

@@ -142,7 +142,7 @@ public class ItemDropControl : MonoBehaviour {
         }
         // The charm is removed from the map only when a slot accepts it. Otherwise a tip says
         // there is no free slot.
-        if (MapControl.Instance.AddHuFu(_itemBase as HuFu))
+        if (MapControl.Instance.AddHuFu(_itemBase as HuFu, 0, -1))
         {
             MapControl.Instance.RemoveHuFuOnMap(gameObject);
             _drop_or_equiped = false;
@@ -161,7 +161,7 @@ public class ItemDropControl : MonoBehaviour {
             return;
         }
         // When the bag refuses the item, it stays on the map with no message.
-        if (BagControl.Instance.AddItem( _itemBase ))
+        if (BagControl.Instance.AddItem( _itemBase, -1, false ))
         {
             MapControl.Instance.RemoveItemOnMap(gameObject);
             _drop_or_equiped = false;
@@ -177,7 +177,7 @@ public class ItemDropControl : MonoBehaviour {
         }
 
         // After a failed drop the item stays clickable, so the player can retry.
-        if (MapControl.Instance.DropGuardToMap(_itemBase as GuardianSpirit) == true) // add guard
+        if (MapControl.Instance.DropGuardToMap(_itemBase as GuardianSpirit, null, false) == true) // add guard
         {
             _drop_or_equiped = false;
             StartCoroutine(ShowEffect(0));
@@ -192,7 +192,7 @@ public class ItemDropControl : MonoBehaviour {
             return;
         }
         
-        if (MapControl.Instance.DropPetToMap(_itemBase as Pet) == true)
+        if (MapControl.Instance.DropPetToMap(_itemBase as Pet, null, false) == true)
         {
             _drop_or_equiped = false;
             StartCoroutine(ShowEffect(0));

@@ -96,7 +96,7 @@ public class JiTanItemControl : MonoBehaviour {
         {
             if (_item is Equipment)
             {
-                SingleItemShowControl.Instance.Show(_item as Equipment, EquipmentItemControl.EquipmentItemShowType.None, EquipmentItemControl.EquipmentItemType.Bag);
+                SingleItemShowControl.Instance.Show(_item as Equipment, EquipmentItemControl.EquipmentItemShowType.None, EquipmentItemControl.EquipmentItemType.Bag, -1);
             }
             else if (_item is ConsumeItem)
             {

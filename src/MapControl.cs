@@ -2482,7 +2482,7 @@ public class MapControl : MonoBehaviour
             if (state.GetHuFu() == hufu)
             {
                 DropHuFuToMap(hufu, false, _player);
-                StartCoroutine(state.Setup(null));
+                StartCoroutine(state.Setup(null, 0));
                 DataControl.Instance.SaveHuFu(1);
                 return;
             }
@@ -2534,7 +2534,7 @@ public class MapControl : MonoBehaviour
                 }
                 if (is_delete)
                 {
-                    StartCoroutine(state.Setup(null));
+                    StartCoroutine(state.Setup(null, 0));
                     DataControl.Instance.SaveHuFu(0);
                 }
                 
@@ -2598,7 +2598,7 @@ public class MapControl : MonoBehaviour
                         SoundManager.Instance.PlaySound("interface_coin_change");
                         break;
                     case HuFu.HuFuType.YuanGuXueShi:
-                        foreach (var hero in BattleControl.Instance._heros)
+                        foreach (HeroBase hero in BattleControl.Instance._heros)
                         {
                             if (hero.IsDead() || hero._state._position < 0)
                             {
@@ -2824,7 +2824,7 @@ public class MapControl : MonoBehaviour
                         SoundManager.Instance.PlaySound("interface_coin_change");
                         break;
                     case HuFu.HuFuType.YangPiJuan:
-                        foreach (var hero in BattleControl.Instance._heros)
+                        foreach (HeroBase hero in BattleControl.Instance._heros)
                         {
                             if (hero.IsDead() || hero._state._position < 0)
                             {

@@ -189,7 +189,7 @@ public class OptionControl : MonoBehaviour {
 		}
 		
 		if(!DataControl.Instance.HasControlSetting()
-			&& DataControl.Instance._game_progress >= DataControl.GameProgress.GP_InHuakaogou){
+			&& DataControl.Instance._game_progress >= GameProgress.GuideOver){
 			TouchControl.Instance.ShowMapMoveBtns(false);
 			OnTouchControlSetting();
 		}

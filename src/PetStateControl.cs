@@ -18,7 +18,7 @@ public class PetStateControl : MonoBehaviour {
 	void Update () {
 	}
 	
-	public IEnumerator Setup(Pet pet, float delay){
+	public IEnumerator Setup(Pet pet, float delay = 0){
 		if(delay > 0)
 			yield return new WaitForSeconds(delay);
 		_pet = pet;

@@ -228,7 +228,7 @@ public class SingleGuardControl : MonoBehaviour
         RefreshSkill(guard);
 
         // star
-        if (guard._star == GuardianSpirit.GS.GS_1)
+        if ((int)guard._star == 1)
         {
             _star_shows[0].transform.localPosition = Vector3.zero;
             _star_shows[0].SetActive(true);
@@ -236,7 +236,7 @@ public class SingleGuardControl : MonoBehaviour
             _star_shows[2].SetActive(false);
             _star_shows[3].SetActive(false);
         }
-        else if (guard._star == GuardianSpirit.GS.GS_2)
+        else if ((int)guard._star == 2)
         {
             _star_shows[0].transform.localPosition = new Vector3(-9f, 0f, 0f);
             _star_shows[0].SetActive(true);
@@ -245,7 +245,7 @@ public class SingleGuardControl : MonoBehaviour
             _star_shows[2].SetActive(false);
             _star_shows[3].SetActive(false);
         }
-        else if (guard._star == GuardianSpirit.GS.GS_3)
+        else if ((int)guard._star == 3)
         {
             _star_shows[0].transform.localPosition = new Vector3(-18f, 0f, 0f);
             _star_shows[0].SetActive(true);
@@ -578,7 +578,7 @@ public class SingleGuardControl : MonoBehaviour
         SingleItemShowControl.Instance.Show(
             guard._equipments[_cur_equipment_index],
             EquipmentItemControl.EquipmentItemShowType.Change,
-            EquipmentItemControl.EquipmentItemType.Guard);
+            EquipmentItemControl.EquipmentItemType.Guard, -1);
     }
 
     // 选择一个装备安上

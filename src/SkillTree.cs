@@ -69,7 +69,7 @@ public class SkillTree: MonoBehaviour {
 			SkillBase skill = _skillList[skillIndex];
 			if(skill != null && skill.isActive()) {
 				BattleActionControl.CantCastReason reason = BattleControl.Instance.CheckSkillCanCast(cur_hero, skill);
-				if(reason != BattleActionControl.CantCastReason.NONE){
+				if(reason != BattleActionControl.CantCastReason.None){
 					return null;
 				} else {
 					return skill;

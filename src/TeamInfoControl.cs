@@ -885,7 +885,7 @@ public class TeamInfoControl : MonoBehaviour
         // there is no free slot.
         if(_cur_hero._skillTree.AddAutoBattleSkill(skill._index))
         {
-            DataControl.Instance.SaveHeroState(_cur_hero._char_index);
+            DataControl.Instance.SaveHeroState(_cur_hero._char_index, false);
             RefreshAutoBattleSkill();
         }
         else
@@ -910,7 +910,7 @@ public class TeamInfoControl : MonoBehaviour
         {
             _cur_hero._skillTree.RemoveAutoBattleSkill(index);
         }
-        DataControl.Instance.SaveHeroState(_cur_hero._char_index);
+        DataControl.Instance.SaveHeroState(_cur_hero._char_index, false);
         RefreshAutoBattleSkill();
     }
 }

@@ -44,7 +44,7 @@ public class TouchControl : MonoBehaviour {
 			return false;
 		}
 		// Input stays off until game progress reaches 6.
-		if(DataControl.Instance._game_progress < 6) {
+		if((int)DataControl.Instance._game_progress < 6) {
 			return false;
 		}
 		if(DeadControl.Instance._dead_screen.activeInHierarchy) {
