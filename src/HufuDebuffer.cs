@@ -4,7 +4,7 @@ using UnityEngine;
 /// 范围：全队减持续伤害，无法击杀目标。
 /// 约束：混乱中无法被昏迷。
 /// </summary>
-public class HufuDebuffer {
+public class HufuDebuffer : MonoBehaviour {
     /// <summary>
     /// Keys for amulet effects; key selects which of these _value and _duration apply to.
     /// </summary>

@@ -1,5 +1,4 @@
 // Plain stand-in for part of UnityEngine, written for this project: Component and Behaviour.
-using System;
 
 namespace UnityEngine
 {
@@ -20,19 +19,9 @@ namespace UnityEngine
 			set { _gameObject.name = value; }
 		}
 
-		public string tag {
-			get { return _gameObject.tag; }
-			set { _gameObject.tag = value; }
-		}
-
 		public T GetComponent<T>()
 		{
 			return _gameObject.GetComponent<T>();
-		}
-
-		public Component GetComponent(Type type)
-		{
-			return _gameObject.GetComponent(type);
 		}
 
 		public T GetComponentInChildren<T>()
@@ -49,21 +38,6 @@ namespace UnityEngine
 		{
 			return _gameObject.GetComponentsInChildren<T>(includeInactive);
 		}
-
-		public void SendMessage(string methodName)
-		{
-			_gameObject.SendMessage(methodName);
-		}
-
-		public void SendMessage(string methodName, object value)
-		{
-			_gameObject.SendMessage(methodName, value);
-		}
-
-		public void SendMessage(string methodName, object value, SendMessageOptions options)
-		{
-			_gameObject.SendMessage(methodName, value, options);
-		}
 	}
 
 	public class Behaviour : Component
@@ -79,10 +53,10 @@ namespace UnityEngine
 				MonoBehaviour mb = this as MonoBehaviour;
 				bool live = mb != null && !_destroyed && gameObject != null && !gameObject._isPrefab && gameObject.activeInHierarchy && mb._awoken;
 				if (live && !value)
-					Engine.Call(mb, "OnDisable", null);
+					Engine.Call(mb, "OnDisable");
 				_enabled = value;
 				if (live && value)
-					Engine.Call(mb, "OnEnable", null);
+					Engine.Call(mb, "OnEnable");
 			}
 		}
 	}

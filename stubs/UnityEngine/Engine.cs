@@ -17,7 +17,6 @@ namespace UnityEngine
 
 		internal static int _frame;
 		internal static double _time;
-		internal static bool _inStep;
 		[ThreadStatic] internal static GameObject _constructing;
 
 		internal static readonly List<GameObject> _all = new List<GameObject>();
@@ -59,77 +58,70 @@ namespace UnityEngine
 
 		public static void Step()
 		{
-			_inStep = true;
-			try {
-				_frame++;
-				Input.BeginFrame();
-				Time.deltaTime = FrameTime * Time.timeScale;
-				_time += Time.deltaTime;
-				Time.time = (float)_time;
+			_frame++;
+			Input.BeginFrame();
+			Time.deltaTime = FrameTime * Time.timeScale;
+			_time += Time.deltaTime;
+			Time.time = (float)_time;
 
-				foreach (MonoBehaviour mb in _pendingStart.ToArray()) {
-					if (mb._destroyed) { _pendingStart.Remove(mb); continue; }
-					if (mb._createdFrame >= _frame || !mb._awoken || !mb.enabled || !mb.gameObject.activeInHierarchy)
-						continue;
-					_pendingStart.Remove(mb);
-					mb._started = true;
-					object r = Call(mb, "Start", null);
-					if (r is System.Collections.IEnumerator)
-						mb.StartCoroutine((System.Collections.IEnumerator)r);
-				}
-
-				foreach (string message in new[] { "FixedUpdate", "Update" }) {
-					foreach (MonoBehaviour mb in _behaviours.ToArray()) {
-						if (!mb._destroyed && mb._started && mb.enabled && mb.gameObject.activeInHierarchy)
-							Call(mb, message, null);
-					}
-				}
-
-				ResumeCoroutines();
-
-				foreach (InvokeEntry e in _invokes.ToArray()) {
-					if (_time + 1e-5 < e.Due)
-						continue;
-					_invokes.Remove(e);
-					if (e.Target._destroyed)
-						continue;
-					if (FindMethod(e.Target.GetType(), e.Method) == null)
-						Debug.LogError("Trying to Invoke method: " + e.Target.GetType().Name + "." + e.Method + " couldn't be called.");
-					else
-						Call(e.Target, e.Method, null);
-				}
-
-				foreach (Coroutine c in _coroutines.ToArray()) {
-					if (!c._done && c._waiting is WaitForEndOfFrame && CheckOwner(c))
-						c.Advance();
-				}
-				_coroutines.RemoveAll(c => c._done);
-
-				foreach (DestroyEntry e in _destroys.ToArray()) {
-					if (_time + 1e-5 < e.Due)
-						continue;
-					_destroys.Remove(e);
-					DestroyNow(e.Target);
-				}
-
-				if (_pendingLevel != null) {
-					string level = _pendingLevel;
-					AsyncOperation op = _pendingAsync;
-					_pendingLevel = null;
-					_pendingAsync = null;
-					if (_scenes.ContainsKey(level))
-						LoadScene(level);
-					else
-						Debug.LogError("Level '" + level + "' couldn't be loaded: no scene registered");
-					if (op != null) {
-						op.isDone = true;
-						op.progress = 1f;
-					}
-				}
-				_behaviours.RemoveAll(b => b._destroyed);
-			} finally {
-				_inStep = false;
+			foreach (MonoBehaviour mb in _pendingStart.ToArray()) {
+				if (mb._destroyed) { _pendingStart.Remove(mb); continue; }
+				if (mb._createdFrame >= _frame || !mb._awoken || !mb.enabled || !mb.gameObject.activeInHierarchy)
+					continue;
+				_pendingStart.Remove(mb);
+				mb._started = true;
+				object r = Call(mb, "Start");
+				if (r is System.Collections.IEnumerator)
+					mb.StartCoroutine((System.Collections.IEnumerator)r);
 			}
+
+			foreach (string message in new[] { "FixedUpdate", "Update" }) {
+				foreach (MonoBehaviour mb in _behaviours.ToArray()) {
+					if (!mb._destroyed && mb._started && mb.enabled && mb.gameObject.activeInHierarchy)
+						Call(mb, message);
+				}
+			}
+
+			ResumeCoroutines();
+
+			foreach (InvokeEntry e in _invokes.ToArray()) {
+				if (_time + 1e-5 < e.Due)
+					continue;
+				_invokes.Remove(e);
+				if (e.Target._destroyed)
+					continue;
+				if (FindMethod(e.Target.GetType(), e.Method) == null)
+					Debug.LogError("Trying to Invoke method: " + e.Target.GetType().Name + "." + e.Method + " couldn't be called.");
+				else
+					Call(e.Target, e.Method);
+			}
+
+			foreach (Coroutine c in _coroutines.ToArray()) {
+				if (!c._done && c._waiting is WaitForEndOfFrame && CheckOwner(c))
+					c.Advance();
+			}
+			_coroutines.RemoveAll(c => c._done);
+
+			foreach (DestroyEntry e in _destroys.ToArray()) {
+				if (_time + 1e-5 < e.Due)
+					continue;
+				_destroys.Remove(e);
+				DestroyNow(e.Target);
+			}
+
+			if (_pendingLevel != null) {
+				string level = _pendingLevel;
+				AsyncOperation op = _pendingAsync;
+				_pendingLevel = null;
+				_pendingAsync = null;
+				if (_scenes.ContainsKey(level))
+					LoadScene(level);
+				else
+					Debug.LogError("Level '" + level + "' couldn't be loaded: no scene registered");
+				if (op != null)
+					op.isDone = true;
+			}
+			_behaviours.RemoveAll(b => b._destroyed);
 		}
 
 		public static void Run(float seconds)
@@ -176,7 +168,7 @@ namespace UnityEngine
 				if (mb != null) {
 					_behaviours.Remove(mb);
 					_pendingStart.Remove(mb);
-					_coroutines.RemoveAll(r => r._owner == mb);
+					_coroutines.RemoveAll(r => (object)r._owner == mb);
 				}
 			}
 			foreach (Transform child in go.transform._children)
@@ -232,23 +224,23 @@ namespace UnityEngine
 		{
 			if (!mb._awoken) {
 				mb._awoken = true;
-				Call(mb, "Awake", null);
+				Call(mb, "Awake");
 			}
 			if (mb.enabled && !mb._destroyed)
-				Call(mb, "OnEnable", null);
+				Call(mb, "OnEnable");
 		}
 
 		internal static void Deactivate(MonoBehaviour mb)
 		{
 			if (mb._awoken && mb.enabled)
-				Call(mb, "OnDisable", null);
+				Call(mb, "OnDisable");
 			StopCoroutines(mb);
 		}
 
 		internal static void StopCoroutines(MonoBehaviour mb)
 		{
 			foreach (Coroutine c in _coroutines) {
-				if (c._owner == mb)
+				if ((object)c._owner == mb)
 					c._done = true;
 			}
 		}
@@ -305,7 +297,7 @@ namespace UnityEngine
 			if (mb == null)
 				return;
 			_pendingStart.Remove(mb);
-			_invokes.RemoveAll(e => e.Target == (object)mb);
+			_invokes.RemoveAll(e => (object)e.Target == mb);
 			StopCoroutines(mb);
 		}
 
@@ -384,7 +376,7 @@ namespace UnityEngine
 		}
 
 		// Calls a parameterless method by name; an exception is logged as Unity does, and the loop goes on.
-		internal static object Call(MonoBehaviour mb, string name, object unused)
+		internal static object Call(MonoBehaviour mb, string name)
 		{
 			MethodInfo m = FindMethod(mb.GetType(), name);
 			if (m == null)

@@ -109,10 +109,8 @@ namespace UnityEngine
 				return ReplaceTransform(type);
 			}
 			foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true)) {
-				foreach (Type need in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 }) {
-					if (need != null && GetComponent(need) == null)
-						AddComponent(need);
-				}
+				if (GetComponent(rc.m_Type0) == null)
+					AddComponent(rc.m_Type0);
 			}
 			Component c = Construct(type);
 			_components.Add(c);
@@ -141,6 +139,16 @@ namespace UnityEngine
 					return c;
 			}
 			return null;
+		}
+
+		public T[] GetComponents<T>()
+		{
+			List<T> list = new List<T>();
+			foreach (Component c in _components) {
+				if (c is T)
+					list.Add((T)(object)c);
+			}
+			return list.ToArray();
 		}
 
 		public T GetComponentInChildren<T>()
@@ -180,21 +188,6 @@ namespace UnityEngine
 			}
 			foreach (Transform child in _transform._children)
 				child.gameObject.Collect(list, includeInactive);
-		}
-
-		public void SendMessage(string methodName)
-		{
-			SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessage(string methodName, object value)
-		{
-			SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessage(string methodName, SendMessageOptions options)
-		{
-			SendMessage(methodName, null, options);
 		}
 
 		// Every MonoBehaviour of an active GameObject gets the call: a method of that name with no

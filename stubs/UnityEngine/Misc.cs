@@ -87,10 +87,6 @@ namespace UnityEngine
 			if (x >= 0 && y >= 0 && x < width && y < height)
 				_pixels[y * width + x] = color;
 		}
-
-		public void Apply()
-		{
-		}
 	}
 
 	public class Material : Object
@@ -167,8 +163,6 @@ namespace UnityEngine
 	public sealed class RequireComponent : Attribute
 	{
 		public Type m_Type0;
-		public Type m_Type1;
-		public Type m_Type2;
 
 		public RequireComponent(Type requiredComponent)
 		{

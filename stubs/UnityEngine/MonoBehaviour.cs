@@ -29,22 +29,27 @@ namespace UnityEngine
 			return StartCoroutine(methodName, null);
 		}
 
-		// Looks the IEnumerator method up by name (private too), with no parameter or one.
+		// Looks the IEnumerator method up by name (private too), with one parameter or none (the
+		// value, an inspector string that may be empty, is then not passed).
 		public Coroutine StartCoroutine(string methodName, object value)
 		{
+			MethodInfo found = null;
 			for (System.Type k = GetType(); k != null && k != typeof(MonoBehaviour); k = k.BaseType) {
 				foreach (MethodInfo m in k.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
 					if (m.Name != methodName || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
 						continue;
 					int n = m.GetParameters().Length;
-					if (n > 1 || (n == 0 && value != null))
-						continue;
-					IEnumerator routine = (IEnumerator)Engine.Invoke(m, this, n == 0 ? null : new[] { value });
-					return routine == null ? null : StartCoroutine(routine);
+					if ((n == 1 && (found == null || found.GetParameters().Length == 0)) || (n == 0 && found == null))
+						found = m;
 				}
 			}
-			Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
-			return null;
+			if (found == null) {
+				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
+				return null;
+			}
+			bool one = found.GetParameters().Length == 1;
+			IEnumerator routine = (IEnumerator)Engine.Invoke(found, this, one ? new[] { value } : null);
+			return routine == null ? null : StartCoroutine(routine);
 		}
 
 		// Calls the method after time seconds (scaled), never at once.

@@ -17,7 +17,6 @@ namespace UnityEngine
 		public string text { get; private set; }
 		public string error { get; private set; }
 		public bool isDone { get; private set; }
-		public byte[] bytes { get; private set; }
 
 		public WWW(string url) : this(url, null, null)
 		{
@@ -33,7 +32,6 @@ namespace UnityEngine
 
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
-			bytes = new byte[0];
 			text = "";
 			isDone = true;
 			string host = Environment.GetEnvironmentVariable("WWW_HOST");
@@ -61,9 +59,8 @@ namespace UnityEngine
 				using (HttpResponseMessage resp = _client.Send(req)) {
 					using (var ms = new System.IO.MemoryStream()) {
 						resp.Content.ReadAsStream().CopyTo(ms);
-						bytes = ms.ToArray();
+						text = Encoding.UTF8.GetString(ms.ToArray());
 					}
-					text = Encoding.UTF8.GetString(bytes);
 					if (!resp.IsSuccessStatusCode)
 						error = (int)resp.StatusCode + " " + resp.ReasonPhrase;
 				}

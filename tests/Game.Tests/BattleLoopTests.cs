@@ -8,9 +8,21 @@ using UnityEngine;
 using Xunit;
 
 [Collection("Engine")]
-public class BattleLoopTests
+public class BattleLoopTests : IDisposable
 {
 	static readonly Assembly GameAssembly = typeof(BattleControl).Assembly;
+
+	// Each test keeps its save in a file of its own, removed afterwards.
+	readonly string _prefsBefore = Environment.GetEnvironmentVariable("PLAYERPREFS_FILE");
+	readonly string _prefs = Path.Combine(Path.GetTempPath(), "battleloop_" + Guid.NewGuid().ToString("N") + ".txt");
+
+	public void Dispose()
+	{
+		Engine.Reset();
+		Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", _prefsBefore);
+		Engine.ReloadPrefs();
+		File.Delete(_prefs);
+	}
 
 	// Template objects the code instantiates, by inspector field name, with the components it
 	// reads from the copies.
@@ -24,11 +36,17 @@ public class BattleLoopTests
 		{ "_guarddrop_obj", new[] { typeof(ItemDropControl) } },
 		{ "_breaddrop_obj", new[] { typeof(ItemDropControl) } },
 		{ "_expbookdrop_obj", new[] { typeof(ItemDropControl) } },
+		{ "_item_obj", new[] { typeof(BagItemControl) } },
 	};
 
 	// Scene objects that carry a component the code reads.
 	static readonly Dictionary<string, Type[]> SceneObjects = new Dictionary<string, Type[]> {
 		{ "_joystick", new[] { typeof(Canvas) } },
+	};
+
+	// Components the code reads on a field's parent.
+	static readonly Dictionary<string, Type> Parents = new Dictionary<string, Type> {
+		{ "_item_parent", typeof(UIScrollView) },
 	};
 
 	sealed class Battle
@@ -93,11 +111,21 @@ public class BattleLoopTests
 		int gold0 = DataControl.Instance._gold;
 
 		b.Control.StartBattle(b.MapEnemy);
+		FieldInfo waiting = typeof(BattleControl).GetField("_waiting_action", BindingFlags.NonPublic | BindingFlags.Instance);
+		int turns = 0;
 		for (int i = 0; i < 60 && b.Control._inBattle; i++) {
-			Engine.Run(0.5f);
+			// The escape button is used while the hero chooses its action.
+			RunUntil(() => (bool)waiting.GetValue(b.Control) || !b.Control._inBattle, 30);
+			if (!b.Control._inBattle) {
+				break;
+			}
+			turns++;
 			b.Control.OnClickEscape();
+			Engine.Run(0.5f);
 		}
 		RunUntil(() => !b.Control._inBattle, 20);
+
+		Assert.True(turns > 0, "the hero never got to choose");
 
 		Assert.False(b.Control._inBattle);
 		Assert.False(b.Hero.IsDead());
@@ -165,12 +193,11 @@ public class BattleLoopTests
 		}
 	}
 
-	static Battle Build(float heroAtk, float heroHp, float enemyRatio, bool autoBattle,
+	Battle Build(float heroAtk, float heroHp, float enemyRatio, bool autoBattle,
 		Action<HeroBase> heroSetup = null, Action<CharBasicAttribute> enemySetup = null)
 	{
 		Engine.Reset();
-		string prefs = Path.Combine(Path.GetTempPath(), "battleloop_" + Guid.NewGuid().ToString("N") + ".txt");
-		Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", prefs);
+		Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", _prefs);
 		Engine.ReloadPrefs();
 
 		GameObject root = new GameObject("Game");
@@ -372,6 +399,9 @@ public class BattleLoopTests
 		// A holder in between, so code that reaches the component's parent does not reach the
 		// owner.
 		Transform holder = Child(parent, name + "_parent");
+		if (Parents.ContainsKey(name)) {
+			Add(holder.gameObject, Parents[name]);
+		}
 		GameObject obj = new GameObject(name);
 		obj.transform.parent = holder;
 		Component c = Add(obj, type);
