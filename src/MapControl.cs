@@ -894,6 +894,13 @@ public class MapControl : MonoBehaviour
                     continue;
                 }
 
+                MapDoorControl door = newmap.GetChild(i).GetComponent<MapDoorControl>();
+                if (door != null)
+                {
+                    _doors.Add(door);
+                    continue;
+                }
+
                 TileControl control = newmap.GetChild(i).GetComponent<TileControl>();
                 if (control != null)
                 {

@@ -74,9 +74,11 @@ public class TouchControl : MonoBehaviour {
 	}
 
 	void OnEnable() {
+		FingerGestures.OnSwipe += FingerGestures_OnSwipe;
 	}
 
 	void OnDisable() {
+		FingerGestures.OnSwipe -= FingerGestures_OnSwipe;
 	}
 
 	void FingerGestures_OnTap(Vector2 fingerPos, int tapCount) {
