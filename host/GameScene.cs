@@ -57,7 +57,8 @@ public static class GameScene
 		// Map: the floors, the village, the player and the panels over the map.
 		MapControl map = MapControl.Instance;
 		map._map_Town_prefab = Prefabs.Town();
-		map._map_prefabs = new GameObject[] { (GameObject)Resources.Load("Maps/Map1"), (GameObject)Resources.Load("Maps/Map2") };
+		map._map_prefabs = new GameObject[] { (GameObject)Resources.Load("Maps/Map1"), (GameObject)Resources.Load("Maps/Map2"),
+			(GameObject)Resources.Load("Maps/Map3") };
 		map._load_from_prefab = true;
 		Transform mapRoot = Inspector.Child(root.transform, "Map").transform;
 		map._tile_parent = Inspector.Child(mapRoot, "Tiles").transform;
@@ -74,6 +75,8 @@ public static class GameScene
 		map._battle_award = BattleAwardControl.Instance;
 		map._guide = GuideControl.Instance;
 		map._open_jitan = OpenJiTanControl.Instance;
+		// The recovery bottle button on the map.
+		Inspector.Make<UseMapItemControl>("UseMapItem", mapRoot);
 		Transform heroStates = Inspector.Child(root.transform, "HeroStates").transform;
 		map._hero_states = new HeroStateControl[9];
 		for (int i = 0; i < map._hero_states.Length; i++) {
@@ -88,9 +91,9 @@ public static class GameScene
 			map._hufu_states[i]._index = i;
 			map._hufu_states[i]._locked = i >= 3;
 		}
-		map._map_boss_prefab = Prefabs.Floor(1);
-		map._map_Train_prefab = Prefabs.Floor(1);
-		map._map_dream_prefab = Prefabs.Floor(2);
+		map._map_boss_prefab = Prefabs.Arena("MapBoss", true);
+		map._map_Train_prefab = Prefabs.Arena("MapTrain", false);
+		map._map_dream_prefab = Prefabs.Dream();
 
 		// Input: the move buttons and the joystick (hidden through its Canvas).
 		TouchControl touch = TouchControl.Instance;
@@ -104,6 +107,22 @@ public static class GameScene
 		GameObject stick = Inspector.Child(Inspector.Child(touch._joystick.transform, "Stick").transform, "SimpleJoystick");
 		stick.AddComponent<RectTransform>();
 		OptionControl.Instance._joystick = stick.AddComponent<CnControls.SimpleJoystick>();
+
+		// The gift-card dialog: the code's input with the label the code reads, the waiting mark.
+		OptionControl option = OptionControl.Instance;
+		option._duihuan_dlg = Panel(root.transform, "DuiHuanDlg", false);
+		option._duihuan_input = Inspector.Make<UIInput>("Input", option._duihuan_dlg.transform);
+		option._duihuan_input.label = Inspector.Make<UILabel>("Label", option._duihuan_input.transform);
+		option._duihuan_waiting = Inspector.Child(option._duihuan_dlg.transform, "Waiting");
+		option._duihuan_waiting.SetActive(false);
+
+		// The elder's three dialogs: the choice, the map reset with its price, the revive list.
+		ZhanglaoControl elder = ZhanglaoControl.Instance;
+		elder._zhangLaoDlg = Scenes.Dialog(root.transform, "ZhangLaoDlg");
+		elder._resetDlg = Scenes.Dialog(root.transform, "ResetDlg");
+		elder._resetGoldLabel = Inspector.Make<UILabel>("ResetGold", elder._resetDlg.transform);
+		elder._recoverDlg = Scenes.Dialog(root.transform, "RecoverDlg");
+		elder._hero_list_parent = Inspector.Make<UIGrid>("HeroList", elder._recoverDlg.transform);
 
 		// The guide: the first-run crawl, the move guide's event, the guide pictures.
 		GuideControl guide = GuideControl.Instance;
@@ -144,11 +163,24 @@ public static class GameScene
 		foreach (List<GameObject> slots in new[] { TeamInfoControl.Instance._equipment_slots = new List<GameObject>(),
 				SingleGuardControl.Instance._equipment_slots = new List<GameObject>() }) {
 			for (int i = 0; i < 8; i++) {
-				GameObject slot = Inspector.Child(root.transform, "EquipSlot" + i);
+				GameObject slot = Inspector.Child(root.transform, (slots == SingleGuardControl.Instance._equipment_slots ? "Guard" : "") + "EquipSlot" + i);
 				Inspector.Child(slot.transform, "Add");
 				slots.Add(slot);
 			}
 		}
+
+		// The team dialog's equipment list and the consumables' hero list: each a grid or table
+		// in a scroll view, inside its own dialog, so the rows close with it.
+		TeamInfoControl teamInfo = TeamInfoControl.Instance;
+		teamInfo._equipment_select_dlg = Panel(teamInfo.transform, "_equipment_select_dlg", false);
+		GameObject equipScroll = Inspector.Child(teamInfo._equipment_select_dlg.transform, "ScrollView");
+		equipScroll.AddComponent<UIScrollView>();
+		teamInfo._equipment_select_parent = Inspector.Make<UIGrid>("Grid", equipScroll.transform);
+		SelectHeroControl selectHero = SelectHeroControl.Instance;
+		selectHero._main_dlg = Panel(selectHero.transform, "_main_dlg", false);
+		GameObject heroScroll = Inspector.Child(selectHero._main_dlg.transform, "ScrollView");
+		heroScroll.AddComponent<UIScrollView>();
+		selectHero._item_parent = Inspector.Make<UITable>("Table", heroScroll.transform).gameObject;
 
 		// The team setting's nine party slots, one per position.
 		TeamSettingControl team = TeamSettingControl.Instance;
@@ -168,6 +200,18 @@ public static class GameScene
 			SkillBase.SkillType.Phy_attack, SkillBase.TargetType.One_front_enemy));
 		GuardianSpiritManager.Instance._passiveSkills.Add(Prefabs.SkillPrefab("guard_skill_1", SkillBase.SkillCastType.Passive,
 			SkillBase.SkillType.Add_attack_percent, SkillBase.TargetType.Self));
+		// Each guardian's main skill by the name its template asks for, and passive skills enough
+		// for the three distinct ones every guardian draws.
+		foreach (string name in new[] { "bihe", "dianwang", "duwu", "duzhen", "feixing", "hengsao", "huihun", "huiwu", "huoqiu",
+				"huoyu", "kenshi", "pofa", "shandian", "shanji", "shengji", "shouge", "shouhu", "shouyu", "touxi", "yinbo",
+				"zhongji", "zhongquan", "zhuwang" }) {
+			GuardianSpiritManager.Instance._activeSkills.Add(Prefabs.SkillPrefab("guard_skill_name_" + name, SkillBase.SkillCastType.Active,
+				SkillBase.SkillType.Phy_attack, SkillBase.TargetType.One_front_enemy));
+		}
+		GuardianSpiritManager.Instance._passiveSkills.Add(Prefabs.SkillPrefab("guard_skill_gold", SkillBase.SkillCastType.Passive,
+			SkillBase.SkillType.Guard_Add_gold, SkillBase.TargetType.Self));
+		GuardianSpiritManager.Instance._passiveSkills.Add(Prefabs.SkillPrefab("guard_skill_exp", SkillBase.SkillCastType.Passive,
+			SkillBase.SkillType.Guard_Add_exp, SkillBase.TargetType.Self));
 		RareEnemySkillManager.Instance._skills.Add(Prefabs.SkillPrefab("rare_skill_0", SkillBase.SkillCastType.Passive,
 			SkillBase.SkillType.Add_attack_percent, SkillBase.TargetType.Self));
 		BossRandomSkillManager.Instance._activeSkills.Add(Prefabs.SkillPrefab("boss_skill_0", SkillBase.SkillCastType.Active,
@@ -175,11 +219,30 @@ public static class GameScene
 		BossRandomSkillManager.Instance._passiveSkills.Add(Prefabs.SkillPrefab("boss_skill_1", SkillBase.SkillCastType.Passive,
 			SkillBase.SkillType.Add_attack_percent, SkillBase.TargetType.Self));
 		DreamControl.Instance._allEnemyObjs.Add(Prefabs.Enemy("dream_enemy_0", 1));
+		// Dream floor n draws its enemies from entries n..n+19 (up to 29), so the pool holds thirty;
+		// every tenth floor's boss is the dream's own, with random skills.
+		for (int i = 1; i < 30; i++) {
+			DreamControl.Instance._allEnemyObjs.Add(Prefabs.Enemy("dream_enemy_" + i, 1));
+		}
 		DreamControl.Instance._allBossObjs.Add(Prefabs.Enemy("dream_boss_0", 4, true));
+		DreamControl.Instance._dreamBoss = Prefabs.Enemy("dream_boss_final", 4, true);
+		DreamControl.Instance._dreamBoss.GetComponent<SkillTree>()._randomSkill = true;
+		// The unique items found by id: id 1 is the rate-the-app gift.
+		FixedEquipmentDB.Instance._equipments.Add(Prefabs.Unique(1, 1));
+		// Id 609 is the editor menu's six-star item (DataControl.Get6StarEquip); its drop level
+		// keeps it out of the early floors' drops.
+		FixedEquipmentDB.Instance._equipments.Add(Prefabs.Unique(609, 60));
+
+		// The death screen: a modal over the map, holding the score and the heirlooms.
+		DeadControl dead = DeadControl.Instance;
+		dead._dead_screen = Scenes.Dialog(root.transform, "DeadScreen");
+		Inspector.Fill(dead, 0, dead._dead_screen.transform);
 
 		foreach (Component c in made.Values) {
 			Inspector.Fill(c, 0, c == battle ? battle._battle_all.transform : null);
 		}
+		// The guardian's lock mark is a button.
+		SingleGuardControl.Instance._lock_state.gameObject.AddComponent<UIButton>();
 		foreach (HeroStateControl state in map._hero_states) {
 			Inspector.Fill(state, 1);
 		}

@@ -395,12 +395,9 @@ public class BagControl : MonoBehaviour
         return _items;
     }
 
-    /// <summary>
-    /// Compares against one page (48) rather than the 144 that AddItem allows.
-    /// </summary>
     public bool IsFull()
     {
-        if (_items.Count >= _slot_width_count * _slot_height_count)
+        if (_items.Count >= _slot_width_count * _slot_height_count * _bag_count)
         {
             return true;
         }

@@ -325,6 +325,7 @@ public class DataControl: MonoBehaviour
 		LoadDream ();
 		LoadTombstone ();
 		LoadMapState ();
+		LoadGiftCardState ();
 	}
 	
 	void ShowMapKey ()

@@ -502,7 +502,9 @@ public class MapControl : MonoBehaviour
         _player.localPosition = new Vector3(_player_pos.x * 100, _player_pos.y * 100, 0);
 		_total_enemy_count = _enemys.Count;
         RefreshEnemyCount();
-        DreamControl.Instance.RefreshDreamMap(_enemys, _mapbuffers, _dreamchests);
+        // Only the dream map is a dream floor; the boss arena and the training ground are not.
+        if (mapPrefab == _map_dream_prefab)
+            DreamControl.Instance.RefreshDreamMap(_enemys, _mapbuffers, _dreamchests);
     }
 
     public static string GetMapName(int index)
@@ -1270,7 +1272,7 @@ public class MapControl : MonoBehaviour
             float gold = Economicystem.GetChestGold(chest._level);
             float petexp = Economicystem.GetChestPetExp(chest._level);
 			// Gold is rolled within ±25% of the economy value.
-			_chest_award.ShowBattleAward(equips, 0, UnityEngine.Random.Range(gold * 0.75f, gold * 1.25f), 0, petexp, false, chest.transform);
+			_chest_award.ShowBattleAward(equips, 0, UnityEngine.Random.Range(gold * 0.75f, gold * 1.25f), 0, petexp, false, chest.transform, null, null, false);
             chest.Open();
             StartCoroutine(ActionAfterOpenChest(chest));
         }
@@ -1296,7 +1298,7 @@ public class MapControl : MonoBehaviour
     void OpenDreamChest(MapDreamChestControl chest)
     {
         SoundManager.Instance.PlaySound("openchest");
-        _chest_award.ShowBattleAward(chest._award_equips, chest._diamond, chest._gold, 0, 0, false, chest.transform);
+        _chest_award.ShowBattleAward(chest._award_equips, chest._diamond, chest._gold, 0, 0, false, chest.transform, null, null, false);
         if (chest._expBook > 0)
         {
             DropExpBookToMap(chest._expBook, chest.transform);

@@ -62,9 +62,10 @@ public class SingleConsumeItemControl : MonoBehaviour {
             case EquipmentItemControl.EquipmentItemShowType.None:
                 _btn_close.SetActive(true);
                 break;
-            // In Sell mode the Use button is shown; the sell button is never turned on here.
+            // In Sell mode (the bag) the Use and Sell buttons are shown.
             case EquipmentItemControl.EquipmentItemShowType.Sell:
                 _btn_use.SetActive(true);
+                _btn_sell.SetActive(true);
                 break;
             case EquipmentItemControl.EquipmentItemShowType.Buy:
                 _btn_buy.SetActive(true);

@@ -365,8 +365,8 @@ public class TeamInfoControl : MonoBehaviour
 
     public void RefreshPosState()
     {
-        // Only a positive position counts as in battle. Both 0 and -1 get the red flag.
-        if (_cur_hero._state._position > 0)
+        // Any position from 0 counts as in battle; -1 gets the red flag.
+        if (_cur_hero._state._position >= 0)
         {
             _shangzhen_state.mainTexture = _tex2d_flag_green;
             _shangzhen_state_desc.text = Localization.Get("ui_on_battled");

@@ -19,9 +19,7 @@ public class UseMapItemControl : MonoBehaviour {
 	public void OnTouchFullHpMp() {
 		bool is_max = true;
 		foreach(CharBase chara in DataControl.Instance._heros) {
-			// Locked heroes count in this check too, so a locked hero that is not at full can
-			// still let a bottle be used.
-			if(chara._state._hp < chara._charAttribute.Hp_max() || chara._state._mp < chara._charAttribute.Mp_max()) {
+			if((bool)chara._state._unlocked && (chara._state._hp < chara._charAttribute.Hp_max() || chara._state._mp < chara._charAttribute.Mp_max())) {
 				is_max = false;
 				break;
 			}

@@ -133,6 +133,11 @@ namespace UnityEngine
 
 		public static void Reset()
 		{
+			// The scene goes as a scene load takes it (OnDisable runs), then every object is dropped.
+			foreach (GameObject go in _scene.ToArray()) {
+				if (go.transform._parent == null)
+					DestroyNow(go);
+			}
 			foreach (GameObject go in _all) {
 				go._destroyed = true;
 				foreach (Component c in go._components)
