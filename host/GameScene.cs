@@ -237,6 +237,8 @@ public static class GameScene
 		DeadControl dead = DeadControl.Instance;
 		dead._dead_screen = Scenes.Dialog(root.transform, "DeadScreen");
 		Inspector.Fill(dead, 0, dead._dead_screen.transform);
+		// The awards' rising numbers are over the map, not in the (unused) award dialog.
+		BattleAwardControl.Instance._topui_all = Inspector.Child(root.transform, "AwardTop").transform;
 
 		foreach (Component c in made.Values) {
 			Inspector.Fill(c, 0, c == battle ? battle._battle_all.transform : null);

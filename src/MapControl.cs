@@ -1516,7 +1516,7 @@ public class MapControl : MonoBehaviour
 
     void OpenTombStone(MapTombstoneControl tombstone_control)
     {
-        _battle_award.ShowBattleAward(tombstone_control._tombstone.Equips, 0, tombstone_control._tombstone.Gold, tombstone_control._tombstone.Exp, 10, true, tombstone_control.transform);
+        _battle_award.ShowBattleAward(tombstone_control._tombstone.Equips, 0, tombstone_control._tombstone.Gold, tombstone_control._tombstone.Exp, 10, true, tombstone_control.transform, null, null, false);
     }
 
     /// <summary>

@@ -1,29 +1,16 @@
-// Tests of the game's own character model classes (CharAttribute, CharState, BattleBuffer),
-// driven through CharBase.ResetAttribute, SkillHelper.CastSkill and CharBase.UpdateBattleStatus.
+// Tests of the game's own model classes: CharAttribute, CharState and BattleBuffer on the first
+// hero of a new game past the guide (driven through CharBase.ResetAttribute, SkillHelper.CastSkill,
+// CharBase.UpdateBattleStatus and CharState.AddExp), HuFu through the save, MapBufferManager.
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
 [Collection("Engine")]
-public class CharModelTests {
-	// A scene with what ResetAttribute and the buffer code reach: the map (charm slots, all empty),
-	// the battle (action frame) and one hero at the given level.
-	static HeroBase MakeHero(int level) {
-		Engine.Reset();
-		MapControl map = new GameObject("map").AddComponent<MapControl>();
-		map._hufu_states = new HuFuStateControl[0];
-		new GameObject("battle").AddComponent<BattleControl>();
-		GameObject go = new GameObject("hero");
-		HeroBase hero = go.AddComponent<HeroBase>();
-		hero._charBasicAttribute = go.AddComponent<CharBasicAttribute>();
-		hero._state._unlocked = true;
-		hero._state._level = level;
-		hero.ResetAttribute();
-		return hero;
-	}
-
+public class CharModelTests
+{
 	// Casts a one-level skill of the given type from the hero on the hero, as a battle action does.
-	static void Cast(HeroBase hero, SkillBase.SkillType type, float value, float rounds) {
+	static void Cast(CharBase hero, SkillBase.SkillType type, float value, float rounds)
+	{
 		SkillBase skill = new GameObject("skill").AddComponent<SkillBase>();
 		skill._type = type;
 		skill._value = value;
@@ -33,79 +20,148 @@ public class CharModelTests {
 	}
 
 	[Fact]
-	public void AttackComesFromLevelEquipmentAndBufferUntilTheBufferRunsOut() {
-		HeroBase hero = MakeHero(10);
-		// Heroes count one level more: (0 + 4 * 11) * 0.6.
-		Assert.Equal(26.4f, hero._charAttribute.Attack(), 3);
+	public void AttackComesFromLevelEquipmentAndBufferUntilTheBufferRunsOut()
+	{
+		using (HostSession s = new HostSession()) {
+			s.NewGame();
+			s.PassGuide();
+			CharBase hero = DataControl.Instance._heros[0];
+			hero._state._level = 10;
+			hero.ResetAttribute();
+			// Heroes count one level more: (0 + 4 * 11) * 0.6, and the passive skill adds 12 %.
+			Assert.Equal(26.4f * 1.12f, hero._charAttribute.Attack(), 3);
 
-		string json = "{\"type\":" + (int)Equipment.EquipmentType.Weapon_Sword + ",\"level\":10,\"star\":1,\"attrs\":[{\"attrtype\":"
-			+ (int)EquipmentAtt.EquipmentAttType.Attack_Add + ",\"attrvalue\":20}]}";
-		Equipment sword = EquipmentGenerator.GetInstance().LoadEquipment(new JSONObject(json));
-		hero._state._equipments[6] = sword;
-		hero.ResetAttribute();
-		Assert.Equal(46.4f, hero._charAttribute.Attack(), 3);
-		Assert.Equal(46, hero.Atk());
+			string json = "{\"type\":" + (int)Equipment.EquipmentType.Weapon_Sword + ",\"level\":10,\"star\":1,\"attrs\":[{\"attrtype\":"
+				+ (int)EquipmentAtt.EquipmentAttType.Attack_Add + ",\"attrvalue\":20}]}";
+			hero._state._equipments[6] = EquipmentGenerator.GetInstance().LoadEquipment(new JSONObject(json));
+			hero.ResetAttribute();
+			Assert.Equal(46.4f * 1.12f, hero._charAttribute.Attack(), 3);
+			Assert.Equal(52, hero.Atk());
 
-		// +50% attack for 1 round = 10 action frames from now.
-		BattleControl.Instance._actionFrame = 5;
-		Cast(hero, SkillBase.SkillType.Add_attack_percent, 50, 1);
-		Assert.True(hero._charAttribute._battleBuffer.ContainsKey("BF_Add_attack"));
-		Assert.Equal(69.6f, hero._charAttribute.Attack(), 3);
-		Assert.Equal(BattleStatusMessage.StatusType.Buffer, hero._charAttribute._battleStatusMessage[0]._statusType);
+			// +50% attack for 1 round = 10 action frames from now.
+			BattleControl.Instance._actionFrame = 5;
+			Cast(hero, SkillBase.SkillType.Add_attack_percent, 50, 1);
+			Assert.True(hero._charAttribute._battleBuffer.ContainsKey("BF_Add_attack"));
+			Assert.Equal(46.4f * 1.12f * 1.5f, hero._charAttribute.Attack(), 3);
+			Assert.Equal(BattleStatusMessage.StatusType.Buffer, hero._charAttribute._battleStatusMessage[0]._statusType);
 
-		BattleControl.Instance._actionFrame = 14;
-		hero.UpdateBattleStatus();
-		Assert.Equal(69.6f, hero._charAttribute.Attack(), 3);
+			BattleControl.Instance._actionFrame = 14;
+			hero.UpdateBattleStatus();
+			Assert.Equal(46.4f * 1.12f * 1.5f, hero._charAttribute.Attack(), 3);
 
-		BattleControl.Instance._actionFrame = 15;
-		hero.UpdateBattleStatus();
-		Assert.False(hero._charAttribute._battleBuffer.ContainsKey("BF_Add_attack"));
-		Assert.Equal(46.4f, hero._charAttribute.Attack(), 3);
+			BattleControl.Instance._actionFrame = 15;
+			hero.UpdateBattleStatus();
+			Assert.False(hero._charAttribute._battleBuffer.ContainsKey("BF_Add_attack"));
+			Assert.Equal(46.4f * 1.12f, hero._charAttribute.Attack(), 3);
+		}
 	}
 
 	[Fact]
-	public void LevelUpCarriesExpOverAndGivesASkillPoint() {
-		Engine.Reset();
-		DataControl data = new GameObject("data").AddComponent<DataControl>();
-		data._maxLevel = 80;
-		CharState state = new CharState();
-		state._level = 1;
-		state._exp = 10;
-		Assert.Equal(Economicystem.GetLevelUpExp(1), state.LevelUpExp());
+	public void LevelUpCarriesExpOverAndGivesASkillPoint()
+	{
+		using (HostSession s = new HostSession()) {
+			s.NewGame();
+			s.PassGuide();
+			CharState state = DataControl.Instance._heros[0]._state;
+			Assert.Equal(1, state._level);
+			Assert.Equal(0, state._skill_point);
+			Assert.Equal(Economicystem.GetLevelUpExp(1), state.LevelUpExp());
 
-		Assert.False(state.AddExp(state.LevelUpExp() - 11));
-		Assert.Equal(1, state._level);
+			Assert.False(state.AddExp(state.LevelUpExp() - 1));
+			Assert.Equal(1, state._level);
 
-		// Two thresholds at once: level 1 -> 3, the rest carried over.
-		int gain = Economicystem.GetLevelUpExp(1) + Economicystem.GetLevelUpExp(2) + 7 - state._exp;
-		Assert.True(state.AddExp(gain));
-		Assert.Equal(3, state._level);
-		Assert.Equal(7, state._exp);
-		Assert.Equal(2, state._skill_point);
+			// Two thresholds at once: level 1 -> 3, the rest carried over.
+			int gain = Economicystem.GetLevelUpExp(1) + Economicystem.GetLevelUpExp(2) + 7 - state._exp;
+			Assert.True(state.AddExp(gain));
+			Assert.Equal(3, state._level);
+			Assert.Equal(7, state._exp);
+			Assert.Equal(2, state._skill_point);
 
-		// At the level cap no more levels come, the exp stays.
-		data._maxLevel = 3;
-		Assert.False(state.CanLevelUp());
-		Assert.False(state.AddExp(100000));
-		Assert.Equal(3, state._level);
-		Assert.Equal(2, state._skill_point);
+			// At the level cap no more levels come, the exp stays.
+			DataControl.Instance._maxLevel = 3;
+			Assert.False(state.CanLevelUp());
+			Assert.False(state.AddExp(100000));
+			Assert.Equal(3, state._level);
+			Assert.Equal(2, state._skill_point);
+		}
 	}
 
 	[Fact]
-	public void RemoveDebufferTakesOffTheDebuffAndKeepsTheBuff() {
-		HeroBase hero = MakeHero(10);
-		float def = hero._charAttribute.Def();
-		float attack = hero._charAttribute.Attack();
-		Cast(hero, SkillBase.SkillType.Add_attack_percent, 50, 3);
-		Cast(hero, SkillBase.SkillType.De_def_percent, 40, 3);
-		Assert.True(hero._charAttribute._battleBuffer["BF_Sub_def"].IsDebuffer());
-		Assert.False(hero._charAttribute._battleBuffer["BF_Add_attack"].IsDebuffer());
-		Assert.Equal(def * 0.6f, hero._charAttribute.Def(), 3);
+	public void RemoveDebufferTakesOffTheDebuffAndKeepsTheBuff()
+	{
+		using (HostSession s = new HostSession()) {
+			s.NewGame();
+			s.PassGuide();
+			CharBase hero = DataControl.Instance._heros[0];
+			float def = hero._charAttribute.Def();
+			float attack = hero._charAttribute.Attack();
+			Cast(hero, SkillBase.SkillType.Add_attack_percent, 50, 3);
+			Cast(hero, SkillBase.SkillType.De_def_percent, 40, 3);
+			Assert.True(hero._charAttribute._battleBuffer["BF_Sub_def"].IsDebuffer());
+			Assert.False(hero._charAttribute._battleBuffer["BF_Add_attack"].IsDebuffer());
+			Assert.Equal(def * 0.6f, hero._charAttribute.Def(), 3);
 
-		Cast(hero, SkillBase.SkillType.Remove_one_debuffer, 0, 0);
-		Assert.False(hero._charAttribute._battleBuffer.ContainsKey("BF_Sub_def"));
-		Assert.True(hero._charAttribute._battleBuffer.ContainsKey("BF_Add_attack"));
-		Assert.Equal(def, hero._charAttribute.Def(), 3);
-		Assert.Equal(attack * 1.5f, hero._charAttribute.Attack(), 3);
+			Cast(hero, SkillBase.SkillType.Remove_one_debuffer, 0, 0);
+			Assert.False(hero._charAttribute._battleBuffer.ContainsKey("BF_Sub_def"));
+			Assert.True(hero._charAttribute._battleBuffer.ContainsKey("BF_Add_attack"));
+			Assert.Equal(def, hero._charAttribute.Def(), 3);
+			Assert.Equal(attack * 1.5f, hero._charAttribute.Attack(), 3);
+		}
+	}
+
+	/// <summary>
+	/// A charm from a drop and a charm slot bought free are saved, and the game scene built again
+	/// from the save loads the charm back by its type, with the slots' locks.
+	/// </summary>
+	[Fact]
+	public void CharmIsSavedAndLoadedBackByType()
+	{
+		using (HostSession s = new HostSession()) {
+			s.NewGame();
+			s.PassGuide();
+			MapControl.Instance.DropHuFuToMap(HuFu.SetupHuFuByType(HuFu.HuFuType.ZhanGu), true, null);
+			DataControl.Instance.AddGold(DataControl.Instance.GetUnlockHuFuPrice(3));
+			s.Run("wait 1", "tap HuFuStateControl#3.OnClicked", "tap SingleHuFuControl.OnClickUnlock", "tap SingleHuFuControl.OnClickClose", "wait 1");
+
+			Engine.LoadScene("Game");
+			Engine.Run(1);
+			HuFuStateControl[] slots = MapControl.Instance._hufu_states;
+			HuFu hufu = slots[0].GetHuFu();
+			Assert.Equal(HuFu.HuFuType.ZhanGu, hufu._type);
+			Assert.Equal("ZhanGu", hufu._iconName);
+			Assert.Equal(Localization.Get("hufu_ZhanGu"), hufu._descname);
+			Assert.Null(slots[1].GetHuFu());
+			Assert.False(slots[1]._locked);
+			Assert.Null(slots[3].GetHuFu());
+			Assert.False(slots[3]._locked);
+			Assert.True(slots[4]._locked);
+		}
+	}
+
+	/// <summary>
+	/// The dream's curses: a locked one is not in force; InvalidRandomBuffer takes away one in
+	/// force and never a locked one; ClearBuffer removes them all.
+	/// </summary>
+	[Fact]
+	public void MapBuffer_LockedNotInForce_InvalidRandomTakesOneInForce_Clear()
+	{
+		MapBufferManager manager = MapBufferManager.GetInstance();
+		manager.ClearBuffer();
+		MapBuffer stun = manager.AddBufferWithType(MapBuffer.MapBufferType.Stun_one);
+		MapBuffer locked = manager.AddBufferWithType(MapBuffer.MapBufferType.Slow_one);
+		Assert.Equal(MapBuffer.MapBufferType.Stun_one, stun._type);
+		Assert.True(manager.HasBuffer(MapBuffer.MapBufferType.Stun_one));
+		Assert.False(manager.HasBuffer(MapBuffer.MapBufferType.Half_attack));
+		locked._lock = true;
+		Assert.False(manager.HasBuffer(MapBuffer.MapBufferType.Slow_one));
+
+		Assert.Same(stun, manager.InvalidRandomBuffer());
+		Assert.False(manager.HasBuffer(MapBuffer.MapBufferType.Stun_one));
+		Assert.Null(manager.InvalidRandomBuffer());
+
+		locked._lock = false;
+		Assert.True(manager.HasBuffer(MapBuffer.MapBufferType.Slow_one));
+		manager.ClearBuffer();
+		Assert.False(manager.HasBuffer(MapBuffer.MapBufferType.Slow_one));
 	}
 }
