@@ -1,5 +1,5 @@
 /// <summary>
-/// Magic crit chance. The slot mask swaps MainWeapon for RemoteWeapon compared with the physical
+/// Magic crit chance. The slot mask swaps Weapon_Phy for Weapon_Mag compared with the physical
 /// version.
 /// </summary>
 public class AttTemplate_Attack_Magic_Double_Percent : EquipmentAttTemplate
@@ -7,7 +7,7 @@ public class AttTemplate_Attack_Magic_Double_Percent : EquipmentAttTemplate
 	public AttTemplate_Attack_Magic_Double_Percent()
 	{
 		this._weight = 10;
-		// HandWeapon and SubWeapon appear in both the physical and magic crit masks, so those
+		// Guard_Weapon and Misc appear in both the physical and magic crit masks, so those
 		// slots can roll either kind.
 		this._supportEquipment = Equipment.EquipmentType.Weapon_Mag | Equipment.EquipmentType.Guard_Weapon | Equipment.EquipmentType.Misc;
 	}

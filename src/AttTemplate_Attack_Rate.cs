@@ -1,5 +1,5 @@
 /// <summary>
-/// Hit rate for boots and rings. It is the only stat here that targets the Finger slot.
+/// Hit rate for boots and rings. It is the only stat here that targets the Ring slot.
 /// </summary>
 public class AttTemplate_Attack_Rate : EquipmentAttTemplate
 {

@@ -1,5 +1,5 @@
 /// <summary>
-/// Dodge chance. It has the broadest defensive slot mask, covering Hat, Clothes, Armor and Shield.
+/// Dodge chance. It has the broadest defensive slot mask, covering Head, Body, Armor and Shield.
 /// </summary>
 public class AttTemplate_Dodge : EquipmentAttTemplate
 {

@@ -1,5 +1,5 @@
 /// <summary>
-/// Physical damage reduction for Hat, Clothes and Armor. Its weight of 5 makes it less common than
+/// Physical damage reduction for Head, Body and Armor. Its weight of 5 makes it less common than
 /// weight-10 stats.
 /// </summary>
 public class AttTemplate_Reduce_Phy : EquipmentAttTemplate

@@ -307,7 +307,7 @@ public class BagControl : MonoBehaviour
                     break;
                 case 7: //副手
                     desc = Localization.Get("equip_type_shield");
-                    // Hero 9 uses daggers or blades in the off hand instead of shields.
+                    // Hero 9 uses swords or pikes in the off hand instead of shields.
                     if (charIndex == 9)
                     {
                         if ((equip._type & (Equipment.EquipmentType.Weapon_Sword | Equipment.EquipmentType.Weapon_Pike)) != 0)
