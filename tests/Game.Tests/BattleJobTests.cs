@@ -12,19 +12,10 @@ public class BattleJobTests
 {
 	// ---------------------------------------------------------------- helpers
 
-	static string Walk(HostSession s, params string[] dirs)
-	{
-		string output = string.Empty;
-		foreach (string dir in dirs) {
-			output += s.Run("tap TouchControl.OnTouch" + dir, "wait 0.5");
-		}
-		return output;
-	}
-
 	/// <summary>From the start (1,7) of floor 1 to the standing group at (5,6): the battle begins.</summary>
 	static void MeetStandingGroup(HostSession s)
 	{
-		Walk(s, "Right", "Right", "Right", "Right", "Down");
+		s.Walk("RRRRD");
 		Assert.True(BattleControl.Instance._inBattle);
 	}
 
@@ -162,7 +153,7 @@ public class BattleJobTests
 
 			s.Run("tap BattleControl.OnClickAutoBattle");
 			Assert.True(DataControl.Instance.GetIsAutoBattle());
-			Walk(s, "Right", "Down");
+			s.Walk("RD");
 			Assert.True(BattleControl.Instance._inBattle);
 			for (int i = 0; i < 60 && BattleControl.Instance._inBattle; i++) {
 				s.Run("wait 1");
@@ -226,7 +217,7 @@ public class BattleJobTests
 			int petExp = pet.Exp;
 			float heroExp = hero._state._exp;
 			for (int i = 0; i < 6 && !BattleControl.Instance._inBattle; i++) {
-				Walk(s, "Right");
+				s.Walk("R");
 			}
 			Assert.True(BattleControl.Instance._inBattle);
 			for (int i = 0; i < 60 && BattleControl.Instance._inBattle; i++) {
@@ -322,11 +313,11 @@ public class BattleJobTests
 			// First the standing group, from its left; then the tombstone at (5,7).
 			s.Run("tap BattleControl.OnClickAutoBattle");
 			Seed(2);
-			Walk(s, "Right", "Right", "Right", "Down", "Right");
+			s.Walk("RRRDR");
 			WaitBattle(s);
 			Assert.Equal(1, DataControl.Instance.GetKillEnemyCount());
 			int gold = DataControl.Instance._gold;
-			Walk(s, "Up", "Right");
+			s.Walk("UR");
 			s.Run("wait 4");
 			Assert.Null(DataControl.Instance._tombstone);
 			Assert.Equal(gold + 20, (int)DataControl.Instance._gold);
@@ -356,8 +347,8 @@ public class BattleJobTests
 		Assert.False(TouchControl.Instance._dream_btn.activeSelf);
 		s.Run("tap BattleControl.OnClickAutoBattle");
 		Seed(2);
-		foreach (string dir in new[] { "Up", "Right", "Right", "Right", "Right", "Right", "Right", "Right", "Right" }) {
-			Walk(s, dir);
+		foreach (char dir in "URRRRRRRR") {
+			s.Walk(dir.ToString());
 			WaitBattle(s);
 		}
 		Assert.Contains("UI Root/EventDlg/Title: ev_opendream_char_0", s.Run("screen"));
@@ -370,9 +361,9 @@ public class BattleJobTests
 	/// <summary>From (5,5) of a dream floor: the group at (3,5), then the one at (7,5); the player ends at (6,5).</summary>
 	static void BeatDreamGroups(HostSession s)
 	{
-		Walk(s, "Left", "Left");
+		s.Walk("LL");
 		WaitBattle(s);
-		Walk(s, "Right", "Right", "Right");
+		s.Walk("RRR");
 		WaitBattle(s);
 	}
 
@@ -405,7 +396,7 @@ public class BattleJobTests
 			MapBufferControl stone = (MapBufferControl)HostCommands.FindActive("MapBufferControl").Find(c => ((MapBufferControl)c)._mapBuffer != null);
 			Assert.Equal(new Vector2(5, 3), stone._pos);
 			Assert.True(MapBufferManager.GetInstance().HasBuffer(stone._mapBuffer._type));
-			string curse = string.Join("\n", Walk(s, "Down", "Down"), s.Run("screen"));
+			string curse = string.Join("\n", s.Walk("DD"), s.Run("screen"));
 			Assert.Contains("_mapbuff_info_dlg/_title/_title: mapbuffer_name_" + stone._mapBuffer._type, curse);
 			s.Run("tap MapBuffInfoControl.CloseMapBuff", "tap TouchControl.OnTouchUp", "wait 0.5");
 
@@ -424,13 +415,13 @@ public class BattleJobTests
 			int diamonds = chest._diamond;
 			Assert.True(diamonds >= 1 && chest._gold > 0 && chest._expBook > 0);
 			int gold = DataControl.Instance._gold;
-			Walk(s, "Left", "Up", "Up");
+			s.Walk("LUU");
 			s.Run("wait 4");
 			Assert.Equal(7 + diamonds, (int)DataControl.Instance._diamond);
 			Assert.True(DataControl.Instance._gold > gold);
 			Assert.Equal(22, DreamControl.Instance.GetCurrentIndex());
 
-			Walk(s, "Left", "Left");
+			s.Walk("LL");
 			WaitBattle(s);
 			List<GameObject> enemies = new List<GameObject>(Group("dream_group_1")._enemy_objs);
 			MapEnemyControl.MapEnemyType type = Group("dream_group_1")._type;
@@ -465,7 +456,7 @@ public class BattleJobTests
 			for (int floor = 1; floor < 5; floor++) {
 				BeatDreamGroups(s);
 				if (floor == 3) {
-					Walk(s, "Left", "Up", "Up");
+					s.Walk("LUU");
 					s.Run("wait 4");
 				}
 				Assert.Equal(floor + 1, DreamControl.Instance.GetCurrentIndex());
@@ -485,17 +476,17 @@ public class BattleJobTests
 			Assert.Equal("dream_boss_0", boss._enemy_objs[0].name);
 			Assert.Equal(5, DreamControl.Instance.GetCurrentIndex());
 			int bag = BagControl.Instance.GetItems().Count;
-			Walk(s, "Left", "Up", "Up", "Up");
+			s.Walk("LUUU");
 			WaitBattle(s);
 			MapDreamChestControl chest = (MapDreamChestControl)HostCommands.FindActive("MapDreamChestControl")[0];
 			Assert.Equal(4, chest._award_equips.Count);
-			Walk(s, "Down", "Up");
+			s.Walk("DU");
 			s.Run("wait 4");
 			Assert.Equal(bag + 4, BagControl.Instance.GetItems().Count);
 			Assert.Equal(6, DreamControl.Instance.GetCurrentIndex());
 
 			BattleControl.Instance._debug_direct_win = false;
-			Walk(s, "Left", "Left");
+			s.Walk("LL");
 			WaitBattle(s);
 			string woke = s.Run("screen");
 			Assert.Contains("UI Root/DreamControl/_dream_dead_dlg [open]", woke);
@@ -510,7 +501,7 @@ public class BattleJobTests
 
 			s.Run("tap DreamControl.ShowGoToDreamDlg", "tap DreamControl.ConfirmGoToDream", "wait 4");
 			Assert.True(DreamControl.Instance.InDream());
-			Walk(s, "Left", "Left");
+			s.Walk("LL");
 			WaitBattle(s);
 			Assert.True(DreamControl.Instance._dream_dead_over_btn.activeSelf);
 			Assert.True(DataControl.IsDead());

@@ -13,9 +13,7 @@ public class BattleLoopTests
 	/// <summary>A new game past the guide, the game's random numbers seeded, the auto-battle switch on.</summary>
 	static HostSession Game()
 	{
-		Environment.SetEnvironmentVariable("UNITY_SEED", "7");
-		HostSession s = new HostSession();
-		Environment.SetEnvironmentVariable("UNITY_SEED", null);
+		HostSession s = new HostSession(true, 7);
 		s.NewGame();
 		s.PassGuide();
 		s.Run("tap BattleControl.OnClickAutoBattle");

@@ -12,10 +12,15 @@ public sealed class HostSession : IDisposable
 	public readonly GameServer Server;
 	public readonly string PrefsFile = Path.Combine(Path.GetTempPath(), "host_" + Guid.NewGuid().ToString("N") + ".txt");
 
-	/// <summary>Starts at the title screen; with a server, WWW_HOST points the game at it.</summary>
-	public HostSession(bool withServer = true)
+	/// <summary>
+	/// Starts at the title screen; with a server, WWW_HOST points the game at it; with a seed, the
+	/// game's random numbers repeat (the UNITY_SEED setting).
+	/// </summary>
+	public HostSession(bool withServer = true, int? seed = null)
 	{
+		Environment.SetEnvironmentVariable("UNITY_SEED", seed == null ? null : seed.ToString());
 		Engine.Reset();
+		Environment.SetEnvironmentVariable("UNITY_SEED", null);
 		Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", PrefsFile);
 		Engine.ReloadPrefs();
 		Environment.SetEnvironmentVariable("WWW_HOST", null);
@@ -47,6 +52,20 @@ public sealed class HostSession : IDisposable
 			HostCommands.Execute(line, output);
 		}
 		return output.ToString();
+	}
+
+	/// <summary>
+	/// Taps the move buttons along the path (L, R, U, D), waiting after each step; returns what
+	/// the taps printed.
+	/// </summary>
+	public string Walk(string path, float wait = 0.5f)
+	{
+		string output = "";
+		foreach (char c in path) {
+			string button = c == 'L' ? "Left" : c == 'R' ? "Right" : c == 'U' ? "Up" : "Down";
+			output += Run("tap TouchControl.OnTouch" + button, "wait " + wait.ToString(System.Globalization.CultureInfo.InvariantCulture));
+		}
+		return output;
 	}
 
 	/// <summary>A new game in the slot, with the real-name check passed by an adult ID.</summary>

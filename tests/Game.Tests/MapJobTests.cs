@@ -16,25 +16,12 @@ public class MapJobTests
 	/// </summary>
 	static HostSession Start(int seed = 7, bool passGuide = true)
 	{
-		Environment.SetEnvironmentVariable("UNITY_SEED", seed.ToString());
-		HostSession s = new HostSession();
-		Environment.SetEnvironmentVariable("UNITY_SEED", null);
+		HostSession s = new HostSession(true, seed);
 		s.NewGame();
 		if (passGuide) {
 			s.PassGuide();
 		}
 		return s;
-	}
-
-	/// <summary>Steps by the move buttons: L, R, U, D.</summary>
-	static string Walk(HostSession s, string path)
-	{
-		string output = "";
-		foreach (char c in path) {
-			string button = c == 'L' ? "OnTouchLeft" : c == 'R' ? "OnTouchRight" : c == 'U' ? "OnTouchUp" : "OnTouchDown";
-			output += s.Run("tap TouchControl." + button, "wait 0.3");
-		}
-		return output;
 	}
 
 	/// <summary>Lets the battle that has opened run to its end (the auto-battle switch is on).</summary>
@@ -84,7 +71,7 @@ public class MapJobTests
 			// The walking group at (8,7) sees the player within 3 steps and comes one step a turn;
 			// waiting a turn lets it reach the player, and the battle opens.
 			MapEnemyControl walker = Array.Find(MapControl.Instance._tile_parent.GetComponentsInChildren<MapEnemyControl>(), e => e.name == "enemy_group_1");
-			Walk(s, "UUURR");
+			s.Walk("UUURR", 0.3f);
 			Assert.Equal(new Vector2(6, 7), Pos());
 			Assert.Equal(new Vector2(7, 7), walker._pos);
 			string battle = s.Run("key Space", "wait 0.5", "screen");
@@ -102,15 +89,15 @@ public class MapJobTests
 	{
 		using (HostSession s = Start()) {
 			s.Run("tap BattleControl.OnClickAutoBattle");
-			string refused = Walk(s, "RRRDDDDDRRRRR") + s.Run("screen");
+			string refused = s.Walk("RRRDDDDDRRRRR", 0.3f) + s.Run("screen");
 			Assert.Equal(new Vector2(8, 2), Pos());
 			Assert.Equal(0, MapControl.Instance.GetCurMapIndex());
 			Assert.Contains("tip_no_key", refused);
 
 			// Both groups are beaten; one of them carries the floor key.
-			Walk(s, "UUUUU");
+			s.Walk("UUUUU", 0.3f);
 			Fight(s);
-			Walk(s, "DLLLLUUR");
+			s.Walk("DLLLLUUR", 0.3f);
 			Fight(s);
 			string won = s.Run("screen");
 			Assert.Contains("EnemyCount: 0/2", won);
@@ -118,7 +105,7 @@ public class MapJobTests
 			TileControl ladder = Array.Find(MapControl.Instance._tile_parent.GetComponentsInChildren<TileControl>(), t => t._type == TileType.LadderDown);
 			Assert.True(ladder._key_show.activeSelf);
 
-			Walk(s, "DDDDRRRRR");
+			s.Walk("DDDDRRRRR", 0.3f);
 			string floor2 = s.Run("wait 1", "screen");
 			Assert.Equal(1, MapControl.Instance.GetCurMapIndex());
 			Assert.Equal(new Vector2(5, 8), Pos());
@@ -129,12 +116,12 @@ public class MapJobTests
 
 			// The ladder up: floor 1 again, below its ladder down; floor 1 is cleared, so its
 			// ladder down needs no key now.
-			Walk(s, "U");
+			s.Walk("U", 0.3f);
 			s.Run("wait 1");
 			Assert.Equal(0, MapControl.Instance.GetCurMapIndex());
 			Assert.Equal(new Vector2(9, 1), Pos());
 			Assert.Equal(0, DataControl.Instance._last_map_index);
-			Walk(s, "U");
+			s.Walk("U", 0.3f);
 			s.Run("wait 1");
 			Assert.Equal(1, MapControl.Instance.GetCurMapIndex());
 		}
@@ -146,10 +133,10 @@ public class MapJobTests
 		using (HostSession s = Start()) {
 			// A battle first: the chest must not count its enemy killed once more.
 			s.Run("tap BattleControl.OnClickAutoBattle");
-			Walk(s, "RRRDR");
+			s.Walk("RRRDR", 0.3f);
 			Fight(s);
 			Assert.Equal(1, DataControl.Instance.GetKillEnemyCount());
-			Walk(s, "DLLLDDD");
+			s.Walk("DLLLDDD", 0.3f);
 			MapChestControl chest = Array.Find(MapControl.Instance._tile_parent.GetComponentsInChildren<MapChestControl>(), c => c._pos == new Vector2(1, 2));
 			string opened = s.Run("wait 3", "screen");
 			Assert.Equal(new Vector2(1, 3), Pos());
@@ -164,13 +151,13 @@ public class MapJobTests
 
 			// An opened chest is solid and gives nothing more.
 			int gold = (int)DataControl.Instance._gold;
-			Walk(s, "D");
+			s.Walk("D", 0.3f);
 			s.Run("wait 2");
 			Assert.Equal(new Vector2(1, 3), Pos());
 			Assert.Equal(gold, (int)DataControl.Instance._gold);
 
 			// The diamond chest offers free diamonds.
-			Walk(s, "RDD");
+			s.Walk("RDD", 0.3f);
 			string diamond = s.Run("wait 2", "screen");
 			Assert.Equal(new Vector2(2, 2), Pos());
 			Assert.Contains("UI Root/DiamondStoreControl/_free_diamond_dlg [open]", diamond);
@@ -181,20 +168,20 @@ public class MapJobTests
 	public void J07_Door_OpensOnTheBump_Person_TalksAndBlocks()
 	{
 		using (HostSession s = Start()) {
-			Walk(s, "RRRDDDDDRRRR");
+			s.Walk("RRRDDDDDRRRR", 0.3f);
 			MapDoorControl door = MapControl.Instance._tile_parent.GetComponentsInChildren<MapDoorControl>()[0];
-			Walk(s, "U");
+			s.Walk("U", 0.3f);
 			Assert.Equal(new Vector2(8, 2), Pos());
 			Assert.False(door._closed_show.activeSelf);
 			Assert.True(DataControl.Instance.GetMapItemState(door._index));
-			Walk(s, "U");
+			s.Walk("U", 0.3f);
 			Assert.Equal(new Vector2(8, 3), Pos());
 
 			// The village chief: the first-run person is gone after the guide; the chief talks,
 			// and stands in the way.
 			s.Run("tap MapControl.OnClickHome", "wait 1");
 			Assert.Empty(Array.FindAll(MapControl.Instance._tile_parent.GetComponentsInChildren<MapNPCControl>(), n => n.name == "tile_npc_cunzhang_firstrun"));
-			Walk(s, "UULLLLLLL");
+			s.Walk("UULLLLLLL", 0.3f);
 			Assert.Equal(new Vector2(8, 4), Pos());
 			string talk = s.Run("tap TouchControl.OnTouchDown", "wait 0.5", "screen");
 			Assert.Equal(new Vector2(8, 4), Pos());
@@ -205,7 +192,7 @@ public class MapJobTests
 			Assert.Equal(new Vector2(8, 4), Pos());
 			string over = s.Run("tap EventControl.OnClickNext", "screen");
 			Assert.DoesNotContain("EventDlg", over);
-			Walk(s, "L");
+			s.Walk("L", 0.3f);
 			Assert.Equal(new Vector2(7, 4), Pos());
 		}
 	}
@@ -215,20 +202,20 @@ public class MapJobTests
 	{
 		using (HostSession s = Start()) {
 			float max = Leader()._charAttribute.Hp_max();
-			string trap = Walk(s, "RRRDDDDDDRR") + s.Run("screen");
+			string trap = s.Walk("RRRDDDDDDRR", 0.3f) + s.Run("screen");
 			Assert.Equal(new Vector2(6, 1), Pos());
 			Assert.Contains("ui_lost_hp5%", trap);
 			Assert.Equal(max * 0.95f, Leader()._state._hp, 3);
 
-			string spring = Walk(s, "LLUUUUUUULL") + s.Run("screen");
+			string spring = s.Walk("LLUUUUUUULL", 0.3f) + s.Run("screen");
 			Assert.Equal(new Vector2(2, 8), Pos());
 			Assert.Contains("ui_restore_hp5%", spring);
 			Assert.Equal(max, Leader()._state._hp, 3);
 
 			// The potion is used up; the trap strikes again.
 			s.Run("wait 1");
-			Assert.DoesNotContain("ui_restore_hp", Walk(s, "RL") + s.Run("screen"));
-			Walk(s, "RRDDDDDDDRR");
+			Assert.DoesNotContain("ui_restore_hp", s.Walk("RL", 0.3f) + s.Run("screen"));
+			s.Walk("RRDDDDDDDRR", 0.3f);
 			Assert.Equal(new Vector2(6, 1), Pos());
 			Assert.Equal(max * 0.95f, Leader()._state._hp, 3);
 		}
@@ -241,14 +228,14 @@ public class MapJobTests
 			// A dream record from earlier runs lets the dream start on floor 21, where a buff is in force.
 			ObscuredPrefs.SetInt("DreamRecord_LevelCount", 21);
 			// The dream's keeper, far right on floor 1, opens the dream.
-			Walk(s, "URRRRRRRR");
+			s.Walk("URRRRRRRR", 0.3f);
 			s.Run("tap EventControl.OnClickNext", "wait 1");
 			Assert.True(DataControl.Instance.IsOpenDream());
 			s.Run("tap DreamControl.ShowGoToDreamDlg", "tap DreamControl.ConfirmGoToDream", "tap DreamControl.OnConfirmChooseMap", "wait 3");
 			Assert.Equal(21, DreamControl.Instance.GetCurrentIndex());
 			Assert.Equal(new Vector2(5, 5), Pos());
 
-			string info = Walk(s, "DD") + s.Run("screen");
+			string info = s.Walk("DD", 0.3f) + s.Run("screen");
 			Assert.Equal(new Vector2(5, 4), Pos());
 			Assert.Contains("_mapbuff_info_dlg [open]", info);
 			Assert.Contains("_title: mapbuffer_name_", info);
@@ -266,24 +253,24 @@ public class MapJobTests
 			Assert.Contains("tip_max_status", full);
 			Assert.Equal(3, DataControl.Instance._recover_bottle_count);
 
-			Walk(s, "RRRDDDDDDRR");
+			s.Walk("RRRDDDDDDRR", 0.3f);
 			Assert.Equal(new Vector2(6, 1), Pos());
 			string used = s.Run("tap UseMapItemControl.OnTouchFullHpMp", "screen");
 			Assert.Equal(max, Leader()._state._hp, 3);
 			Assert.Contains("_recover_bottle_label: 2/3", used);
 			for (int i = 0; i < 2; i++) {
-				Walk(s, "LR");
+				s.Walk("LR", 0.3f);
 				s.Run("tap UseMapItemControl.OnTouchFullHpMp");
 			}
 			Assert.Equal(0, DataControl.Instance._recover_bottle_count);
-			Walk(s, "LR");
+			s.Walk("LR", 0.3f);
 			string none = s.Run("tap UseMapItemControl.OnTouchFullHpMp", "screen");
 			Assert.Contains("tip_no_recover_potion", none);
 			Assert.Contains("_recover_bottle_label: 0/3", none);
 			Assert.Equal(max * 0.95f, Leader()._state._hp, 3);
 
 			s.Run("tap MapControl.OnClickHome", "wait 1");
-			Walk(s, "UULLLLLLLD");
+			s.Walk("UULLLLLLLD", 0.3f);
 			string refilled = s.Run("tap EventControl.OnClickNext", "screen");
 			Assert.Contains("_recover_bottle_label: 3/3", refilled);
 			Assert.Equal(3, DataControl.Instance._recover_bottle_count);
@@ -295,7 +282,7 @@ public class MapJobTests
 	{
 		using (HostSession s = Start()) {
 			s.Run("tap MapControl.OnClickHome", "wait 1");
-			string list = Walk(s, "R") + s.Run("screen");
+			string list = s.Walk("R", 0.3f) + s.Run("screen");
 			Assert.Equal(new Vector2(15, 2), Pos());
 			Assert.Contains("UI Root/TransportControl/_transport_dlg [open]", list);
 			Assert.Contains("_show_lb: level_name_0 1\n", list);
@@ -306,7 +293,7 @@ public class MapJobTests
 			string closed = s.Run("tap TransportControl.OnCloseTransport", "screen");
 			Assert.DoesNotContain("_transport_dlg", closed);
 			Assert.Equal(-100, MapControl.Instance.GetCurMapIndex());
-			Walk(s, "R");
+			s.Walk("R", 0.3f);
 			string arrived = s.Run("tap TransportTargetControl#1.OnClickSelect", "wait 1", "screen");
 			Assert.DoesNotContain("_transport_dlg", arrived);
 			Assert.Equal(1, MapControl.Instance.GetCurMapIndex());
@@ -326,7 +313,7 @@ public class MapJobTests
 			Assert.DoesNotContain("EnemyCount", town);
 			Assert.Equal(-100, DataControl.Instance._last_map_index);
 
-			Walk(s, "UUR");
+			s.Walk("UUR", 0.3f);
 			string floor = s.Run("wait 1", "screen");
 			Assert.Equal(0, MapControl.Instance.GetCurMapIndex());
 			Assert.Equal(new Vector2(5, 8), Pos());

@@ -8,13 +8,6 @@ using Xunit;
 [Collection("Engine")]
 public class MapTests
 {
-	static void Walk(HostSession s, string direction, int steps)
-	{
-		for (int i = 0; i < steps; i++) {
-			s.Run("tap TouchControl.OnTouch" + direction, "wait 0.3");
-		}
-	}
-
 	static Vector2 Pos()
 	{
 		return MapControl.Instance.GetPlayerPos();
@@ -32,7 +25,7 @@ public class MapTests
 			s.NewGame();
 			s.PassGuide();
 			MapEnemyControl walker = Array.Find(MapControl.Instance._tile_parent.GetComponentsInChildren<MapEnemyControl>(), e => e.name == "enemy_group_1");
-			Walk(s, "Right", 5);
+			s.Walk("RRRRR", 0.3f);
 			Assert.Equal(new Vector2(6, 7), Pos());
 			Assert.Equal(new Vector2(7, 7), walker._pos);
 			Assert.False(BattleControl.Instance._inBattle);
@@ -55,7 +48,7 @@ public class MapTests
 			s.PassGuide();
 			MapChestControl chest = Array.Find(MapControl.Instance._tile_parent.GetComponentsInChildren<MapChestControl>(), c => c._pos == new Vector2(1, 2));
 			Assert.False(chest._is_opened);
-			Walk(s, "Down", 5);
+			s.Walk("DDDDD", 0.3f);
 			s.Run("wait 3");
 			Assert.Equal(new Vector2(1, 3), Pos());
 			Assert.True(chest._opened_show.activeSelf);
@@ -70,7 +63,7 @@ public class MapTests
 			Assert.False(reloaded._closed_show.activeSelf);
 			// An opened chest is solid.
 			MapControl.Instance.SetPlayerPos(new Vector2(1, 3));
-			Walk(s, "Down", 1);
+			s.Walk("D", 0.3f);
 			Assert.Equal(new Vector2(1, 3), Pos());
 		}
 	}

@@ -23,14 +23,6 @@ public class ServiceJobTests
 		return s.Run("tap SaveSlotControl#0.OnClickSelect", "tap TitleControl.OnClickStart", "wait 6", "screen");
 	}
 
-	/// <summary>Steps on the map, each followed by the walk's time.</summary>
-	static void Walk(HostSession s, params string[] moves)
-	{
-		foreach (string move in moves) {
-			s.Run("tap TouchControl.OnTouch" + move, "wait 0.5");
-		}
-	}
-
 	// ---------------------------------------------------------------- J43 anti-addiction
 
 	/// <summary>The real-name notice opens after 5 s; an adult ID passes and no lock follows.</summary>
@@ -215,27 +207,22 @@ public class ServiceJobTests
 	public void RateTheApp_GiftAfterAChest()
 	{
 		foreach (int seed in new[] { 6, 8, 10, 1, 2, 3, 4, 5, 7, 9, 11, 12 }) {
-			Environment.SetEnvironmentVariable("UNITY_SEED", seed.ToString());
-			try {
-				using (HostSession s = new HostSession()) {
-					s.NewGame();
-					s.PassGuide();
-					Walk(s, "Down", "Down", "Down", "Down", "Down", "Down");
-					if (!s.Run("wait 3", "screen").Contains("UI Root/Utils/_req_comment_equip_dlg [open]")) {
-						continue;
-					}
-					Assert.True(DataControl.Instance.HasShowCommentGift());
-					Assert.Null(BagItemNamed("fixed_equip_name_1"));
-					string ask = s.Run("tap Utils.OnCloseReqCommentEquip", "wait 2", "screen");
-					Assert.Contains("UI Root/Utils/_req_comment_dlg [open]", ask);
-					Assert.DoesNotContain("_req_comment_equip_dlg [open]", ask);
-					Assert.True(DataControl.Instance.HasGotCommentGift());
-					Assert.NotNull(BagItemNamed("fixed_equip_name_1"));
-					Assert.DoesNotContain("_req_comment_dlg [open]", s.Run("tap Utils.OnConfirmReqComment", "screen"));
-					return;
+			using (HostSession s = new HostSession(true, seed)) {
+				s.NewGame();
+				s.PassGuide();
+				s.Walk("DDDDDD");
+				if (!s.Run("wait 3", "screen").Contains("UI Root/Utils/_req_comment_equip_dlg [open]")) {
+					continue;
 				}
-			} finally {
-				Environment.SetEnvironmentVariable("UNITY_SEED", null);
+				Assert.True(DataControl.Instance.HasShowCommentGift());
+				Assert.Null(BagItemNamed("fixed_equip_name_1"));
+				string ask = s.Run("tap Utils.OnCloseReqCommentEquip", "wait 2", "screen");
+				Assert.Contains("UI Root/Utils/_req_comment_dlg [open]", ask);
+				Assert.DoesNotContain("_req_comment_equip_dlg [open]", ask);
+				Assert.True(DataControl.Instance.HasGotCommentGift());
+				Assert.NotNull(BagItemNamed("fixed_equip_name_1"));
+				Assert.DoesNotContain("_req_comment_dlg [open]", s.Run("tap Utils.OnConfirmReqComment", "screen"));
+				return;
 			}
 		}
 		Assert.Fail("the gift offer never followed a chest");
@@ -297,7 +284,7 @@ public class ServiceJobTests
 		using (HostSession s = new HostSession()) {
 			s.NewGame();
 			s.PassGuide();
-			Walk(s, "Down", "Down", "Down", "Down", "Right", "Down", "Down");
+			s.Walk("DDDDRDD");
 			Assert.Contains("UI Root/DiamondStoreControl/_free_diamond_dlg [open]", s.Run("wait 2", "screen"));
 			DiamondStoreControl store = DiamondStoreControl.Instance;
 

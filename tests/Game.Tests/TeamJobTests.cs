@@ -3,7 +3,6 @@
 // event would hand over (exp books, mohun, bread, a guardian, a pet) is given through the
 // game's own calls; the rest is taps.
 using System;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -13,12 +12,7 @@ public class TeamJobTests
 	/// <summary>A new game past the guide; the game's random numbers are seeded, so battles repeat.</summary>
 	static HostSession NewGame()
 	{
-		// Engine.Reset drops the earlier sessions' objects without OnDisable, so their
-		// TouchControls would still hear the swipes.
-		typeof(FingerGestures).GetField("OnSwipe", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-		Environment.SetEnvironmentVariable("UNITY_SEED", "7");
-		HostSession s = new HostSession();
-		Environment.SetEnvironmentVariable("UNITY_SEED", null);
+		HostSession s = new HostSession(true, 7);
 		s.NewGame();
 		s.PassGuide();
 		return s;

@@ -18,14 +18,6 @@ public class TownJobTests
 		return s;
 	}
 
-	/// <summary>Steps in one direction (Up, Down, Left, Right), half a second each.</summary>
-	static void Walk(HostSession s, string dir, int steps)
-	{
-		for (int i = 0; i < steps; i++) {
-			s.Run("tap TouchControl.OnTouch" + dir, "wait 0.5");
-		}
-	}
-
 	static int Gold()
 	{
 		return (int)DataControl.Instance._gold;
@@ -53,8 +45,8 @@ public class TownJobTests
 	{
 		using (HostSession s = Village()) {
 			DataControl.Instance.AddGold(5000 - Gold());
-			Walk(s, "Up", 5);
-			Walk(s, "Left", 1);
+			s.Walk("UUUUU");
+			s.Walk("L");
 			string dlg = s.Run("tap TouchControl.OnTouchUp", "wait 0.5", "screen");
 			Assert.Contains("HireControl/_hire_dlg [open]", dlg);
 			Assert.Contains("_price: 3000", dlg);
@@ -69,7 +61,7 @@ public class TownJobTests
 			Assert.DoesNotContain(HostCommands.FindActive("MapNPCControl"), c => c.name.StartsWith("tile_npc_dunqishi"));
 
 			// The thief joins for nothing after his talk.
-			Walk(s, "Left", 1);
+			s.Walk("L");
 			string talk = s.Run("tap TouchControl.OnTouchUp", "wait 0.5", "screen");
 			Assert.Contains("ev_hero4_content_0", talk);
 			s.Run("tap EventControl.OnClickNext", "wait 0.5");
@@ -83,8 +75,8 @@ public class TownJobTests
 	public void J12_Hire_RefusedWithoutGold()
 	{
 		using (HostSession s = Village()) {
-			Walk(s, "Up", 5);
-			Walk(s, "Left", 1);
+			s.Walk("UUUUU");
+			s.Walk("L");
 			s.Run("tap TouchControl.OnTouchUp", "wait 0.5");
 			string refused = s.Run("tap HireControl.ConfirmHire", "screen");
 			Assert.Contains("tip_no_gold", refused);
@@ -99,8 +91,8 @@ public class TownJobTests
 	/// <summary>Walks from (15,2) to the shop keeper at (12,5) and opens the shop.</summary>
 	static string OpenShop(HostSession s)
 	{
-		Walk(s, "Up", 3);
-		Walk(s, "Left", 2);
+		s.Walk("UUU");
+		s.Walk("LL");
 		return s.Run("tap TouchControl.OnTouchLeft", "wait 0.5", "screen");
 	}
 
@@ -198,7 +190,7 @@ public class TownJobTests
 			DataControl.Instance.AddGold(100000 - Gold());
 			Hero(0).SetHp(0);
 			DataControl.Instance.SaveChestState("0_chest");
-			Walk(s, "Up", 5);
+			s.Walk("UUUUU");
 			string elder = s.Run("tap TouchControl.OnTouchUp", "wait 0.5", "screen");
 			Assert.Contains("ZhangLaoDlg [open]", elder);
 
@@ -232,7 +224,7 @@ public class TownJobTests
 			DataControl.Instance.AddGold(-Gold());
 			Hero(0).SetHp(0);
 			DataControl.Instance.SaveChestState("0_chest");
-			Walk(s, "Up", 5);
+			s.Walk("UUUUU");
 			string revive = s.Run("tap TouchControl.OnTouchUp", "wait 0.5", "tap ZhanglaoControl.OnClickRecoverHero",
 				"tap RecoverHeroSingle.OnClickRecover", "screen");
 			Assert.Contains("tip_no_gold", revive);
@@ -260,7 +252,7 @@ public class TownJobTests
 			s.NewGame();
 			s.PassGuide();
 			DataControl.Instance.AddGold(1000000 - Gold());
-			Walk(s, "Right", 1);
+			s.Walk("R");
 			string altar = s.Run("tap TouchControl.OnTouchDown", "wait 0.5", "screen");
 			Assert.Contains("_jitan_dlg [open]", altar);
 			Assert.Contains("_type: ui_hufu_title", altar);
@@ -289,7 +281,7 @@ public class TownJobTests
 			s.NewGame();
 			s.PassGuide();
 			DataControl.Instance.AddGold(-Gold());
-			Walk(s, "Right", 1);
+			s.Walk("R");
 			s.Run("tap TouchControl.OnTouchDown", "wait 0.5");
 			string refused = s.Run("tap JiTanItemControl#0.OnChoose", "screen");
 			Assert.Contains("tip_no_gold", refused);
@@ -435,7 +427,7 @@ public class TownJobTests
 			MapControl.Instance.DropHuFuToMap(Charm(HuFu.HuFuType.WuGuiLinPian), true, null);
 			s.Run("wait 1");
 			Assert.Contains("\"hufu0_state\":" + (int)HuFu.HuFuType.WuGuiLinPian, Saved("hufu_state"));
-			Walk(s, "Right", 4);
+			s.Walk("RRRR");
 			string battle = s.Run("tap TouchControl.OnTouchDown", "wait 1.5", "screen");
 			Assert.Contains("BattleHuFu(Clone)/_hufu_label/_hufu_label: 乌龟鳞片", battle);
 		}
@@ -467,8 +459,8 @@ public class TownJobTests
 	public void J33_BossArena_TrainingGround()
 	{
 		using (HostSession s = Village()) {
-			Walk(s, "Up", 5);
-			Walk(s, "Left", 3);
+			s.Walk("UUUUU");
+			s.Walk("LLL");
 			string arena = s.Run("tap TouchControl.OnTouchUp", "wait 1.5", "screen");
 			Assert.Contains("MapDesc: 角斗场", arena);
 			Assert.Equal(new Vector2(5, 5), MapControl.Instance.GetPlayerPos());
@@ -487,8 +479,8 @@ public class TownJobTests
 			Assert.Contains("MapDesc: 村庄", home);
 			Assert.Equal(-100, MapControl.Instance.GetCurMapIndex());
 
-			Walk(s, "Up", 5);
-			Walk(s, "Left", 4);
+			s.Walk("UUUUU");
+			s.Walk("LLLL");
 			string train = s.Run("tap TouchControl.OnTouchUp", "wait 1.5", "screen");
 			Assert.Contains("MapDesc: 训练场", train);
 			Assert.Equal(-1, ((MapEnemyControl)HostCommands.FindActive("MapEnemyControl").Single())._ememyLevel);
