@@ -296,9 +296,11 @@ public class DataControl: MonoBehaviour
 		// The train and boss levels both start at 1 when the slot has no stored value.
 		_trainLevel = ReadInt ("trainLevel", 1);
 		_bossLevel = ReadInt ("bossLevel", 1);
+		_recover_bottle_count = ReadInt ("recovercount", _recover_bottle_count_max);
 		
 		_gold_label.text = Utils.GetNumberStr (_gold);
 		_diamond_label.text = _diamond.ToString ();
+		_recover_bottle_label.text = _recover_bottle_count + "/" + _recover_bottle_count_max;
 		LoadGuards ();
 		
 		for (int i = 0; i < _heros.Length; i++) {

@@ -112,8 +112,9 @@ public class MapEnemyControl : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Only a normal tile of this map that no other map object stands on can be entered. The outer
-	/// ring (row 0, column 0) is closed, as it is for the player.
+	/// Only a normal tile of this map that no other map object stands on can be entered; a beaten
+	/// group, only shrunk by MapControl.KillEnemyAsyc, stands there no more. The outer ring
+	/// (row 0, column 0) is closed, as it is for the player.
 	/// </summary>
 	bool CanGoTo(Vector2 target) {
 		if(target.x <= 0 || target.y <= 0) {
@@ -135,7 +136,7 @@ public class MapEnemyControl : MonoBehaviour {
 				continue;
 			}
 			MapEnemyControl enemy = child.GetComponent<MapEnemyControl>();
-			if(enemy != null && enemy._pos == target) {
+			if(enemy != null && enemy._pos == target && enemy.transform.localScale.x > 0.001f) {
 				return false;
 			}
 			MapChestControl chest = child.GetComponent<MapChestControl>();

@@ -50,6 +50,14 @@ public class PluginManager : MonoBehaviour {
 		pluginObject.Call("mypayV2", "item_name", "desc_name", 1);
 	}
 	
+	public void OnClickQuit(){
+		Application.Quit();
+	}
+	
+	public void OnClickCloseQuit(){
+		_quit_dlg.SetActive(false);
+	}
+	
 	public void OnPay(string payitem, string descname, int cost){
 		print("Pay:" + payitem + ":" + cost);
 		_cur_payitem = payitem;

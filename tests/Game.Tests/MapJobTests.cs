@@ -84,6 +84,29 @@ public class MapJobTests
 		}
 	}
 
+	/// <summary>
+	/// The standing group at (5,6) beaten, the walking group lured down column 5 steps onto its
+	/// tile: a beaten group no longer blocks it.
+	/// </summary>
+	[Fact]
+	public void J04_AWalkingGroupPassesABeatenGroupsTile()
+	{
+		using (HostSession s = Start()) {
+			s.Run("tap BattleControl.OnClickAutoBattle");
+			s.Walk("RRRDR", 0.3f);
+			Fight(s);
+			Assert.Equal(1, DataControl.Instance.GetKillEnemyCount());
+			MapEnemyControl walker = Array.Find(MapControl.Instance._tile_parent.GetComponentsInChildren<MapEnemyControl>(), e => e.name == "enemy_group_1");
+			s.Walk("UR", 0.3f);
+			s.Run("key Space", "wait 0.3");
+			s.Walk("DD", 0.3f);
+			Assert.Equal(new Vector2(5, 7), walker._pos);
+			s.Walk("D", 0.3f);
+			Assert.Equal(new Vector2(5, 4), Pos());
+			Assert.Equal(new Vector2(5, 6), walker._pos);
+		}
+	}
+
 	[Fact]
 	public void J05_Floor_LadderNeedsTheKey_KeyLeadsDown_LadderUpLeadsBack()
 	{

@@ -106,6 +106,11 @@ public class TitleJobTests
 		using (HostSession s = new HostSession()) {
 			s.NewGame(1);
 			s.PassGuide();
+			// Two bottles used, each after the trap at (6,1) has hurt the party.
+			s.Walk("RRRDDDDDDRR", 0.3f);
+			s.Run("tap UseMapItemControl.OnTouchFullHpMp");
+			s.Walk("LR", 0.3f);
+			s.Run("tap UseMapItemControl.OnTouchFullHpMp");
 			s.Run("tap DataControl.AddGold_1w", "tap DataControl.AddDiamond_1w", "tap DataControl.GetBread", "tap MapControl.OnClickHome", "wait 2");
 			Step(s, "Left");
 			Step(s, "Up");
@@ -120,6 +125,8 @@ public class TitleJobTests
 			string game = s.Run("tap TitleControl.OnClickStart", "wait 6", "screen");
 			Assert.Contains("_gold_label: " + gold, game);
 			Assert.Contains("_diamond_label: 4000", game);
+			Assert.Contains("_recover_bottle_label: 1/3", game);
+			Assert.Equal(1, DataControl.Instance._recover_bottle_count);
 			Assert.DoesNotContain("FirstRun [open]", game);
 			Assert.DoesNotContain("FangChenMiDlg [open]", game);
 			Assert.Equal(GameProgress.GuideOver, DataControl.Instance._game_progress);
@@ -391,7 +398,10 @@ public class TitleJobTests
 		}
 	}
 
-	/// <summary>Back twice within a second opens the quit dialog; two presses further apart do not.</summary>
+	/// <summary>
+	/// Back twice within a second opens the quit dialog; two presses further apart do not. Its
+	/// close button closes it and the game goes on; its quit button ends the game.
+	/// </summary>
 	[Fact]
 	public void J44_TheQuitDialogOpensOnADoubleBack()
 	{
@@ -402,6 +412,12 @@ public class TitleJobTests
 
 			string quick = s.Run("wait 1.5", "key Escape", "wait 0.5", "key Escape", "screen");
 			Assert.Contains("UI Root/PluginManager/_quit_dlg [open]", quick);
+
+			Assert.DoesNotContain("_quit_dlg [open]", s.Run("tap PluginManager.OnClickCloseQuit", "screen"));
+			Assert.False(Engine.QuitRequested);
+
+			s.Run("wait 1.5", "key Escape", "wait 0.5", "key Escape", "tap PluginManager.OnClickQuit");
+			Assert.True(Engine.QuitRequested);
 		}
 	}
 
