@@ -102,6 +102,8 @@ public static class GameScene
 		touch._joystick.AddComponent<Canvas>();
 		touch._mouse_sign = Inspector.Child(mapRoot, "MouseSign");
 		touch._mouse_sign.SetActive(false);
+		// The camera: a screen point is the same point on the map, whose tiles are 100 apart.
+		UICamera.currentCamera = Inspector.Make<Camera>("Camera", root.transform);
 
 		// The options' joystick: a UI element (RectTransform) in its own holder.
 		GameObject stick = Inspector.Child(Inspector.Child(touch._joystick.transform, "Stick").transform, "SimpleJoystick");

@@ -24,8 +24,16 @@ public static class HostCommands
 			Tap(rest, output);
 			Engine.Run(0.1f);
 			break;
+		case "type":
+			Type(rest, output);
+			Engine.Run(0.1f);
+			break;
+		case "menu":
+			Menu(rest, output);
+			Engine.Run(0.1f);
+			break;
 		case "wait":
-			Engine.Run(float.Parse(rest, CultureInfo.InvariantCulture));
+			Engine.Run(Number(rest));
 			break;
 		case "screen":
 			Screen(output);
@@ -38,6 +46,16 @@ public static class HostCommands
 			FingerGestures.RaiseSwipe((FingerGestures.SwipeDirection)Enum.Parse(typeof(FingerGestures.SwipeDirection), rest));
 			Engine.Step();
 			break;
+		case "stick":
+			Stick(rest.Split(' '), output);
+			break;
+		case "mouse":
+			string[] mouse = rest.Split(' ');
+			Engine.HoldMouse(new Vector3(Number(mouse[0]), Number(mouse[1]), 0));
+			Engine.Run(Number(mouse[2]));
+			Engine.ReleaseMouse();
+			Engine.Step();
+			break;
 		case "quit":
 			return false;
 		default:
@@ -47,41 +65,61 @@ public static class HostCommands
 		return !Engine.QuitRequested;
 	}
 
-	/// <summary>tap Component[#n].Method [arg]: the n-th active object carrying the component.</summary>
+	static float Number(string text)
+	{
+		return float.Parse(text, CultureInfo.InvariantCulture);
+	}
+
+	/// <summary>The n-th active object carrying the component ("Component[#n]"), or null, said in one line.</summary>
+	static Component Find(string target, TextWriter output)
+	{
+		int index = 0;
+		int hash = target.IndexOf('#');
+		if (hash >= 0) {
+			index = int.Parse(target.Substring(hash + 1));
+			target = target.Substring(0, hash);
+		}
+		List<Component> found = FindActive(target);
+		if (index >= found.Count) {
+			output.WriteLine("no active " + target + " #" + index);
+			return null;
+		}
+		return found[index];
+	}
+
+	/// <summary>
+	/// tap Component[#n].Handler [button]: a tap on a shown button that the scene wires to that
+	/// handler of the n-th active object carrying the component. A handler that takes a
+	/// GameObject gets the button's own object; where several buttons call it, the argument names
+	/// the button.
+	/// </summary>
 	static void Tap(string target, TextWriter output)
 	{
 		string[] parts = target.Split(new[] { ' ' }, 2);
 		string arg = parts.Length > 1 ? parts[1] : null;
 		int dot = parts[0].LastIndexOf('.');
-		string componentName = parts[0].Substring(0, dot);
-		string methodName = parts[0].Substring(dot + 1);
-		int index = 0;
-		int hash = componentName.IndexOf('#');
-		if (hash >= 0) {
-			index = int.Parse(componentName.Substring(hash + 1));
-			componentName = componentName.Substring(0, hash);
-		}
-		List<Component> found = FindActive(componentName);
-		if (index >= found.Count) {
-			output.WriteLine("no active " + componentName + " #" + index);
+		string handler = parts[0].Substring(dot + 1);
+		Component component = Find(parts[0].Substring(0, dot), output);
+		if (component == null) {
 			return;
 		}
-		Component component = found[index];
-		GameObject blocker = Blocker(component);
+		List<GameObject> buttons = Buttons.Holders(component, handler).FindAll(b => b.activeInHierarchy && (arg == null || b.name == arg));
+		MethodInfo method = component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+			.Where(m => m.Name == handler && (m.GetParameters().Length == 0 && arg == null
+				|| m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType == typeof(GameObject)))
+			.FirstOrDefault();
+		if (buttons.Count == 0 || method == null) {
+			output.WriteLine("no button for " + parts[0] + (arg == null ? "" : " " + arg) + " on the screen");
+			return;
+		}
+		GameObject blocker = Blocker(buttons[0]);
 		if (blocker != null) {
 			output.WriteLine("blocked by " + PathOf(blocker.transform));
 			return;
 		}
-		MethodInfo method = component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-			.FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == (arg == null ? 0 : 1));
-		if (method == null) {
-			output.WriteLine("no method " + methodName + " on " + componentName);
-			return;
-		}
-		object[] values = arg == null ? new object[0] : new[] { Convert(arg, method.GetParameters()[0].ParameterType) };
 		object result;
 		try {
-			result = method.Invoke(component, values);
+			result = method.Invoke(component, method.GetParameters().Length == 0 ? new object[0] : new object[] { buttons[0] });
 		} catch (TargetInvocationException e) {
 			// A handler's exception is logged, as the engine logs it, and the session goes on.
 			output.WriteLine(e.InnerException.GetType().Name + ": " + e.InnerException.Message + "\n" + e.InnerException.StackTrace);
@@ -89,17 +127,77 @@ public static class HostCommands
 		}
 		if (result is IEnumerator && component is MonoBehaviour) {
 			((MonoBehaviour)component).StartCoroutine((IEnumerator)result);
-		} else if (method.ReturnType != typeof(void)) {
-			output.WriteLine("= " + result);
 		}
+	}
+
+	/// <summary>type UIInput[#n] text: the text typed into the n-th shown input field.</summary>
+	static void Type(string target, TextWriter output)
+	{
+		string[] parts = target.Split(new[] { ' ' }, 2);
+		UIInput input = Find(parts[0], output) as UIInput;
+		if (input == null) {
+			return;
+		}
+		GameObject blocker = Blocker(input.gameObject);
+		if (blocker != null) {
+			output.WriteLine("blocked by " + PathOf(blocker.transform));
+			return;
+		}
+		input.value = parts.Length > 1 ? parts[1] : "";
+	}
+
+	/// <summary>menu Item: the editor's context-menu item of that name, on the first active component that has it.</summary>
+	static void Menu(string item, TextWriter output)
+	{
+		foreach (GameObject go in Engine.SceneObjects.ToList()) {
+			if (go == null || !go.activeInHierarchy) {
+				continue;
+			}
+			foreach (Component c in go.GetComponents<Component>()) {
+				MethodInfo method = c == null ? null : c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+					.FirstOrDefault(m => m.GetCustomAttributes<ContextMenu>().Any(a => a.menuItem == item));
+				if (method != null) {
+					method.Invoke(c, null);
+					return;
+				}
+			}
+		}
+		output.WriteLine("no menu item " + item);
+	}
+
+	/// <summary>stick x y seconds: the on-screen joystick held at (x, y) (each -1 to 1) for that long, where it is shown.</summary>
+	static void Stick(string[] values, TextWriter output)
+	{
+		Component stick = FindActive("SimpleJoystick").FirstOrDefault(Drawn);
+		if (stick == null) {
+			output.WriteLine("no joystick on the screen");
+			return;
+		}
+		CnControls.CnInputManager.SetAxis("Horizontal", Number(values[0]));
+		CnControls.CnInputManager.SetAxis("Vertical", Number(values[1]));
+		Engine.Run(Number(values[2]));
+		CnControls.CnInputManager.SetAxis("Horizontal", 0);
+		CnControls.CnInputManager.SetAxis("Vertical", 0);
+		Engine.Step();
+	}
+
+	/// <summary>Whether no Canvas above the object is switched off (a switched-off Canvas draws nothing).</summary>
+	static bool Drawn(Component component)
+	{
+		for (Transform t = component.transform; t != null; t = t.parent) {
+			Canvas canvas = t.GetComponent<Canvas>();
+			if (canvas != null && !canvas.enabled) {
+				return false;
+			}
+		}
+		return true;
 	}
 
 	/// <summary>
 	/// The topmost modal dialog (the last open panel with a full-screen collider) takes every tap
-	/// while it is open: only its own widgets and the handlers of the component that owns it are
-	/// reached.
+	/// that is not on a button inside it.
 	/// </summary>
-	static GameObject Blocker(Component component)
+	static GameObject Blocker(GameObject button)
 	{
 		GameObject dialog = null;
 		foreach (Component c in FindActive("BoxCollider")) {
@@ -107,15 +205,7 @@ public static class HostCommands
 				dialog = c.gameObject;
 			}
 		}
-		if (dialog == null || IsInside(component.transform, dialog.transform)) {
-			return null;
-		}
-		foreach (FieldInfo field in component.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)) {
-			if (field.FieldType == typeof(GameObject) && (GameObject)field.GetValue(component) == dialog) {
-				return null;
-			}
-		}
-		return dialog;
+		return dialog == null || IsInside(button.transform, dialog.transform) ? null : dialog;
 	}
 
 	static bool IsInside(Transform t, Transform dialog)
@@ -126,17 +216,6 @@ public static class HostCommands
 			}
 		}
 		return false;
-	}
-
-	static object Convert(string arg, Type type)
-	{
-		if (type == typeof(GameObject)) {
-			return Engine.SceneObjects.FirstOrDefault(go => go != null && go.name == arg);
-		}
-		if (type.IsEnum) {
-			return Enum.Parse(type, arg);
-		}
-		return System.Convert.ChangeType(arg, type, CultureInfo.InvariantCulture);
 	}
 
 	/// <summary>Every active object's component of the named type, in scene order.</summary>
@@ -167,11 +246,17 @@ public static class HostCommands
 	}
 
 	/// <summary>
-	/// screen: every open panel (a dialog, the battle, the charm bar), then every active label,
-	/// with its object's path and its text.
+	/// screen: where the player stands on the map, every open panel (a dialog, the battle, the
+	/// charm bar), then every active label, with its object's path and its text.
 	/// </summary>
 	static void Screen(TextWriter output)
 	{
+		if (MapControl.Instance != null && MapControl.Instance._player != null && MapControl.Instance._player.gameObject.activeInHierarchy) {
+			// Where the map's picture shows the player: the map's index (-100 the village) and the tile.
+			object index = typeof(MapControl).GetField("_cur_map_index", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(MapControl.Instance);
+			Vector2 tile = MapControl.Instance.GetPlayerPos();
+			output.WriteLine("player: map " + index + ", tile (" + tile.x + ", " + tile.y + ")");
+		}
 		foreach (Component c in FindActive("UIPanel")) {
 			output.WriteLine(PathOf(c.transform) + " [open]");
 		}

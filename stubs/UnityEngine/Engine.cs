@@ -131,6 +131,17 @@ namespace UnityEngine
 				Step();
 		}
 
+		// The left mouse button held at a screen point from the next frame on, until released.
+		public static void HoldMouse(Vector3 position)
+		{
+			Input.HoldMouse(true, position);
+		}
+
+		public static void ReleaseMouse()
+		{
+			Input.HoldMouse(false, Input.mousePosition);
+		}
+
 		public static void Reset()
 		{
 			// The scene goes as a scene load takes it (OnDisable runs), then every object is dropped.

@@ -1,5 +1,5 @@
 // Plain stand-in for part of UnityEngine, written for this project: Input, whose state the harness
-// sets (Engine.PressKey); no mouse here.
+// sets (Engine.PressKey, Engine.HoldMouse/ReleaseMouse): keys and the left mouse button.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -19,6 +19,8 @@ namespace UnityEngine
 	{
 		static readonly HashSet<KeyCode> _pressed = new HashSet<KeyCode>();
 		static readonly HashSet<KeyCode> _down = new HashSet<KeyCode>();
+		static bool _mouseHeld, _mouseWasHeld, _mouseDown;
+		static Vector3 _mousePosition;
 
 		internal static void Press(KeyCode k)
 		{
@@ -31,12 +33,22 @@ namespace UnityEngine
 			_down.Clear();
 			_down.UnionWith(_pressed);
 			_pressed.Clear();
+			// The button is down in the first frame it is held.
+			_mouseDown = _mouseHeld && !_mouseWasHeld;
+			_mouseWasHeld = _mouseHeld;
+		}
+
+		internal static void HoldMouse(bool held, Vector3 position)
+		{
+			_mouseHeld = held;
+			_mousePosition = position;
 		}
 
 		internal static void Clear()
 		{
 			_pressed.Clear();
 			_down.Clear();
+			_mouseHeld = _mouseWasHeld = _mouseDown = false;
 		}
 
 		public static bool GetKeyDown(KeyCode key)
@@ -46,14 +58,14 @@ namespace UnityEngine
 
 		public static bool GetMouseButton(int button)
 		{
-			return false;
+			return button == 0 && _mouseHeld;
 		}
 
 		public static bool GetMouseButtonDown(int button)
 		{
-			return false;
+			return button == 0 && _mouseDown;
 		}
 
-		public static Vector3 mousePosition { get { return Vector3.zero; } }
+		public static Vector3 mousePosition { get { return _mousePosition; } }
 	}
 }

@@ -154,8 +154,12 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
 	public sealed class ContextMenu : Attribute
 	{
+		// The item's name as the editor's menu shows it.
+		public readonly string menuItem;
+
 		public ContextMenu(string itemName)
 		{
+			menuItem = itemName;
 		}
 	}
 

@@ -72,7 +72,7 @@ public sealed class HostSession : IDisposable
 	public void NewGame(int slot = 0)
 	{
 		Run("tap SaveSlotControl#" + slot + ".OnClickSelect", "tap TitleControl.OnClickStart", "wait 6",
-			"tap ChenMiUI.ShowEditInfo", "tap UIInput#0.set_value Zhang San", "tap UIInput#1.set_value " + AdultId,
+			"tap ChenMiUI.ShowEditInfo", "type UIInput#0 Zhang San", "type UIInput#1 " + AdultId,
 			"tap ChenMiUI.OnClickConfirmEditInfo", "wait 1");
 	}
 

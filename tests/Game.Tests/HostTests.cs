@@ -21,8 +21,8 @@ public class HostTests
 			Assert.Contains("UI Root/FirstRun [open]", game);
 			Assert.Contains("UI Root/FangChenMiDlg [open]", game);
 
-			string check = s.Run("tap ChenMiUI.ShowEditInfo", "tap UIInput#0.set_value Zhang San",
-				"tap UIInput#1.set_value " + HostSession.AdultId, "tap ChenMiUI.OnClickConfirmEditInfo", "wait 1", "screen");
+			string check = s.Run("tap ChenMiUI.ShowEditInfo", "type UIInput#0 Zhang San",
+				"type UIInput#1 " + HostSession.AdultId, "tap ChenMiUI.OnClickConfirmEditInfo", "wait 1", "screen");
 			Assert.Contains("填写成功", check);
 			Assert.DoesNotContain("EditInfoDlg [open]", check);
 			Assert.Equal(HostSession.AdultId, ChenMiDataManager.GetShenFenZheng());

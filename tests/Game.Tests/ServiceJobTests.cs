@@ -31,8 +31,8 @@ public class ServiceJobTests
 	{
 		using (HostSession s = new HostSession()) {
 			Assert.Contains("UI Root/FangChenMiDlg [open]", StartUnverified(s));
-			string screen = s.Run("tap ChenMiUI.ShowEditInfo", "tap UIInput#0.set_value Zhang San",
-				"tap UIInput#1.set_value " + HostSession.AdultId, "tap ChenMiUI.OnClickConfirmEditInfo", "wait 1", "screen");
+			string screen = s.Run("tap ChenMiUI.ShowEditInfo", "type UIInput#0 Zhang San",
+				"type UIInput#1 " + HostSession.AdultId, "tap ChenMiUI.OnClickConfirmEditInfo", "wait 1", "screen");
 			Assert.Contains("填写成功", screen);
 			Assert.DoesNotContain("FangChenMiDlg [open]", screen);
 			Assert.DoesNotContain("ChenmiDlg [open]", s.Run("wait 12", "screen"));
@@ -54,13 +54,13 @@ public class ServiceJobTests
 			Assert.Contains("信息不能为空", empty);
 			Assert.Contains("UI Root/EditInfoDlg [open]", empty);
 
-			string bad = s.Run("tap UIInput#0.set_value Li Si", "tap UIInput#1.set_value " + BadChecksumId,
+			string bad = s.Run("type UIInput#0 Li Si", "type UIInput#1 " + BadChecksumId,
 				"tap ChenMiUI.OnClickConfirmEditInfo", "wait 0.5", "screen");
 			Assert.Contains("请输入正确的姓名和身份证号", bad);
 			Assert.Contains("UI Root/EditInfoDlg [open]", bad);
 			Assert.Equal("", ChenMiDataManager.GetShenFenZheng());
 
-			string minor = s.Run("tap UIInput#1.set_value " + MinorId, "tap ChenMiUI.OnClickConfirmEditInfo", "wait 0.5", "screen");
+			string minor = s.Run("type UIInput#1 " + MinorId, "tap ChenMiUI.OnClickConfirmEditInfo", "wait 0.5", "screen");
 			Assert.Equal(MinorId, ChenMiDataManager.GetShenFenZheng());
 			Assert.Contains("UI Root/ChenmiDlg [open]", minor);
 			Assert.Contains("UI Root/ChenmiDlg/Desc: " + LockText, minor);
@@ -132,7 +132,7 @@ public class ServiceJobTests
 
 	static string Redeem(HostSession s, string code)
 	{
-		return s.Run("tap UIInput#0.set_value " + code, "tap OptionControl.ConfirmDuiHuan", "wait 3", "screen");
+		return s.Run("type UIInput#0 " + code, "tap OptionControl.ConfirmDuiHuan", "wait 3", "screen");
 	}
 
 	/// <summary>

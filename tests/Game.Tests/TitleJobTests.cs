@@ -111,7 +111,7 @@ public class TitleJobTests
 			s.Run("tap UseMapItemControl.OnTouchFullHpMp");
 			s.Walk("LR", 0.3f);
 			s.Run("tap UseMapItemControl.OnTouchFullHpMp");
-			s.Run("tap DataControl.AddGold_1w", "tap DataControl.AddDiamond_1w", "tap DataControl.GetBread", "tap MapControl.OnClickHome", "wait 2");
+			s.Run("menu AddGold", "menu AddDiamond", "menu GetBread", "tap MapControl.OnClickHome", "wait 2");
 			Step(s, "Left");
 			Step(s, "Up");
 			s.Run("tap TouchControl.OnTouchLeft", "tap EventControl.OnClickNext");
@@ -428,14 +428,14 @@ public class TitleJobTests
 		using (HostSession s = new HostSession()) {
 			s.NewGame();
 			for (int i = 0; i < 144; i++) {
-				s.Run("tap DataControl.AddDiamond_1w");
+				s.Run("menu AddDiamond");
 			}
 			GoHome(s);
 			s.Run("tap TitleControl.OnClickStart", "wait 1");
 			Assert.Equal(576000, (int)DataControl.Instance._diamond);
 			Assert.False(PlayerPrefs.HasKey("cheat"));
 
-			s.Run("tap DataControl.AddDiamond_1w");
+			s.Run("menu AddDiamond");
 			GoHome(s);
 			List<string> log = new List<string>();
 			System.Action<string> print = Engine.Log;
@@ -456,31 +456,31 @@ public class TitleJobTests
 		using (HostSession s = new HostSession()) {
 			s.NewGame();
 			s.PassGuide();
-			string screen = s.Run("tap DataControl.AddGold_1w", "screen");
+			string screen = s.Run("menu AddGold", "screen");
 			int gold = DataControl.Instance._gold;
 			Assert.InRange(gold, 100000200, 900000199);
 			Assert.Contains("_gold_label: " + Utils.GetNumberStr(gold), screen);
 			for (int i = 0; i < 9; i++) {
-				s.Run("tap DataControl.AddGold_1w");
+				s.Run("menu AddGold");
 			}
 			Assert.Equal(1000000000, (int)DataControl.Instance._gold);
 
-			Assert.Contains("_diamond_label: 4000", s.Run("tap DataControl.AddDiamond_1w", "screen"));
-			s.Run("tap DataControl.GetBread", "tap DataControl.GetExpBook");
+			Assert.Contains("_diamond_label: 4000", s.Run("menu AddDiamond", "screen"));
+			s.Run("menu GetBread", "menu GetExpBook");
 			Assert.Equal(1000, DataControl.Instance.GetBreadCount());
 			Assert.Equal(1000, DataControl.Instance.GetExpBookCount());
 
-			s.Run("tap DataControl.Get5StarEquip");
+			s.Run("menu Get5StarEquip");
 			Assert.Equal(120, BagEquipment().Count(e => (int)e._star >= 1 && (int)e._star <= 5));
-			s.Run("tap DataControl.Get6StarEquip");
+			s.Run("menu Get6StarEquip");
 			Assert.Equal(121, BagCount());
 			Assert.Single(BagEquipment(), e => (int)e._star == 6);
 
 			Assert.True(PlayerPrefs.HasKey("slot_0_hero0_level"));
-			s.Run("tap DataControl.ClearHeroState");
+			s.Run("menu ClearHeroState");
 			Assert.False(PlayerPrefs.HasKey("slot_0_hero0_level"));
 
-			s.Run("tap DataControl.ClearAllData");
+			s.Run("menu ClearAllData");
 			Assert.False(PlayerPrefs.HasKey("slot_0_state"));
 			Assert.False(PlayerPrefs.HasKey("diamond"));
 		}
