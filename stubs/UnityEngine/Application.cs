@@ -6,7 +6,6 @@ namespace UnityEngine
 	{
 		OSXEditor = 0,
 		WindowsEditor = 7,
-		IPhonePlayer = 8,
 		Android = 11
 	}
 

@@ -14,11 +14,6 @@ namespace UnityEngine
 			Engine.Log(message == null ? "Null" : message.ToString());
 		}
 
-		public static void LogWarning(object message)
-		{
-			Engine.Log("Warning: " + message);
-		}
-
 		public static void LogError(object message)
 		{
 			Engine.Log("Error: " + message);
@@ -63,7 +58,7 @@ namespace UnityEngine
 		public virtual int height { get; set; }
 	}
 
-	// A blank texture unless pixels are set.
+	// A blank texture.
 	public class Texture2D : Texture
 	{
 		readonly Color[] _pixels;
@@ -80,12 +75,6 @@ namespace UnityEngine
 			x = Math.Clamp(x, 0, width - 1);
 			y = Math.Clamp(y, 0, height - 1);
 			return _pixels[y * width + x];
-		}
-
-		public void SetPixel(int x, int y, Color color)
-		{
-			if (x >= 0 && y >= 0 && x < width && y < height)
-				_pixels[y * width + x] = color;
 		}
 	}
 

@@ -22,14 +22,6 @@ namespace UnityEngine
 		{
 		}
 
-		public WWW(string url, byte[] postData) : this(url, postData, null)
-		{
-		}
-
-		public WWW(string url, WWWForm form) : this(url, form.data, form.headers)
-		{
-		}
-
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
 			text = "";
@@ -73,7 +65,6 @@ namespace UnityEngine
 	public class WWWForm
 	{
 		readonly StringBuilder _body = new StringBuilder();
-		readonly Dictionary<string, string> _headers = new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } };
 
 		public void AddField(string fieldName, string value)
 		{
@@ -83,6 +74,5 @@ namespace UnityEngine
 		}
 
 		public byte[] data { get { return Encoding.UTF8.GetBytes(_body.ToString()); } }
-		public Dictionary<string, string> headers { get { return _headers; } }
 	}
 }

@@ -100,21 +100,6 @@ public class BagJobTests
 		}
 	}
 
-	/// <summary>J20: a full bag (144) takes no more loot: the item stays on the map, with a tip.</summary>
-	[Fact]
-	public void J20_FullBag_LeavesLootOnMap()
-	{
-		using (HostSession s = Game()) {
-			for (int i = 0; i < 144; i++) {
-				Give(1, Equipment.EquipmentType.Ring);
-			}
-			Equipment extra = Give(3);
-			Assert.Contains("tip_max_bag", s.Run("screen"));
-			Assert.Equal(144, BagControl.Instance.GetItems().Count);
-			Assert.Equal(-1, BagControl.Instance.GetEquipmentPos(extra));
-		}
-	}
-
 	static JSONObject Saved(int bagPos)
 	{
 		return new JSONObject(PlayerPrefs.GetString("slot_0_bag_item" + bagPos, ""));

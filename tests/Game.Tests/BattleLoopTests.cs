@@ -1,8 +1,8 @@
 // Tests of the battle's main loop (BattleControl.StartBattleAsyc, src/BattleControl.2.cs): a new
 // game past the guide; the first hero walks into the standing group of floor 1 at (5,6), made
-// weaker or stronger through its difficulty ratio. (A win with its exp and gold:
+// weaker through its difficulty ratio. (A win with its exp and gold:
 // BattleJobTests.Awards_BossKeyGroup_ThenGoldGroup; an escape:
-// BattleJobTests.Battle_ManaRefusal_Escape_AutoBattle.)
+// BattleJobTests.Battle_ManaRefusal_Escape_AutoBattle; a loss: BattleJobTests.Death_DeadScreen_Tombstone_Resurrect.)
 using System;
 using UnityEngine;
 using Xunit;
@@ -43,24 +43,6 @@ public class BattleLoopTests
 		}
 		s.Run("wait 5");
 		Assert.False(BattleControl.Instance._inBattle);
-	}
-
-	[Fact]
-	public void MuchStrongerEnemy_EndsInLoss()
-	{
-		using (HostSession s = Game()) {
-			MapEnemyControl group = Group(1000f);
-			int gold0 = DataControl.Instance._gold;
-
-			Engage(s);
-			RunUntilOver(s);
-
-			Assert.True(DataControl.Instance._heros[0].IsDead());
-			Assert.Equal(0, group._exp);
-			Assert.Equal(gold0, (int)DataControl.Instance._gold);
-			// A full party wipe in hard-core marks the save dead (the tombstone is saved).
-			Assert.True(DataControl.IsDead());
-		}
 	}
 
 	[Fact]

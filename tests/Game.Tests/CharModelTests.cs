@@ -1,6 +1,6 @@
 // Tests of the game's own model classes: CharAttribute, CharState and BattleBuffer on the first
 // hero of a new game past the guide (driven through CharBase.ResetAttribute, SkillHelper.CastSkill,
-// CharBase.UpdateBattleStatus and CharState.AddExp), HuFu through the save, MapBufferManager.
+// CharBase.UpdateBattleStatus and CharState.AddExp), MapBufferManager.
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
@@ -106,35 +106,6 @@ public class CharModelTests
 			Assert.True(hero._charAttribute._battleBuffer.ContainsKey("BF_Add_attack"));
 			Assert.Equal(def, hero._charAttribute.Def(), 3);
 			Assert.Equal(attack * 1.5f, hero._charAttribute.Attack(), 3);
-		}
-	}
-
-	/// <summary>
-	/// A charm from a drop and a charm slot bought free are saved, and the game scene built again
-	/// from the save loads the charm back by its type, with the slots' locks.
-	/// </summary>
-	[Fact]
-	public void CharmIsSavedAndLoadedBackByType()
-	{
-		using (HostSession s = new HostSession()) {
-			s.NewGame();
-			s.PassGuide();
-			MapControl.Instance.DropHuFuToMap(HuFu.SetupHuFuByType(HuFu.HuFuType.ZhanGu), true, null);
-			DataControl.Instance.AddGold(DataControl.Instance.GetUnlockHuFuPrice(3));
-			s.Run("wait 1", "tap HuFuStateControl#3.OnClicked", "tap SingleHuFuControl.OnClickUnlock", "tap SingleHuFuControl.OnClickClose", "wait 1");
-
-			Engine.LoadScene("Game");
-			Engine.Run(1);
-			HuFuStateControl[] slots = MapControl.Instance._hufu_states;
-			HuFu hufu = slots[0].GetHuFu();
-			Assert.Equal(HuFu.HuFuType.ZhanGu, hufu._type);
-			Assert.Equal("ZhanGu", hufu._iconName);
-			Assert.Equal(Localization.Get("hufu_ZhanGu"), hufu._descname);
-			Assert.Null(slots[1].GetHuFu());
-			Assert.False(slots[1]._locked);
-			Assert.Null(slots[3].GetHuFu());
-			Assert.False(slots[3]._locked);
-			Assert.True(slots[4]._locked);
 		}
 	}
 

@@ -6,6 +6,8 @@ using System.Net;
 using System.Net.Sockets;
 using UnityEngine;
 
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 public sealed class HostSession : IDisposable
 {
 	public const string AdultId = "110101199003071233";

@@ -47,13 +47,11 @@ public class MapTests
 			s.NewGame();
 			s.PassGuide();
 			MapChestControl chest = Array.Find(MapControl.Instance._tile_parent.GetComponentsInChildren<MapChestControl>(), c => c._pos == new Vector2(1, 2));
-			Assert.False(chest._is_opened);
 			s.Walk("DDDDD", 0.3f);
 			s.Run("wait 3");
-			Assert.Equal(new Vector2(1, 3), Pos());
-			Assert.True(chest._opened_show.activeSelf);
 
-			// The game scene again: the map state is read back from the save, the floor rebuilt.
+			// The chest opened (MapJobTests.J06); the game scene again: the map state is read back
+			// from the save, the floor rebuilt.
 			Engine.LoadScene("Game");
 			Engine.Run(1);
 			MapChestControl reloaded = Array.Find(MapControl.Instance._tile_parent.GetComponentsInChildren<MapChestControl>(), c => c._pos == new Vector2(1, 2));

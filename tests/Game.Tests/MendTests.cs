@@ -15,8 +15,10 @@ public class MendTests
 			s.NewGame();
 			s.PassGuide();
 			Assert.False(DataControl.Instance._heros[5]._state._unlocked);
-			// What the store does once hero 5 is paid for.
-			DataControl.Instance.UnlockHero(5);
+			// Hero 5 bought with diamonds in the diamond store.
+			DataControl.Instance.AddDiamond(50);
+			s.Run("tap DiamondStoreControl.OnOpenDiamondStore", "tap DiamondStoreControl.OnUnlockHero_DaoZei", "tap DiamondStoreControl.OnCloseDiamondStore");
+			Assert.True(DataControl.Instance._heros[5]._state._unlocked);
 
 			// A new game in slot 1 has none of slot 0's heroes, but the purchase carries over.
 			s.Run("tap TouchControl.OnTouchOptionOpen", "tap OptionControl.OnTouchHome", "wait 0.5");

@@ -206,26 +206,20 @@ public class ServiceJobTests
 	[Fact]
 	public void RateTheApp_GiftAfterAChest()
 	{
-		foreach (int seed in new[] { 6, 8, 10, 1, 2, 3, 4, 5, 7, 9, 11, 12 }) {
-			using (HostSession s = new HostSession(true, seed)) {
-				s.NewGame();
-				s.PassGuide();
-				s.Walk("DDDDDD");
-				if (!s.Run("wait 3", "screen").Contains("UI Root/Utils/_req_comment_equip_dlg [open]")) {
-					continue;
-				}
-				Assert.True(DataControl.Instance.HasShowCommentGift());
-				Assert.Null(BagItemNamed("fixed_equip_name_1"));
-				string ask = s.Run("tap Utils.OnCloseReqCommentEquip", "wait 2", "screen");
-				Assert.Contains("UI Root/Utils/_req_comment_dlg [open]", ask);
-				Assert.DoesNotContain("_req_comment_equip_dlg [open]", ask);
-				Assert.True(DataControl.Instance.HasGotCommentGift());
-				Assert.NotNull(BagItemNamed("fixed_equip_name_1"));
-				Assert.DoesNotContain("_req_comment_dlg [open]", s.Run("tap Utils.OnConfirmReqComment", "screen"));
-				return;
-			}
+		using (HostSession s = new HostSession(true, 6)) {
+			s.NewGame();
+			s.PassGuide();
+			s.Walk("DDDDDD");
+			Assert.Contains("UI Root/Utils/_req_comment_equip_dlg [open]", s.Run("wait 3", "screen"));
+			Assert.True(DataControl.Instance.HasShowCommentGift());
+			Assert.Null(BagItemNamed("fixed_equip_name_1"));
+			string ask = s.Run("tap Utils.OnCloseReqCommentEquip", "wait 2", "screen");
+			Assert.Contains("UI Root/Utils/_req_comment_dlg [open]", ask);
+			Assert.DoesNotContain("_req_comment_equip_dlg [open]", ask);
+			Assert.True(DataControl.Instance.HasGotCommentGift());
+			Assert.NotNull(BagItemNamed("fixed_equip_name_1"));
+			Assert.DoesNotContain("_req_comment_dlg [open]", s.Run("tap Utils.OnConfirmReqComment", "screen"));
 		}
-		Assert.Fail("the gift offer never followed a chest");
 	}
 
 	// ---------------------------------------------------------------- J38 buying diamonds

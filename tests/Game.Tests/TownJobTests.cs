@@ -392,7 +392,8 @@ public class TownJobTests
 
 	/// <summary>
 	/// Slot 3 is bought for its price; a coin-jar charm from a drop is used on the map for gold and
-	/// leaves its slot empty (saved); a turtle-scale charm shields a hero when a battle starts.
+	/// leaves its slot empty (saved); a turtle-scale charm shields a hero when a battle starts, and
+	/// the game scene built again from the save loads it back by its type, with the slots' locks.
 	/// </summary>
 	[Fact]
 	public void J28_Charms_Unlock_Use_InBattle()
@@ -430,6 +431,19 @@ public class TownJobTests
 			s.Walk("RRRR");
 			string battle = s.Run("tap TouchControl.OnTouchDown", "wait 1.5", "screen");
 			Assert.Contains("BattleHuFu(Clone)/_hufu_label/_hufu_label: 乌龟鳞片", battle);
+
+			Engine.LoadScene("Game");
+			Engine.Run(1);
+			HuFuStateControl[] slots = MapControl.Instance._hufu_states;
+			HuFu hufu = slots[0].GetHuFu();
+			Assert.Equal(HuFu.HuFuType.WuGuiLinPian, hufu._type);
+			Assert.Equal("WuGuiLinPian", hufu._iconName);
+			Assert.Equal(Localization.Get("hufu_WuGuiLinPian"), hufu._descname);
+			Assert.Null(slots[1].GetHuFu());
+			Assert.False(slots[1]._locked);
+			Assert.Null(slots[3].GetHuFu());
+			Assert.False(slots[3]._locked);
+			Assert.True(slots[4]._locked);
 		}
 	}
 
