@@ -30,6 +30,13 @@ public class BagJobTests
 		return item;
 	}
 
+	/// <summary>Home to the village and along to the shop keeper at (12,5): the shop opens.</summary>
+	static void OpenShop(HostSession s)
+	{
+		s.Run("tap MapControl.OnClickHome", "wait 2");
+		s.Walk("UUULLL");
+	}
+
 	/// <summary>The equipment dialog's control (the one the detail dialog shows).</summary>
 	static EquipmentItemControl Detail()
 	{
@@ -144,7 +151,9 @@ public class BagJobTests
 			Assert.DoesNotContain("_single_item_show_dlg [open]", sold);
 			Assert.Equal("", PlayerPrefs.GetString("slot_0_bag_item1", ""));
 
-			s.Run("tap BagControl.OnTouchBagClose", "tap ShopControl.OnTouchShop", "tap BagItemControl#0.OnClickItem");
+			s.Run("tap BagControl.OnTouchBagClose");
+			OpenShop(s);
+			s.Run("tap BagItemControl#0.OnClickItem");
 			Equipment wares = (Equipment)HostCommands.FindActive("BagItemControl")[0].GetComponent<BagItemControl>().GetItem();
 			gold = DataControl.Instance._gold;
 			Assert.True(Detail()._btn_buy.activeInHierarchy);
@@ -187,7 +196,9 @@ public class BagJobTests
 			Assert.Equal(200, (int)DataControl.Instance._gold);
 
 			DataControl.Instance.AddGold(-200);
-			s.Run("tap EquipmentItemControl.OnClickClose", "tap BagControl.OnTouchBagClose", "tap ShopControl.OnTouchShop", "tap BagItemControl#0.OnClickItem");
+			s.Run("tap EquipmentItemControl.OnClickClose", "tap BagControl.OnTouchBagClose");
+			OpenShop(s);
+			s.Run("tap BagItemControl#0.OnClickItem");
 			Equipment wares = (Equipment)HostCommands.FindActive("BagItemControl")[0].GetComponent<BagItemControl>().GetItem();
 			Assert.Contains("tip_no_gold", s.Run("tap EquipmentItemControl.OnClickBuy", "wait 0.5", "screen"));
 			Assert.Equal(-1, BagControl.Instance.GetEquipmentPos(wares));
@@ -323,14 +334,15 @@ public class BagJobTests
 	}
 
 	/// <summary>
-	/// Diamonds bought with money: the purchase dialog's pack, delivered by the test's own call of
-	/// the payment plugin's answer (the plugin itself never answers).
+	/// Diamonds bought with money: the purchase dialog, opened by a store item the player is short
+	/// of, and its pack, delivered by the test's own call of the payment plugin's answer (the plugin
+	/// itself never answers).
 	/// </summary>
 	static void BuyDiamonds(HostSession s, string handler, string product)
 	{
-		s.Run("tap Utils." + handler);
+		s.Run("tap DiamondStoreControl.OnOpenDiamondStore", "tap DiamondStoreControl.OnBuyGold", "tap Utils." + handler);
 		PluginManager.Instance.PayResult(product);
-		s.Run("tap Utils.OnClosePurchase", "tap Utils.OnCloseBuyDiamondDlg");
+		s.Run("tap Utils.OnCloseBuyDiamondDlg", "tap DiamondStoreControl.OnCloseDiamondStore");
 	}
 
 	/// <summary>
@@ -389,7 +401,7 @@ public class BagJobTests
 			Assert.False(DataControl.Instance._heros[6]._state._unlocked);
 
 			PluginManager.Instance.PayResult("diamond6yuan");
-			s.Run("tap Utils.OnClosePurchase", "tap Utils.OnCloseBuyDiamondDlg",
+			s.Run("tap Utils.OnCloseBuyDiamondDlg",
 				"tap DiamondStoreControl.OnBuyTiShenMuBei", "tap DiamondStoreControl.OnBuyNanGuaDeng", "tap DiamondStoreControl.OnBuyJinYuMao", "wait 1");
 			Assert.Equal(40, (int)DataControl.Instance._diamond);
 			Assert.Contains("tip_failed_no_hufu_slot", s.Run("tap DiamondStoreControl.OnBuyDuPingGuo", "screen"));

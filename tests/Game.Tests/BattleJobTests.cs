@@ -151,10 +151,10 @@ public class BattleJobTests
 			// The party falls back to the tile it came from.
 			Assert.Equal(new Vector2(4, 7), MapControl.Instance.GetPlayerPos());
 
-			s.Run("tap BattleControl.OnClickAutoBattle");
-			Assert.True(DataControl.Instance.GetIsAutoBattle());
 			s.Walk("RD");
 			Assert.True(BattleControl.Instance._inBattle);
+			s.Run("tap BattleControl.OnClickAutoBattle");
+			Assert.True(DataControl.Instance.GetIsAutoBattle());
 			for (int i = 0; i < 60 && BattleControl.Instance._inBattle; i++) {
 				s.Run("wait 1");
 			}
@@ -185,9 +185,9 @@ public class BattleJobTests
 			boss._hasKey = true;
 			gold._hasKey = false;
 			gold._type = MapEnemyControl.MapEnemyType.Gold;
-			s.Run("tap BattleControl.OnClickAutoBattle");
 			Seed(2);
 			MeetStandingGroup(s);
+			s.Run("tap BattleControl.OnClickAutoBattle");
 			// Frame by frame, so the seed below comes at the same frame of the win every time.
 			for (int i = 0; i < 3000 && BattleControl.Instance._inBattle; i++) {
 				s.Run("wait 0.02");
@@ -263,7 +263,7 @@ public class BattleJobTests
 			Assert.Contains("UI Root/DeadScreen [open]", dead);
 			Assert.Contains("UI Root/DeadScreen/_score_v/_score_v: ", dead);
 			Assert.Equal(3, HostCommands.FindActive("BagItemControl").FindAll(c => c.transform.parent.parent.name == "_item_parent").Count);
-			Assert.Contains("blocked by UI Root/DeadScreen", s.Run("tap TouchControl.OnTouchLeft"));
+			Assert.Contains("blocked by UI Root/DeadScreen", s.Run("tap TouchControl.OnTouchOptionOpen"));
 
 			// The game started again (the screen leaves no other way): the slot loads dead.
 			Engine.LoadScene("Start");
@@ -311,7 +311,6 @@ public class BattleJobTests
 
 			s.PassGuide();
 			// First the standing group, from its left; then the tombstone at (5,7).
-			s.Run("tap BattleControl.OnClickAutoBattle");
 			Seed(2);
 			s.Walk("RRRDR");
 			WaitBattle(s);
@@ -332,6 +331,10 @@ public class BattleJobTests
 	/// <summary>The battle runs out (automatic battle or the dream's won battles), then the awards and any floor change.</summary>
 	static void WaitBattle(HostSession s)
 	{
+		if (BattleControl.Instance._inBattle && !DataControl.Instance.GetIsAutoBattle()) {
+			// The battle screen's auto-battle switch, on.
+			s.Run("tap BattleControl.OnClickAutoBattle");
+		}
 		for (int i = 0; i < 600 && BattleControl.Instance._inBattle; i++) {
 			s.Run("wait 0.1");
 		}
@@ -345,7 +348,6 @@ public class BattleJobTests
 	static void OpenDream(HostSession s)
 	{
 		Assert.False(TouchControl.Instance._dream_btn.activeSelf);
-		s.Run("tap BattleControl.OnClickAutoBattle");
 		Seed(2);
 		foreach (char dir in "URRRRRRRR") {
 			s.Walk(dir.ToString());

@@ -10,13 +10,12 @@ using Xunit;
 [Collection("Engine")]
 public class BattleLoopTests
 {
-	/// <summary>A new game past the guide, the game's random numbers seeded, the auto-battle switch on.</summary>
+	/// <summary>A new game past the guide, the game's random numbers seeded.</summary>
 	static HostSession Game()
 	{
 		HostSession s = new HostSession(true, 7);
 		s.NewGame();
 		s.PassGuide();
-		s.Run("tap BattleControl.OnClickAutoBattle");
 		return s;
 	}
 
@@ -28,12 +27,13 @@ public class BattleLoopTests
 		return group;
 	}
 
-	/// <summary>Along row 7 to (5,7), then a step down into the group: the battle opens.</summary>
+	/// <summary>Along row 7 to (5,7), then a step down into the group: the battle opens; the auto-battle switch on.</summary>
 	static void Engage(HostSession s)
 	{
 		s.Run("tap TouchControl.OnTouchRight", "wait 0.3", "tap TouchControl.OnTouchRight", "wait 0.3", "tap TouchControl.OnTouchRight", "wait 0.3",
 			"tap TouchControl.OnTouchRight", "wait 0.3", "tap TouchControl.OnTouchDown");
 		Assert.True(BattleControl.Instance._inBattle);
+		s.Run("tap BattleControl.OnClickAutoBattle");
 	}
 
 	static void RunUntilOver(HostSession s)

@@ -27,6 +27,10 @@ public class MapJobTests
 	/// <summary>Lets the battle that has opened run to its end (the auto-battle switch is on).</summary>
 	static void Fight(HostSession s)
 	{
+		if (BattleControl.Instance._inBattle && !DataControl.Instance.GetIsAutoBattle()) {
+			// The battle screen's auto-battle switch, on.
+			s.Run("tap BattleControl.OnClickAutoBattle");
+		}
 		for (int i = 0; i < 60 && BattleControl.Instance._battle_all.activeInHierarchy; i++) {
 			s.Run("wait 1");
 		}
@@ -92,7 +96,6 @@ public class MapJobTests
 	public void J04_AWalkingGroupPassesABeatenGroupsTile()
 	{
 		using (HostSession s = Start()) {
-			s.Run("tap BattleControl.OnClickAutoBattle");
 			s.Walk("RRRDR", 0.3f);
 			Fight(s);
 			Assert.Equal(1, DataControl.Instance.GetKillEnemyCount());
@@ -111,7 +114,6 @@ public class MapJobTests
 	public void J05_Floor_LadderNeedsTheKey_KeyLeadsDown_LadderUpLeadsBack()
 	{
 		using (HostSession s = Start()) {
-			s.Run("tap BattleControl.OnClickAutoBattle");
 			string refused = s.Walk("RRRDDDDDRRRRR", 0.3f) + s.Run("screen");
 			Assert.Equal(new Vector2(8, 2), Pos());
 			Assert.Equal(0, MapControl.Instance.GetCurMapIndex());
@@ -155,7 +157,6 @@ public class MapJobTests
 	{
 		using (HostSession s = Start()) {
 			// A battle first: the chest must not count its enemy killed once more.
-			s.Run("tap BattleControl.OnClickAutoBattle");
 			s.Walk("RRRDR", 0.3f);
 			Fight(s);
 			Assert.Equal(1, DataControl.Instance.GetKillEnemyCount());

@@ -64,7 +64,7 @@ public class ServiceJobTests
 			Assert.Equal(MinorId, ChenMiDataManager.GetShenFenZheng());
 			Assert.Contains("UI Root/ChenmiDlg [open]", minor);
 			Assert.Contains("UI Root/ChenmiDlg/Desc: " + LockText, minor);
-			Assert.Contains("blocked by UI Root/ChenmiDlg", s.Run("tap TouchControl.OnTouchRight"));
+			Assert.Contains("blocked by UI Root/ChenmiDlg", s.Run("tap TouchControl.OnTouchOptionOpen"));
 
 			Assert.False(Engine.QuitRequested);
 			s.Run("tap Chenmi.OnConfirmClicked");
@@ -160,7 +160,7 @@ public class ServiceJobTests
 
 			Redeem(s, "m2m6AAA07");
 			Assert.Equal(200, Diamonds());
-			s.Run("tap OptionControl.OnTouchHome", "wait 0.5", "tap SaveSlotControl#0.OnClickSelect", "tap TitleControl.OnClickStart", "wait 1",
+			s.Run("tap TouchControl.OnTouchOptionOpen", "tap OptionControl.OnTouchHome", "wait 0.5", "tap SaveSlotControl#0.OnClickSelect", "tap TitleControl.OnClickStart", "wait 1",
 				"tap OptionControl.OnTouchOptionOpen", "tap OptionControl.OnClickDuiHuan");
 			Assert.Contains("tip_giftcard_code_failed", Redeem(s, "m2m6BBB07"));
 			Assert.Equal(200, Diamonds());

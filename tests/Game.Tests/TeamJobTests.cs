@@ -240,7 +240,10 @@ public class TeamJobTests
 	{
 		using (HostSession s = NewGame()) {
 			DataControl.Instance.AddGold(DataControl.Instance._heros[3]._hire_price);
-			Run(s, "tap MapControl.HireDunQiShi", "tap HireControl.ConfirmHire");
+			// Home to the village and up to the knight for hire on its top row.
+			Run(s, "tap MapControl.OnClickHome", "wait 2");
+			s.Walk("UUUUUL");
+			Run(s, "tap TouchControl.OnTouchUp", "wait 0.5", "tap HireControl.ConfirmHire");
 			CharBase first = DataControl.Instance._heros[0];
 			Assert.Equal(1, first._state._position);
 			Assert.Equal(5, DataControl.Instance._heros[3]._state._position);
@@ -393,7 +396,8 @@ public class TeamJobTests
 	public void Pet_Detail_Feed_Fusion_Release()
 	{
 		using (HostSession s = NewGame()) {
-			Run(s, "tap MapControl.GetFirstPet", "wait 2");
+			MapControl.Instance.DropPetToMap(Pet.GeneratePet(1), MapControl.Instance._player);
+			Run(s, "wait 2");
 			Pet pet = MapControl.Instance.GetPetList()[0];
 			Assert.Equal(0, MapControl.Instance.GetCurPetIndex());
 			string detail = Run(s, "tap PetStateControl.OnClicked", "screen");
@@ -443,7 +447,8 @@ public class TeamJobTests
 		using (HostSession s = NewGame()) {
 			Assert.Contains(Tip("tip_no_pet"), Run(s, "tap PetStateControl.OnClicked", "screen"));
 
-			Run(s, "tap MapControl.GetFirstPet", "wait 2");
+			MapControl.Instance.DropPetToMap(Pet.GeneratePet(1), MapControl.Instance._player);
+			Run(s, "wait 2");
 			Pet pet = MapControl.Instance.GetPetList()[0];
 			string hungry = Run(s, "tap PetStateControl.OnClicked", "tap SinglePetControl.OnClickFeed", "screen");
 			Assert.Contains(Tip("tip_no_bread"), hungry);
@@ -475,12 +480,14 @@ public class TeamJobTests
 		using (HostSession s = NewGame()) {
 			MapControl.Instance.DropGuardToMap(GuardianSpirit.Generat(), null);
 			Run(s, "wait 2", "tap SingleGuardControl.ShowDlg", "tap SingleGuardControl.OnClickEquip", "tap TeamInfoControl.OnClickEquipGuard",
-				"tap SingleGuardControl.OnClickSelect", "tap TeamInfoControl.OnTouchTeamClose", "tap MapControl.GetFirstPet", "wait 2");
+				"tap SingleGuardControl.OnClickSelect", "tap TeamInfoControl.OnTouchTeamClose");
+			MapControl.Instance.DropPetToMap(Pet.GeneratePet(1), MapControl.Instance._player);
+			Run(s, "wait 2");
 			Pet pet = MapControl.Instance.GetPetList()[0];
 
 			// The enemy group at (5,6), reached along row 7; the auto-battle switch on.
-			Run(s, "tap BattleControl.OnClickAutoBattle", "tap TouchControl.OnTouchRight", "wait 0.3", "tap TouchControl.OnTouchRight", "wait 0.3",
-				"tap TouchControl.OnTouchRight", "wait 0.3", "tap TouchControl.OnTouchRight", "wait 0.3", "tap TouchControl.OnTouchDown", "wait 0.3");
+			Run(s, "tap TouchControl.OnTouchRight", "wait 0.3", "tap TouchControl.OnTouchRight", "wait 0.3",
+				"tap TouchControl.OnTouchRight", "wait 0.3", "tap TouchControl.OnTouchRight", "wait 0.3", "tap TouchControl.OnTouchDown", "wait 0.3", "tap BattleControl.OnClickAutoBattle");
 			Assert.True(BattleControl.Instance._battle_all.activeInHierarchy);
 			bool guardShown = false;
 			for (int i = 0; i < 600 && BattleControl.Instance._battle_all.activeInHierarchy; i++) {
