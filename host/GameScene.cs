@@ -116,13 +116,16 @@ public static class GameScene
 		option._duihuan_waiting = Inspector.Child(option._duihuan_dlg.transform, "Waiting");
 		option._duihuan_waiting.SetActive(false);
 
-		// The elder's three dialogs: the choice, the map reset with its price, the revive list.
+		// The elder's three dialogs: the choice, the map reset with its price, the revive list (a
+		// grid in a scroll view).
 		ZhanglaoControl elder = ZhanglaoControl.Instance;
 		elder._zhangLaoDlg = Scenes.Dialog(root.transform, "ZhangLaoDlg");
 		elder._resetDlg = Scenes.Dialog(root.transform, "ResetDlg");
 		elder._resetGoldLabel = Inspector.Make<UILabel>("ResetGold", elder._resetDlg.transform);
 		elder._recoverDlg = Scenes.Dialog(root.transform, "RecoverDlg");
-		elder._hero_list_parent = Inspector.Make<UIGrid>("HeroList", elder._recoverDlg.transform);
+		GameObject recoverScroll = Inspector.Child(elder._recoverDlg.transform, "ScrollView");
+		recoverScroll.AddComponent<UIScrollView>();
+		elder._hero_list_parent = Inspector.Make<UIGrid>("HeroList", recoverScroll.transform);
 
 		// The guide: the first-run crawl, the move guide's event, the guide pictures.
 		GuideControl guide = GuideControl.Instance;
@@ -159,11 +162,16 @@ public static class GameScene
 		// The anti-addiction check, as in the title scene.
 		utils._chenmi_ui = Scenes.AntiAddiction(root.transform, (Chenmi)made[typeof(Chenmi)], (ChenMiUI)made[typeof(ChenMiUI)]);
 
-		// Equipment slots 0-7 of the team dialog and the guardian dialog, each with its "Add" mark.
+		// Equipment slots 0-7 of the team dialog and the guardian dialog, each with its "Add" mark,
+		// inside their dialog.
+		TeamInfoControl.Instance._teaminfo_dlg = Panel(TeamInfoControl.Instance.transform, "_teaminfo_dlg", false);
+		SingleGuardControl.Instance._single_guard_show_dlg = Panel(SingleGuardControl.Instance.transform, "_single_guard_show_dlg", false);
 		foreach (List<GameObject> slots in new[] { TeamInfoControl.Instance._equipment_slots = new List<GameObject>(),
 				SingleGuardControl.Instance._equipment_slots = new List<GameObject>() }) {
+			bool guard = slots == SingleGuardControl.Instance._equipment_slots;
 			for (int i = 0; i < 8; i++) {
-				GameObject slot = Inspector.Child(root.transform, (slots == SingleGuardControl.Instance._equipment_slots ? "Guard" : "") + "EquipSlot" + i);
+				GameObject slot = Inspector.Child((guard ? SingleGuardControl.Instance._single_guard_show_dlg : TeamInfoControl.Instance._teaminfo_dlg).transform,
+					(guard ? "Guard" : "") + "EquipSlot" + i);
 				Inspector.Child(slot.transform, "Add");
 				slots.Add(slot);
 			}
@@ -218,14 +226,17 @@ public static class GameScene
 			SkillBase.SkillType.Phy_attack, SkillBase.TargetType.One_front_enemy));
 		BossRandomSkillManager.Instance._passiveSkills.Add(Prefabs.SkillPrefab("boss_skill_1", SkillBase.SkillCastType.Passive,
 			SkillBase.SkillType.Add_attack_percent, SkillBase.TargetType.Self));
-		DreamControl.Instance._allEnemyObjs.Add(Prefabs.Enemy("dream_enemy_0", 1));
 		// Dream floor n draws its enemies from entries n..n+19 (up to 29), so the pool holds thirty;
-		// every tenth floor's boss is the dream's own, with random skills.
-		for (int i = 1; i < 30; i++) {
-			DreamControl.Instance._allEnemyObjs.Add(Prefabs.Enemy("dream_enemy_" + i, 1));
+		// every tenth floor's boss is the dream's own, with random skills. The dream draws them at
+		// level n+20 and ratio 1.5+n/20, five to a group, and gives no exp; so that the lone
+		// level-1 hero who meets the keeper on floor 1 can play it, they are weak (one hit of his
+		// fells one up to floor 10, each of theirs does the least harm) and slow (a fifth of his
+		// speed): he clears the floors through the dream boss of floor 10.
+		for (int i = 0; i < 30; i++) {
+			DreamControl.Instance._allEnemyObjs.Add(Prefabs.Enemy("dream_enemy_" + i, 0.005f, false, 20));
 		}
-		DreamControl.Instance._allBossObjs.Add(Prefabs.Enemy("dream_boss_0", 4, true));
-		DreamControl.Instance._dreamBoss = Prefabs.Enemy("dream_boss_final", 4, true);
+		DreamControl.Instance._allBossObjs.Add(Prefabs.Enemy("dream_boss_0", 0.02f, true, 20));
+		DreamControl.Instance._dreamBoss = Prefabs.Enemy("dream_boss_final", 0.02f, true, 20);
 		DreamControl.Instance._dreamBoss.GetComponent<SkillTree>()._randomSkill = true;
 		// The unique items found by id: id 1 is the rate-the-app gift.
 		FixedEquipmentDB.Instance._equipments.Add(Prefabs.Unique(1, 1));
@@ -237,6 +248,8 @@ public static class GameScene
 		DeadControl dead = DeadControl.Instance;
 		dead._dead_screen = Scenes.Dialog(root.transform, "DeadScreen");
 		Inspector.Fill(dead, 0, dead._dead_screen.transform);
+		// The purchase dialog, opened over the death screen by a resurrect short of diamonds.
+		utils._buy_diamond_dlg = Scenes.Dialog(utils.transform, "_buy_diamond_dlg");
 		// The awards' rising numbers are over the map, not in the (unused) award dialog.
 		BattleAwardControl.Instance._topui_all = Inspector.Child(root.transform, "AwardTop").transform;
 

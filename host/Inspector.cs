@@ -58,13 +58,30 @@ public static class Inspector
 	};
 
 	/// <summary>
+	/// Widgets the code shows and hides with another object than the component's first dialog
+	/// ("Class.field" -> the GameObject field they go under).
+	/// </summary>
+	public static readonly Dictionary<string, string> Placements = new Dictionary<string, string> {
+		{ "DreamControl._dream_dead_title", "_dream_dead_dlg" }, { "DreamControl._dream_dead_level_count", "_dream_dead_dlg" },
+		{ "DreamControl._dream_dead_kill_count", "_dream_dead_dlg" }, { "DreamControl._dream_goto_level_lb", "_dream_goto_level_dlg" },
+		{ "TeamInfoControl._reborn_cost", "_reborn" },
+		{ "TeamInfoControl._hero_detail_title", "_hero_detail_dlg" }, { "TeamInfoControl._hero_detail_img", "_hero_detail_dlg" },
+		{ "TeamInfoControl._skill_info_name", "_skill_info_dlg" }, { "TeamInfoControl._skill_info_desc", "_skill_info_dlg" },
+		{ "TeamInfoControl._skill_info_level", "_skill_info_dlg" }, { "TeamInfoControl._skill_info_upgrade_btn", "_skill_info_dlg" },
+		{ "TeamInfoControl._skill_info_upgrade_btn_lb", "_skill_info_dlg" }, { "TeamInfoControl._skill_info_icon", "_skill_info_dlg" },
+		{ "EquipmentItemControl._buy_price", "_btn_buy" }, { "EquipmentItemControl._sell_price", "_btn_sell" },
+		{ "EquipmentItemControl._levelup_price", "_btn_levelup" },
+	};
+
+	/// <summary>
 	/// Fills every serialized field of the component that is still null: a GameObject field gets
 	/// an inactive child (dialogs and panels are shown by the code), a component field gets a
 	/// child carrying that component (a manager the scene already holds is used instead), a
 	/// texture a blank one, a string an empty one, an array its elements, a template a prefab.
 	/// Children that get a component are themselves filled, a few levels deep.
 	/// The widgets and parents made for a component that owns a dialog ("_dlg" or "_page", or the
-	/// one given) go in that dialog, so they are seen while it is open.
+	/// one given) go in that dialog, so they are seen while it is open; those in Placements go
+	/// under their own object, made first.
 	/// </summary>
 	public static void Fill(Component component, int depth = 0, Transform dialog = null)
 	{
@@ -85,6 +102,10 @@ public static class Inspector
 			fields.Remove(dialogField);
 			fields.Insert(0, dialogField);
 		}
+		// Placed widgets come after the objects they go under.
+		List<FieldInfo> placed = fields.FindAll(f => Placements.ContainsKey(component.GetType().Name + "." + f.Name));
+		fields.RemoveAll(placed.Contains);
+		fields.AddRange(placed);
 		Transform parent = dialog != null ? dialog : component.transform;
 		if (dialog == null && dialogField != null && dialogField.GetValue(component) as GameObject != null) {
 			parent = ((GameObject)dialogField.GetValue(component)).transform;
@@ -98,7 +119,15 @@ public static class Inspector
 				continue;
 			}
 			bool widget = field.FieldType != typeof(GameObject) && !field.FieldType.IsArray || field.FieldType.IsArray && field.FieldType.GetElementType() != typeof(GameObject);
-			object made = MakeField(component.GetType(), field, widget ? parent : component.transform, depth);
+			Transform at = widget ? parent : component.transform;
+			string host;
+			if (Placements.TryGetValue(component.GetType().Name + "." + field.Name, out host)) {
+				GameObject under = fields.Find(f => f.Name == host).GetValue(component) as GameObject;
+				if (under != null) {
+					at = under.transform;
+				}
+			}
+			object made = MakeField(component.GetType(), field, at, depth);
 			if (made != null) {
 				field.SetValue(component, made);
 			}

@@ -190,8 +190,11 @@ public static class Prefabs
 		return hero;
 	}
 
-	/// <summary>An enemy prefab; grade scales its growth (1 plain, 2 strong, 4 boss-like).</summary>
-	public static GameObject Enemy(string name, float grade, bool boss = false)
+	/// <summary>
+	/// An enemy prefab; grade scales its growth (1 plain, 2 strong, 4 boss-like); speed is its
+	/// base speed (a hero's is 100).
+	/// </summary>
+	public static GameObject Enemy(string name, float grade, bool boss = false, float speed = 100)
 	{
 		GameObject go = new GameObject(name);
 		EnemyBase enemy = go.AddComponent<EnemyBase>();
@@ -205,6 +208,7 @@ public static class Prefabs
 		attr._defm_a *= grade;
 		attr._hp_max_a *= grade;
 		attr._mp_max_a *= grade;
+		attr._spd_b = speed;
 		SkillSet(enemy, name, 1);
 		Engine.MakePrefab(go);
 		return go;
@@ -331,7 +335,7 @@ public static class Prefabs
 	/// <summary>
 	/// The village (MapControl._map_Town_prefab), 18 x 10: the player appears at (10,5), (10,1) or
 	/// (15,2) by guide progress. The village chief (first-run event, then the bottle refill), a
-	/// shop keeper, a ladder down to floor 1 and a transport pad.
+	/// shop keeper, a ladder down to floor 1, a transport pad and the recover light at (16,3).
 	/// </summary>
 	public static GameObject Town()
 	{
@@ -357,6 +361,8 @@ public static class Prefabs
 		shop._invoke_func = "OpenShop";
 		// Right of the spawn (15,2): the transport keeper with the list of floors.
 		TownNPC(map.transform, "tile_npc_transport", 16, 2, "OpenTransport");
+		// Above it, by the ladder: the recover light (heals the team, refills the bottles).
+		TownNPC(map.transform, "tile_npc_recover_light", 16, 3, "MeetRecoverLight");
 		// Beside the spawn (15,2): the first gift, the first pet (its talk gone once the pet is
 		// got) and the second pet (hidden once got).
 		MapNPCControl gift = Placed<MapNPCControl>(map.transform, "tile_npc_gift", 14, 2);

@@ -280,7 +280,10 @@ public class BattleJobTests
 			Assert.Contains("UI Root/DeadScreen [open]", refused);
 			Assert.True(DataControl.IsDead());
 
-			s.Run("tap Utils.OnCloseBuyDiamondDlg");
+			// The purchase dialog is over the death screen and closes.
+			string closed = s.Run("tap Utils.OnCloseBuyDiamondDlg", "screen");
+			Assert.DoesNotContain("blocked", closed);
+			Assert.DoesNotContain("_buy_diamond_dlg [open]", closed);
 			DataControl.Instance.AddDiamond(300);
 			string alive = s.Run("tap DeadControl.OnClickResurrect", "wait 2", "screen");
 			Assert.False(DataControl.IsDead());
@@ -438,10 +441,12 @@ public class BattleJobTests
 	}
 
 	/// <summary>
-	/// J31: a first dream run starts at floor 1. Floors without a chest lead on at once, floor 3 has
-	/// its chest; on floor 5 the boss group shows once the two groups are beaten, and its chest
-	/// holds four pieces of gear. On floor 6 the lone hero falls: the bell charm wakes the party out
-	/// of the dream, alive, the record kept. The next fall, without a bell, ends on the death screen.
+	/// J31: a first dream run starts at floor 1, played by the lone hero who met the keeper (the
+	/// battles fought automatically). Floors without a chest lead on at once, floor 3 has its
+	/// chest; on floor 5 the boss group shows once the two groups are beaten, and its chest holds
+	/// four pieces of gear. On floor 6 the hero falls: the result shows the floor and the groups
+	/// beaten, and the bell charm wakes the party out of the dream, alive, the record kept. The
+	/// next fall, without a bell, ends on the death screen.
 	/// </summary>
 	[Fact]
 	public void Dream_BossFloor_WakeByBell_ThenDeath()
@@ -450,7 +455,6 @@ public class BattleJobTests
 			s.NewGame();
 			s.PassGuide();
 			OpenDream(s);
-			BattleControl.Instance._debug_direct_win = true;
 			s.Run("tap DreamControl.ShowGoToDreamDlg", "tap DreamControl.ConfirmGoToDream", "wait 4");
 			Assert.Equal(1, DreamControl.Instance.GetCurrentIndex());
 			for (int floor = 1; floor < 5; floor++) {
@@ -478,6 +482,7 @@ public class BattleJobTests
 			int bag = BagControl.Instance.GetItems().Count;
 			s.Walk("LUUU");
 			WaitBattle(s);
+			Assert.Equal(11, DreamControl.Instance.GetKilledCount());
 			MapDreamChestControl chest = (MapDreamChestControl)HostCommands.FindActive("MapDreamChestControl")[0];
 			Assert.Equal(4, chest._award_equips.Count);
 			s.Walk("DU");
@@ -485,19 +490,24 @@ public class BattleJobTests
 			Assert.Equal(bag + 4, BagControl.Instance.GetItems().Count);
 			Assert.Equal(6, DreamControl.Instance.GetCurrentIndex());
 
-			BattleControl.Instance._debug_direct_win = false;
+			// The falls: the battles are lost at once.
+			BattleControl.Instance._debug_direct_loss = true;
 			s.Walk("LL");
 			WaitBattle(s);
 			string woke = s.Run("screen");
 			Assert.Contains("UI Root/DreamControl/_dream_dead_dlg [open]", woke);
+			Assert.Contains("_dream_dead_dlg/_dream_dead_title/_dream_dead_title: ui_dream_lost_in_dream", woke);
+			Assert.Contains("_dream_dead_dlg/_dream_dead_level_count/_dream_dead_level_count: 6ui_score_floor_end", woke);
+			Assert.Contains("_dream_dead_dlg/_dream_dead_kill_count/_dream_dead_kill_count: 11ui_score_group", woke);
 			Assert.True(DreamControl.Instance._dream_dead_wake_btn.activeSelf);
 			Assert.False(DreamControl.Instance._dream_dead_over_btn.activeSelf);
 			Assert.False(DataControl.IsDead());
 			Assert.False(DreamControl.Instance.InDream());
 			Assert.False(MapControl.Instance.HasHufu(HuFu.HuFuType.XingMengLingDang));
 			Assert.Equal(6, DataControl.GetDreamRecord_Level());
-			s.Run("tap DreamControl.OnClickWake");
-			Assert.DoesNotContain("_dream_dead_dlg [open]", s.Run("screen"));
+			string awake = s.Run("tap DreamControl.OnClickWake", "screen");
+			Assert.DoesNotContain("_dream_dead_dlg [open]", awake);
+			Assert.DoesNotContain("_dream_dead_title", awake);
 
 			s.Run("tap DreamControl.ShowGoToDreamDlg", "tap DreamControl.ConfirmGoToDream", "wait 4");
 			Assert.True(DreamControl.Instance.InDream());

@@ -176,6 +176,22 @@ public class TownJobTests
 		}
 	}
 
+	// ------------------------------------------------------------------ J08 the recover light
+
+	/// <summary>The recover light beside the spawn, at (16,3): it heals the team and refills the bottles.</summary>
+	[Fact]
+	public void J08_RecoverLight_HealsAndRefillsBottles()
+	{
+		using (HostSession s = Village()) {
+			Hero(0).SetHp(1);
+			Assert.Contains("_recover_bottle_label: 2/3", s.Run("tap UseMapItemControl.OnTouchFullHpMp", "screen"));
+			Hero(0).SetHp(1);
+			string lit = s.Walk("UR") + s.Run("screen");
+			Assert.Contains("_recover_bottle_label: 3/3", lit);
+			Assert.Equal(Hero(0)._charAttribute.Hp_max(), Hero(0)._state._hp);
+		}
+	}
+
 	// ------------------------------------------------------------------ J14 the elder
 
 	/// <summary>
@@ -197,6 +213,7 @@ public class TownJobTests
 			int price = Economicystem.GetRecoverHeroGold((int)Hero(0)._state._level);
 			string list = s.Run("tap ZhanglaoControl.OnClickRecoverHero", "screen");
 			Assert.Contains("RecoverDlg [open]", list);
+			Assert.DoesNotContain("Exception", list);
 			Assert.Contains("_name: hero_name_0", list);
 			Assert.Contains("_gold: 需要花费" + price + "金币", list);
 			string revived = s.Run("tap RecoverHeroSingle.OnClickRecover", "wait 0.5", "screen");
