@@ -1,7 +1,7 @@
 // The host's stand-in for the scenes' button wiring: in Unity the scene and prefab files wire each
 // button (or clickable widget) to a handler on a component. Here each line names a class, the
-// object of that class's objects that holds the buttons (a field of the class, or "." for the
-// object itself), and the handlers those buttons call. A tap reaches only these, while the
+// object that holds the buttons (a field of the class, "Manager.field" for a field of another
+// manager's Instance, or "." for the object itself), and the handlers those buttons call. A tap reaches only these, while the
 // object holding the button is shown.
 using System;
 using System.Collections;
@@ -29,7 +29,7 @@ public static class Buttons
 		"DiamondStoreControl _diamond_store_dlg OnCloseDiamondStore OnBuyGold OnBuyCunQianGuan OnBuyTiShenMuBei OnBuyNanGuaDeng OnBuyLingHunDai OnBuyXingYunLiHe OnBuyJinYuMao OnBuyDuPingGuo OnBuyXingMengLingDang OnBuyPet OnUnlockHero_DaoZei OnUnlockHero_SiLing OnUnlockHero_HuaXian OnUnlockHero_KuangZhanShi OnUnlockHero_MiFaShi OnUnlockHero_ShangJinLieRen OnUnlockHero_GongZhu OnUnlockHero_Deluyi",
 		"DiamondStoreControl _free_diamond_dlg OnClickFreeDiamond OnClickCloseFreeDiamond OnClickNeverShowFreeDiamond",
 		"DiamondStoreControl _free_diamond_waiting OnClickCancelWait",
-		"DreamControl . ShowGoToDreamDlg",
+		"DreamControl TouchControl._dream_btn ShowGoToDreamDlg",
 		"DreamControl _goto_dream_dlg ConfirmGoToDream CancelGoToDream",
 		"DreamControl _dream_goto_level_dlg OnClickChooseMapLevel1 OnClickChooseMapLevel2 OnClickChooseMapLevel3 OnConfirmChooseMap",
 		"DreamControl _dream_dead_wake_btn OnClickWake",
@@ -54,7 +54,9 @@ public static class Buttons
 		"ItemDropControl . OnClickHuFu OnClickItem OnClickGuard OnClickPet",
 		"JiTanItemControl . OnChoose OnClickItem",
 		"MapBuffInfoControl _mapbuff_info_dlg CloseMapBuff",
-		"MapControl . OnClickHome ShowPreHuFu ShowNextHuFu",
+		"MapControl . OnClickHome",
+		"MapControl SingleHuFuControl._pre_btn ShowPreHuFu",
+		"MapControl SingleHuFuControl._next_btn ShowNextHuFu",
 		"OpenJiTanControl _jitan_dlg OnClickClose",
 		"OptionControl . OnTouchOptionOpen",
 		"PluginManager _quit_dlg OnClickQuit OnClickCloseQuit",
@@ -72,7 +74,7 @@ public static class Buttons
 		"Shiming _confirm_panel OnClosePanelClicked",
 		"ShopControl _shop_page OnTouchShopClose RefreshShopItems",
 		"SingleConsumeItemControl _single_item_show_dlg OnClickUse OnClickSell OnClickClose",
-		"SingleGuardControl . ShowDlg",
+		"SingleGuardControl GuardianSpiritManager._guard_btn ShowDlg",
 		"SingleGuardControl _single_guard_show_dlg OnClickEquip OnClickSelect OnClickDrop OnClickRelease OnClickEatMohun OnClickLocked OnClickClose ShowPreGuard ShowNextGuard",
 		"SingleGuardControl _equipment_slots OnClickEquipmentSlot",
 		"SingleGuardControl _equipment_select_dlg HideSelectEquipmentDlg",
@@ -125,7 +127,14 @@ public static class Buttons
 
 	static IEnumerable<GameObject> Objects(Component component, Type type, string field)
 	{
-		object value = field == "." ? component : type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(component);
+		object owner = component;
+		int dot = field.IndexOf('.');
+		if (dot > 0) {
+			type = type.Assembly.GetType(field.Substring(0, dot));
+			owner = type.GetField("Instance").GetValue(null);
+			field = field.Substring(dot + 1);
+		}
+		object value = field == "." ? owner : type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(owner);
 		IEnumerable values = value is IEnumerable && !(value is Component) ? (IEnumerable)value : new[] { value };
 		foreach (object v in values) {
 			if (v is GameObject && (GameObject)v != null) {

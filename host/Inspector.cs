@@ -71,6 +71,10 @@ public static class Inspector
 		{ "TeamInfoControl._skill_info_upgrade_btn_lb", "_skill_info_dlg" }, { "TeamInfoControl._skill_info_icon", "_skill_info_dlg" },
 		{ "EquipmentItemControl._buy_price", "_btn_buy" }, { "EquipmentItemControl._sell_price", "_btn_sell" },
 		{ "EquipmentItemControl._levelup_price", "_btn_levelup" },
+		{ "SingleHuFuControl._unlock_price", "_unlock_btn" }, { "SinglePetControl._fusion_parent", "_fusion_dlg" },
+		{ "SingleGuardControl._equipment_select_parent", "_equipment_select_dlg" },
+		{ "Utils._purchase_lable", "_purchase_panel" }, { "Utils._purchase_state", "_purchase_panel" }, { "Utils._purchase_btn", "_purchase_panel" },
+		{ "DreamControl._dream_dead_wake_btn", "_dream_dead_dlg" }, { "DreamControl._dream_dead_over_btn", "_dream_dead_dlg" },
 	};
 
 	/// <summary>
@@ -118,7 +122,9 @@ public static class Inspector
 			if (value != null && !(value is UnityEngine.Object)) {
 				continue;
 			}
-			bool widget = field.FieldType != typeof(GameObject) && !field.FieldType.IsArray || field.FieldType.IsArray && field.FieldType.GetElementType() != typeof(GameObject);
+			// A button (a GameObject "..._btn") is a widget of the dialog too.
+			bool widget = field.FieldType != typeof(GameObject) && !field.FieldType.IsArray || field.FieldType.IsArray && field.FieldType.GetElementType() != typeof(GameObject)
+				|| field.FieldType == typeof(GameObject) && (field.Name.EndsWith("_btn") || field.Name.Contains("_btn_"));
 			Transform at = widget ? parent : component.transform;
 			string host;
 			if (Placements.TryGetValue(component.GetType().Name + "." + field.Name, out host)) {

@@ -1,5 +1,6 @@
 // The player's input through the host: taps reach only the scene's shown buttons, so the game's
 // gates hold; each control scheme walks with its own input (J04, J35).
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -18,7 +19,7 @@ public class HostInputTests
 			s.Run("tap SaveSlotControl#0.OnClickSelect", "tap TitleControl.OnClickStart", "wait 11");
 			string gates = s.Run("tap Chenmi.Hide", "tap Utils.OnBuySuccess diamond90yuan", "tap DiamondStoreControl.interstitialDidReceiveAdEvent",
 				"tap DataControl.AddDiamond 50000", "tap MapControl.GetPlayerPos", "screen");
-			Assert.Equal(5, gates.Split("no button for").Length);
+			Assert.Equal(5, Regex.Matches(gates, "no button for").Count);
 			Assert.Contains("ChenmiDlg [open]", gates);
 			Assert.Equal(0, (int)DataControl.Instance._diamond);
 		}

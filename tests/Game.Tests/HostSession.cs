@@ -2,7 +2,6 @@
 // own, the server stand-in on a free loopback port, and the player's commands.
 using System;
 using System.IO;
-using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using UnityEngine;
@@ -52,12 +51,7 @@ public sealed class HostSession : IDisposable
 	{
 		StringWriter output = new StringWriter();
 		foreach (string line in lines) {
-			StringWriter one = new StringWriter();
-			HostCommands.Execute(line, one);
-			if (one.ToString().StartsWith("no button") || one.ToString().StartsWith("blocked") || one.ToString().StartsWith("no active") || one.ToString().Contains("Exception")) {
-				File.AppendAllText("/tmp/refusals.txt", new System.Diagnostics.StackTrace().ToString().Split('\n').Where(l => l.Contains("Tests.") || l.Contains(" at ") && !l.Contains("HostSession")).Take(1).FirstOrDefault() + " | " + line + " -> " + one.ToString().Split('\n')[0] + "\n");
-			}
-			output.Write(one.ToString());
+			HostCommands.Execute(line, output);
 		}
 		return output.ToString();
 	}

@@ -72,7 +72,7 @@ public class TeamJobTests
 			HeroBase hero = (HeroBase)DataControl.Instance._heros[0];
 			hero.SetDead();
 			DataControl.Instance.AddGold(2000 - (int)DataControl.Instance._gold);
-			string dead = Run(s, "tap TeamInfoControl.OnTouchTeamClose", "tap HeroStateControl.OnClickHeroIcon", "screen");
+			string dead = Run(s, "tap HeroStateControl.OnClickHeroIcon", "screen");
 			int cost = Economicystem.GetRecoverHeroGold(12);
 			Assert.Contains("_reborn_cost: " + Utils.GetNumberStr(cost, false), dead);
 			string revived = Run(s, "tap TeamInfoControl.OnClickReborn", "screen");
@@ -103,6 +103,8 @@ public class TeamJobTests
 
 			// In the dream no hero is revived, whatever the gold.
 			DataControl.Instance.AddGold(Economicystem.GetRecoverHeroGold(1));
+			// The dream opened, as the keeper's talk opens it.
+			MapControl.Instance.StartCoroutine(MapControl.Instance.OpenDream());
 			Run(s, "tap TeamInfoControl.OnTouchTeamClose", "tap DreamControl.ShowGoToDreamDlg", "tap DreamControl.ConfirmGoToDream", "wait 3");
 			Assert.True(DreamControl.Instance.InDream());
 			string dream = Run(s, "tap HeroStateControl.OnClickHeroIcon", "tap TeamInfoControl.OnClickReborn", "screen");
@@ -350,8 +352,9 @@ public class TeamJobTests
 	public void Guardian_Refusals_Release()
 	{
 		using (HostSession s = NewGame()) {
+			// No guardian: its button is hidden.
 			string none = Run(s, "tap SingleGuardControl.ShowDlg", "screen");
-			Assert.Contains(Tip("tip_no_guard"), none);
+			Assert.Contains("no button for SingleGuardControl.ShowDlg", none);
 			Assert.DoesNotContain("_single_guard_show_dlg [open]", none);
 
 			MapControl.Instance.DropGuardToMap(GuardianSpirit.Generat(), null);
