@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Turns its object around z while enabled (TransportState switches it with the teleport point).
-/// The engine stand-in's Transform has no rotation, so only the switch is kept.
+/// The turning ground of the teleport point: TransportState switches it on and off with the
+/// point (enabled), which is all its callers use.
 /// </summary>
 public class AutoRotate : MonoBehaviour {
 }
