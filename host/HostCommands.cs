@@ -25,7 +25,7 @@ public static class HostCommands
 			Engine.Run(0.1f);
 			break;
 		case "type":
-			Type(rest, output);
+			TypeText(rest, output);
 			Engine.Run(0.1f);
 			break;
 		case "menu":
@@ -131,7 +131,7 @@ public static class HostCommands
 	}
 
 	/// <summary>type UIInput[#n] text: the text typed into the n-th shown input field.</summary>
-	static void Type(string target, TextWriter output)
+	static void TypeText(string target, TextWriter output)
 	{
 		string[] parts = target.Split(new[] { ' ' }, 2);
 		UIInput input = Find(parts[0], output) as UIInput;
