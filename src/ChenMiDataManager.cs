@@ -110,7 +110,7 @@ public class ChenMiDataManager : MonoBehaviour {
         }
 
         int second_offset_18 = time.Year * 366 + time.DayOfYear;
-        SetBirthDay(second_offset_18);
+        if (ValidateCode(idcard)) { SetBirthDay(second_offset_18); }
         
         return true;
     }

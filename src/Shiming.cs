@@ -122,7 +122,7 @@ public class Shiming : MonoBehaviour {
         }
 
         int second_offset_18 = time.Year * 366 + time.DayOfYear;
-        ChenMiDataManager.SetBirthDay(second_offset_18);
+        if (ValidateCode(idcard)) { ChenMiDataManager.SetBirthDay(second_offset_18); }
         return true;
     }
     private bool ValidateCode(string idcard)

@@ -73,7 +73,7 @@ public class ZhanglaoControl : MonoBehaviour {
        if( DataControl.Instance.AddGold( -Economicystem.GetResetMapGold(DataControl.Instance.GetHeroMaxLevel()) ))
        {
 		    DataControl.Instance.ClearMapState(false);		
-		    _resetDlg.SetActive(false);
+		    OnClickClose();
        }
 	}
 

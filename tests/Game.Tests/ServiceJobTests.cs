@@ -42,7 +42,7 @@ public class ServiceJobTests
 	}
 
 	/// <summary>
-	/// An empty field and an ID with a wrong check digit are refused; a minor's ID is accepted by the
+	/// An empty field and an ID with a wrong check digit are refused (its birth date is not kept); a minor's ID is accepted by the
 	/// server but locks the game, and confirming the lock quits.
 	/// </summary>
 	[Fact]
@@ -54,11 +54,13 @@ public class ServiceJobTests
 			Assert.Contains("信息不能为空", empty);
 			Assert.Contains("UI Root/EditInfoDlg [open]", empty);
 
+			int birthday = ChenMiDataManager.GetBirthDay();
 			string bad = s.Run("type UIInput#0 Li Si", "type UIInput#1 " + BadChecksumId,
 				"tap ChenMiUI.OnClickConfirmEditInfo", "wait 0.5", "screen");
 			Assert.Contains("请输入正确的姓名和身份证号", bad);
 			Assert.Contains("UI Root/EditInfoDlg [open]", bad);
 			Assert.Equal("", ChenMiDataManager.GetShenFenZheng());
+			Assert.Equal(birthday, ChenMiDataManager.GetBirthDay());
 
 			string minor = s.Run("type UIInput#1 " + MinorId, "tap ChenMiUI.OnClickConfirmEditInfo", "wait 0.5", "screen");
 			Assert.Equal(MinorId, ChenMiDataManager.GetShenFenZheng());

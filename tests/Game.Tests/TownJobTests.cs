@@ -197,7 +197,7 @@ public class TownJobTests
 	/// <summary>
 	/// The elder at the top right: a dead hero is revived for his price from the revive list (the
 	/// list closes when none is dead), then the maps are reset for the shown price (opened chests
-	/// close again).
+	/// close again) and the player walks on.
 	/// </summary>
 	[Fact]
 	public void J14_Elder_Revive_ResetMaps()
@@ -228,6 +228,7 @@ public class TownJobTests
 			Assert.Contains("ResetGold: 是否花费" + reset + "金币重置所有地图", ask);
 			string done = s.Run("tap ZhanglaoControl.OnClickConfirmReset", "screen");
 			Assert.DoesNotContain("ResetDlg [open]", done);
+			Assert.Contains("player: map -100, tile (15, 6)", s.Run("tap TouchControl.OnTouchDown", "wait 0.5", "screen"));
 			Assert.Equal(100000 - price - reset, Gold());
 			Assert.Equal("", Saved("chest_opened"));
 		}
