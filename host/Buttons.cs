@@ -2,7 +2,7 @@
 // button (or clickable widget) to a handler on a component. Here each line names a class, the
 // object that holds the buttons (a field of the class, "Manager.field" for a field of another
 // manager's Instance, or "." for the object itself), and the handlers those buttons call. A tap reaches only these, while the
-// object holding the button is shown.
+// object holding the button is shown and not switched off. A button that the game switches off is named itself.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -75,7 +75,8 @@ public static class Buttons
 		"ShopControl _shop_page OnTouchShopClose RefreshShopItems",
 		"SingleConsumeItemControl _single_item_show_dlg OnClickUse OnClickSell OnClickClose",
 		"SingleGuardControl GuardianSpiritManager._guard_btn ShowDlg",
-		"SingleGuardControl _single_guard_show_dlg OnClickEquip OnClickSelect OnClickDrop OnClickRelease OnClickEatMohun OnClickLocked OnClickClose ShowPreGuard ShowNextGuard",
+		"SingleGuardControl _equip_btn OnClickEquip",
+		"SingleGuardControl _single_guard_show_dlg OnClickSelect OnClickDrop OnClickRelease OnClickEatMohun OnClickLocked OnClickClose ShowPreGuard ShowNextGuard",
 		"SingleGuardControl _equipment_slots OnClickEquipmentSlot",
 		"SingleGuardControl _equipment_select_dlg HideSelectEquipmentDlg",
 		"SingleHuFuControl _single_hufu_show_dlg OnClickUse OnClickDrop OnClickUnlock OnClickClose",
@@ -89,7 +90,8 @@ public static class Buttons
 		"TeamInfoControl _teaminfo_dlg OnTouchTeamClose ShowPre ShowNext OnClickEquipGuard OnClickReborn OnClickUseExpBook OnClickShowHeroDetail OnShowZhenXing OnClickOpenAutoCastSetting OnOpenAttrDetail",
 		"TeamInfoControl _equipment_slots OnClickEquipmentSlot",
 		"TeamInfoControl _equipment_select_dlg HideSelectEquipmentDlg",
-		"TeamInfoControl _skill_info_dlg CloseSkillInfo SkillInfoAddLevel",
+		"TeamInfoControl _skill_info_dlg CloseSkillInfo",
+		"TeamInfoControl _skill_info_upgrade_btn SkillInfoAddLevel",
 		"TeamInfoControl _hero_detail_dlg OnClickCloseHeroDetail",
 		"TeamInfoControl _auto_cast_setting_dlg OnClickCloseAutoCastSetting",
 		"TeamSettingControl _teamsetting_dlg OnClickClose",
@@ -105,7 +107,8 @@ public static class Buttons
 		"Utils _req_comment_equip_dlg OnCloseReqCommentEquip",
 		"Utils _req_comment_dlg OnConfirmReqComment OnCloseReqComment",
 		"Utils _ios6_dlg OnCloseIos6Dlg",
-		"ZhanglaoControl _zhangLaoDlg OnClickRecoverHero OnClickResetMap OnClickClose",
+		"ZhanglaoControl _recover_btn_bg OnClickRecoverHero",
+		"ZhanglaoControl _zhangLaoDlg OnClickResetMap OnClickClose",
 		"ZhanglaoControl _resetDlg OnClickConfirmReset OnClickClose",
 		"ZhanglaoControl _recoverDlg OnClickClose",
 	};

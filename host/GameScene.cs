@@ -36,10 +36,11 @@ public static class GameScene
 		}
 		Prefabs.RegisterResources();
 
-		// Battle: the field with both sides, hidden until a battle starts; the heroes stand on it.
+		// Battle: the field, hidden until a battle starts. The heroes' side is a panel of its own
+		// (its alpha fades at a loss), shown on the map too, where the game calls the heroes.
 		BattleControl battle = BattleControl.Instance;
 		battle._battle_all = Panel(root.transform, "BattleAll", true);
-		battle._hero_parent = Inspector.Child(battle._battle_all.transform, "Heros").transform;
+		battle._hero_parent = Inspector.Child(Panel(root.transform, "HeroSide", true).transform, "Heros").transform;
 		battle._enemy_parent = Inspector.Child(battle._battle_all.transform, "Enemys").transform;
 		battle._hero_center = Inspector.Child(battle._battle_all.transform, "HeroCenter").transform;
 		battle._enemy_center = Inspector.Child(battle._battle_all.transform, "EnemyCenter").transform;

@@ -103,7 +103,7 @@ public static class HostCommands
 		if (component == null) {
 			return;
 		}
-		List<GameObject> buttons = Buttons.Holders(component, handler).FindAll(b => b.activeInHierarchy && (arg == null || b.name == arg));
+		List<GameObject> buttons = Buttons.Holders(component, handler).FindAll(b => b.activeInHierarchy && SwitchedOn(b) && (arg == null || b.name == arg));
 		MethodInfo method = component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
 			.Where(m => m.Name == handler && (m.GetParameters().Length == 0 && arg == null
 				|| m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType == typeof(GameObject)))
@@ -193,19 +193,40 @@ public static class HostCommands
 		return true;
 	}
 
+	/// <summary>Whether the button takes taps: its UIButton and its collider, where it has them, are not switched off.</summary>
+	static bool SwitchedOn(GameObject button)
+	{
+		UIButton ui = button.GetComponent<UIButton>();
+		Collider collider = button.GetComponent<Collider>();
+		return (ui == null || ui.enabled && ui.isEnabled) && (collider == null || collider.enabled);
+	}
+
 	/// <summary>
-	/// The topmost modal dialog (the last open panel with a full-screen collider) takes every tap
-	/// that is not on a button inside it.
+	/// The topmost open modal dialog (a panel with a full-screen collider) above the button's own
+	/// panel, which takes the tap: panels are stacked by depth, then the one opened last on top.
 	/// </summary>
 	static GameObject Blocker(GameObject button)
 	{
+		List<GameObject> order = Engine.SceneObjects.ToList();
+		Transform own = button.transform;
+		while (own != null && own.GetComponent<UIPanel>() == null) {
+			own = own.parent;
+		}
+		(int, int, int) top = own == null ? (0, 0, -1) : Rank(own.gameObject, order);
 		GameObject dialog = null;
 		foreach (Component c in FindActive("BoxCollider")) {
-			if (c.GetComponent<UIPanel>() != null) {
+			if (c.GetComponent<UIPanel>() != null && !IsInside(button.transform, c.transform) && Rank(c.gameObject, order).CompareTo(top) > 0) {
 				dialog = c.gameObject;
+				top = Rank(dialog, order);
 			}
 		}
-		return dialog == null || IsInside(button.transform, dialog.transform) ? null : dialog;
+		return dialog;
+	}
+
+	/// <summary>Where a panel stands in the stack: its depth, when it was opened, its place in the scene.</summary>
+	static (int, int, int) Rank(GameObject panel, List<GameObject> order)
+	{
+		return (panel.GetComponent<UIPanel>().depth, Engine.ShownOrder(panel), order.IndexOf(panel));
 	}
 
 	static bool IsInside(Transform t, Transform dialog)

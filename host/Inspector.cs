@@ -75,6 +75,9 @@ public static class Inspector
 		{ "SingleGuardControl._equipment_select_parent", "_equipment_select_dlg" },
 		{ "Utils._purchase_lable", "_purchase_panel" }, { "Utils._purchase_state", "_purchase_panel" }, { "Utils._purchase_btn", "_purchase_panel" },
 		{ "DreamControl._dream_dead_wake_btn", "_dream_dead_dlg" }, { "DreamControl._dream_dead_over_btn", "_dream_dead_dlg" },
+		{ "TeamInfoControl._reborn", "_teaminfo_dlg" }, { "TeamInfoControl._auto_battle_skill_item_parent", "_auto_cast_setting_dlg" },
+		{ "TeamInfoControl._autobattle_skills", "_auto_cast_setting_dlg" }, { "SingleGuardControl._equip_btn", "_equip_btn_go" },
+		{ "BagControl._bat_sell_btns", "_bag_page" },
 	};
 
 	/// <summary>
@@ -177,8 +180,9 @@ public static class Inspector
 		if (type == typeof(GameObject)) {
 			GameObject go = Child(parent, name);
 			if (name.EndsWith("_dlg") || name.EndsWith("_page") || name.EndsWith("Dlg")) {
-				// A dialog is a panel.
+				// A dialog is a panel, its collider taking every tap.
 				go.AddComponent<UIPanel>();
+				go.AddComponent<BoxCollider>();
 			}
 			go.SetActive(false);
 			return go;

@@ -390,6 +390,10 @@ public static class Prefabs
 		EventContent joinTalk = Talk(joiner.gameObject, "ev_hero4", 1);
 		joinTalk._chatover_action = "AddHero";
 		joinTalk._chatover_action_param = "4";
+		// His after-chat takes him off the map.
+		joinTalk._after_chat_chars = new[] { "ev_hero4_after_char_0" };
+		joinTalk._after_chat_contents = new[] { "ev_hero4_after_content_0" };
+		joinTalk._after_destroy = new[] { joiner.gameObject };
 		TownNPC(map.transform, "tile_npc_boss", 12, 8, "GoBossMap");
 		TownNPC(map.transform, "tile_npc_train", 11, 8, "GoTrainMap");
 		Engine.MakePrefab(map);

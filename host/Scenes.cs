@@ -55,9 +55,12 @@ public static class Scenes
 		foreach (UIInput input in new[] { chenmiUI._realname, chenmiUI._shenfenzheng }) {
 			input.label = Inspector.Make<UILabel>("Label", input.transform);
 		}
-		// The age lock is over everything.
+		// The age lock is over everything; the check's dialogs are above all others.
 		chenmi._dlg = Dialog(root, "ChenmiDlg");
 		chenmi._desc = Inspector.Make<UILabel>("Desc", chenmi._dlg.transform);
+		foreach (GameObject dialog in new[] { chenmiUI._fangchenmi_dlg, chenmiUI._editinfo_dlg, chenmi._dlg }) {
+			dialog.GetComponent<UIPanel>().depth = 100;
+		}
 		return chenmiUI;
 	}
 

@@ -34,6 +34,14 @@ namespace UnityEngine
 
 		public static IList<GameObject> SceneObjects { get { return _scene.AsReadOnly(); } }
 
+		internal static int _shown;
+
+		/// <summary>When the object was last switched on (SetActive(true)), in the order of those calls; 0 if never.</summary>
+		public static int ShownOrder(GameObject go)
+		{
+			return go._shownOrder;
+		}
+
 		public static void RegisterScene(string name, Action build)
 		{
 			_scenes[name] = build;

@@ -17,6 +17,7 @@ namespace UnityEngine
 		internal readonly List<Component> _components = new List<Component>();
 		internal bool _activeSelf = true;
 		internal bool _isPrefab;
+		internal int _shownOrder;
 		Transform _transform;
 
 		public int layer;
@@ -58,6 +59,8 @@ namespace UnityEngine
 				return;
 			bool before = activeInHierarchy;
 			_activeSelf = value;
+			if (value)
+				_shownOrder = ++Engine._shown;
 			if (activeInHierarchy != before)
 				Engine.Propagate(this, !before);
 		}

@@ -447,8 +447,8 @@ public class BattleJobTests
 	/// battles fought automatically). Floors without a chest lead on at once, floor 3 has its
 	/// chest; on floor 5 the boss group shows once the two groups are beaten, and its chest holds
 	/// four pieces of gear. On floor 6 the hero falls: the result shows the floor and the groups
-	/// beaten, and the bell charm wakes the party out of the dream, alive, the record kept. The
-	/// next fall, without a bell, ends on the death screen.
+	/// beaten (it takes the taps behind it), and the bell charm wakes the party out of the dream, alive,
+	/// the record kept. The next fall, without a bell, ends on the death screen.
 	/// </summary>
 	[Fact]
 	public void Dream_BossFloor_WakeByBell_ThenDeath()
@@ -507,6 +507,9 @@ public class BattleJobTests
 			Assert.False(DreamControl.Instance.InDream());
 			Assert.False(MapControl.Instance.HasHufu(HuFu.HuFuType.XingMengLingDang));
 			Assert.Equal(6, DataControl.GetDreamRecord_Level());
+			// The result takes the taps behind it.
+			Assert.Contains("blocked by UI Root/DreamControl/_dream_dead_dlg", s.Run("tap HuFuStateControl#0.OnClicked"));
+			Assert.Contains("blocked by UI Root/DreamControl/_dream_dead_dlg", s.Run("tap HeroStateControl.OnClickHeroIcon"));
 			string awake = s.Run("tap DreamControl.OnClickWake", "screen");
 			Assert.DoesNotContain("_dream_dead_dlg [open]", awake);
 			Assert.DoesNotContain("_dream_dead_title", awake);

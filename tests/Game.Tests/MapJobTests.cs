@@ -172,6 +172,9 @@ public class MapJobTests
 			Assert.Equal(1, DataControl.Instance.GetKillEnemyCount());
 			// The rating pop-up (a 30 % roll; the seed makes it).
 			Assert.Contains("UI Root/Utils/_req_comment_equip_dlg [open]", opened);
+			// It takes the taps on the map until it and the rating request after it are closed.
+			Assert.Contains("blocked by UI Root/Utils/_req_comment_equip_dlg", s.Run("tap TouchControl.OnTouchDown"));
+			s.Run("tap Utils.OnCloseReqCommentEquip", "wait 2", "tap Utils.OnCloseReqComment", "wait 0.5");
 
 			// An opened chest is solid and gives nothing more.
 			int gold = (int)DataControl.Instance._gold;

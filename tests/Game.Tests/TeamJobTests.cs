@@ -105,7 +105,8 @@ public class TeamJobTests
 			DataControl.Instance.AddGold(Economicystem.GetRecoverHeroGold(1));
 			// The dream opened, as the keeper's talk opens it.
 			MapControl.Instance.StartCoroutine(MapControl.Instance.OpenDream());
-			Run(s, "tap TeamInfoControl.OnTouchTeamClose", "tap DreamControl.ShowGoToDreamDlg", "tap DreamControl.ConfirmGoToDream", "wait 3");
+			Assert.DoesNotContain("_reborn", Run(s, "tap TeamInfoControl.OnTouchTeamClose", "screen"));
+			Run(s, "tap DreamControl.ShowGoToDreamDlg", "tap DreamControl.ConfirmGoToDream", "wait 3");
 			Assert.True(DreamControl.Instance.InDream());
 			string dream = Run(s, "tap HeroStateControl.OnClickHeroIcon", "tap TeamInfoControl.OnClickReborn", "screen");
 			Assert.Contains(Tip("tip_cant_fuhuo"), dream);
@@ -146,8 +147,8 @@ public class TeamJobTests
 	}
 
 	/// <summary>
-	/// J25 refusals: with no skill point the upgrade is greyed and refused; below a skill's learn
-	/// level and at its top level the upgrade is greyed, and the top level is refused.
+	/// J25 refusals: with no skill point, below a skill's learn level and at its top level the
+	/// upgrade buttons are switched off and take no tap.
 	/// </summary>
 	[Fact]
 	public void SkillTree_NoPoint_BelowLearnLevel_MaxLevel()
@@ -155,7 +156,7 @@ public class TeamJobTests
 		using (HostSession s = NewGame()) {
 			string none = Run(s, "tap HeroStateControl.OnClickHeroIcon", "tap SkillItemControl#0.OnShowSkillInfo",
 				"tap TeamInfoControl.SkillInfoAddLevel", "screen");
-			Assert.Contains(Tip("无可用升级点"), none);
+			Assert.Contains("no button for TeamInfoControl.SkillInfoAddLevel", none);
 			Assert.Contains("_skill_info_dlg [open]", none);
 			Assert.False(TeamInfoControl.Instance._skill_info_upgrade_btn.enabled);
 			Assert.Equal(1, DataControl.Instance._heros[0]._skillTree._skillList[0]._currentLevel);
@@ -163,10 +164,13 @@ public class TeamJobTests
 			DataControl.Instance.AddExpBook(2);
 			Run(s, "tap TeamInfoControl.CloseSkillInfo", "tap TeamInfoControl.OnClickUseExpBook", "wait 1");
 			// Learn level 11 at hero level 12: two ranks, then the third waits for level 13.
-			Run(s, "tap SkillItemControl#2.OnAddSkillLevel", "tap SkillItemControl#2.OnAddSkillLevel", "tap SkillItemControl#2.OnShowSkillInfo");
+			Run(s, "tap SkillItemControl#2.OnAddSkillLevel", "tap SkillItemControl#2.OnAddSkillLevel");
+			string third = Run(s, "tap SkillItemControl#2.OnAddSkillLevel", "tap SkillItemControl#2.OnShowSkillInfo", "tap TeamInfoControl.SkillInfoAddLevel");
+			Assert.Contains("no button for SkillItemControl#2.OnAddSkillLevel", third);
+			Assert.Contains("no button for TeamInfoControl.SkillInfoAddLevel", third);
 			Assert.Equal(2, DataControl.Instance._heros[0]._skillTree._skillList[2]._currentLevel);
 			Assert.Contains("_skill_point: 9", Run(s, "screen"));
-			Assert.False(TeamInfoControl.Instance._skill_info_upgrade_btn.enabled);
+			Assert.Contains("\"skill2level\":2", Saved("hero0_state"));
 
 			// The first skill to its top level 10; one more is refused with points left.
 			Run(s, "tap TeamInfoControl.CloseSkillInfo", "tap TeamInfoControl.OnClickUseExpBook", "wait 1");
@@ -174,8 +178,7 @@ public class TeamJobTests
 				Run(s, "tap SkillItemControl#0.OnAddSkillLevel");
 			}
 			string top = Run(s, "tap SkillItemControl#0.OnShowSkillInfo", "tap TeamInfoControl.SkillInfoAddLevel", "screen");
-			Assert.False(TeamInfoControl.Instance._skill_info_upgrade_btn.enabled);
-			Assert.Contains(Tip("已达最高等级"), top);
+			Assert.Contains("no button for TeamInfoControl.SkillInfoAddLevel", top);
 			Assert.Contains("_skill_point: 3", top);
 			Assert.Equal(10, DataControl.Instance._heros[0]._skillTree._skillList[0]._currentLevel);
 		}
@@ -207,6 +210,8 @@ public class TeamJobTests
 
 			Run(s, "tap AutoBattleSkillIconControl#0.OnClickRemove", "tap TeamInfoControl.OnClickCloseAutoCastSetting");
 			Assert.Equal(new[] { 0 }, tree._skillOrder);
+			// The order's icons close with the setting.
+			Assert.Contains("no active AutoBattleSkillIconControl", Run(s, "tap AutoBattleSkillIconControl#0.OnClickRemove"));
 			Assert.Null(icons[0]._icon.mainTexture);
 			Assert.Contains("\"autobattle\":\"0\"", Saved("hero0_state"));
 
@@ -334,7 +339,10 @@ public class TeamJobTests
 			Equipment weapon = EquipmentGenerator.GetInstance().GeneratorWithTypeStar(5, 2, Equipment.EquipmentType.Guard_Weapon);
 			BagControl.Instance.AddItem(weapon, -1, false);
 			float guardGs = guard._attribute._gs;
-			Run(s, "tap TeamInfoControl.OnTouchTeamClose", "tap SingleGuardControl.ShowDlg", "tap SingleGuardControl.OnClickEquipmentSlot GuardEquipSlot0");
+			// Worn by a hero, the guardian's equip button is switched off.
+			Assert.Contains("no button for SingleGuardControl.OnClickEquip", Run(s, "tap TeamInfoControl.OnTouchTeamClose",
+				"tap SingleGuardControl.ShowDlg", "tap SingleGuardControl.OnClickEquip"));
+			Run(s, "tap SingleGuardControl.OnClickEquipmentSlot GuardEquipSlot0");
 			Assert.True(SingleGuardControl.Instance._equipment_select_dlg.activeSelf);
 			Run(s, "tap EquipmentItemControl#0.OnClickSelect");
 			Assert.True(guard._equipments[0] == weapon);

@@ -64,9 +64,11 @@ public class TownJobTests
 			s.Walk("L");
 			string talk = s.Run("tap TouchControl.OnTouchUp", "wait 0.5", "screen");
 			Assert.Contains("ev_hero4_content_0", talk);
-			s.Run("tap EventControl.OnClickNext", "wait 0.5");
+			s.Run("tap EventControl.OnClickNext", "wait 0.5", "tap EventControl.OnClickNext", "wait 0.5");
 			Assert.True(Hero(4)._state._unlocked);
 			Assert.Equal(2000, Gold());
+			// His after-chat takes him off the map: the way is free.
+			Assert.DoesNotContain(HostCommands.FindActive("MapNPCControl"), c => c.name.StartsWith("tile_npc_hero4"));
 		}
 	}
 
@@ -178,17 +180,35 @@ public class TownJobTests
 
 	// ------------------------------------------------------------------ J08 the recover light
 
-	/// <summary>The recover light beside the spawn, at (16,3): it heals the team and refills the bottles.</summary>
+	/// <summary>
+	/// The recover light beside the spawn, at (16,3): it heals every hero of the team and refills
+	/// the bottles, on every visit.
+	/// </summary>
 	[Fact]
 	public void J08_RecoverLight_HealsAndRefillsBottles()
 	{
 		using (HostSession s = Village()) {
+			// The thief's talk hands him over with this call.
+			DataControl.Instance.UnlockHero(4);
 			Hero(0).SetHp(1);
 			Assert.Contains("_recover_bottle_label: 2/3", s.Run("tap UseMapItemControl.OnTouchFullHpMp", "screen"));
-			Hero(0).SetHp(1);
-			string lit = s.Walk("UR") + s.Run("screen");
-			Assert.Contains("_recover_bottle_label: 3/3", lit);
-			Assert.Equal(Hero(0)._charAttribute.Hp_max(), Hero(0)._state._hp);
+			string log = "";
+			System.Action<string> print = Engine.Log;
+			Engine.Log = line => log += line + "\n";
+			try {
+				foreach (string path in new[] { "UR", "R" }) {
+					Hero(0).SetHp(1);
+					Hero(4).SetHp(1);
+					string lit = s.Walk(path) + s.Run("wait 1", "screen");
+					Assert.Contains("_recover_bottle_label: 3/3", lit);
+					Assert.Contains("_tip_label: tip_heal", lit);
+					Assert.Equal(Hero(0)._charAttribute.Hp_max(), Hero(0)._state._hp);
+					Assert.Equal(Hero(4)._charAttribute.Hp_max(), Hero(4)._state._hp);
+				}
+			} finally {
+				Engine.Log = print;
+			}
+			Assert.DoesNotContain("Exception", log);
 		}
 	}
 
@@ -196,7 +216,7 @@ public class TownJobTests
 
 	/// <summary>
 	/// The elder at the top right: a dead hero is revived for his price from the revive list (the
-	/// list closes when none is dead), then the maps are reset for the shown price (opened chests
+	/// list closes when none is dead, and the revive button is off), then the maps are reset for the shown price (opened chests
 	/// close again) and the player walks on.
 	/// </summary>
 	[Fact]
@@ -224,7 +244,10 @@ public class TownJobTests
 			Assert.Contains("\"isdead\":false", Saved("hero0_state"));
 
 			int reset = Economicystem.GetResetMapGold(DataControl.Instance.GetHeroMaxLevel());
-			string ask = s.Run("tap TouchControl.OnTouchUp", "wait 0.5", "tap ZhanglaoControl.OnClickResetMap", "screen");
+			string ask = s.Run("tap TouchControl.OnTouchUp", "wait 0.5", "tap ZhanglaoControl.OnClickRecoverHero",
+				"tap ZhanglaoControl.OnClickResetMap", "screen");
+			// With no hero dead the revive button is switched off.
+			Assert.Contains("no button for ZhanglaoControl.OnClickRecoverHero", ask);
 			Assert.Contains("ResetGold: 是否花费" + reset + "金币重置所有地图", ask);
 			string done = s.Run("tap ZhanglaoControl.OnClickConfirmReset", "screen");
 			Assert.DoesNotContain("ResetDlg [open]", done);
