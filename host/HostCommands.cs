@@ -215,9 +215,13 @@ public static class HostCommands
 		(int, int, int) top = own == null ? (0, 0, -1) : Rank(own.gameObject, order);
 		GameObject dialog = null;
 		foreach (Component c in FindActive("BoxCollider")) {
-			if (c.GetComponent<UIPanel>() != null && !IsInside(button.transform, c.transform) && Rank(c.gameObject, order).CompareTo(top) > 0) {
+			if (c.GetComponent<UIPanel>() == null || IsInside(button.transform, c.transform)) {
+				continue;
+			}
+			(int, int, int) rank = Rank(c.gameObject, order);
+			if (rank.CompareTo(top) > 0) {
 				dialog = c.gameObject;
-				top = Rank(dialog, order);
+				top = rank;
 			}
 		}
 		return dialog;

@@ -178,12 +178,10 @@ public static class Inspector
 	static object Make(Type type, string name, Transform parent, int depth)
 	{
 		if (type == typeof(GameObject)) {
-			GameObject go = Child(parent, name);
 			if (name.EndsWith("_dlg") || name.EndsWith("_page") || name.EndsWith("Dlg")) {
-				// A dialog is a panel, its collider taking every tap.
-				go.AddComponent<UIPanel>();
-				go.AddComponent<BoxCollider>();
+				return Scenes.Dialog(parent, name);
 			}
+			GameObject go = Child(parent, name);
 			go.SetActive(false);
 			return go;
 		}
