@@ -19,11 +19,10 @@ public static class GameScene
 		typeof(RareEnemySkillManager), typeof(BossRandomSkillManager),
 	};
 
-	static GameObject Panel(Transform parent, string name, bool active)
+	static GameObject Panel(Transform parent, string name)
 	{
 		GameObject go = Inspector.Child(parent, name);
 		go.AddComponent<UIPanel>();
-		go.SetActive(active);
 		return go;
 	}
 
@@ -39,8 +38,8 @@ public static class GameScene
 		// Battle: the field, hidden until a battle starts. The heroes' side is a panel of its own
 		// (its alpha fades at a loss), shown on the map too, where the game calls the heroes.
 		BattleControl battle = BattleControl.Instance;
-		battle._battle_all = Panel(root.transform, "BattleAll", true);
-		battle._hero_parent = Inspector.Child(Panel(root.transform, "HeroSide", true).transform, "Heros").transform;
+		battle._battle_all = Panel(root.transform, "BattleAll");
+		battle._hero_parent = Inspector.Child(Panel(root.transform, "HeroSide").transform, "Heros").transform;
 		battle._enemy_parent = Inspector.Child(battle._battle_all.transform, "Enemys").transform;
 		battle._hero_center = Inspector.Child(battle._battle_all.transform, "HeroCenter").transform;
 		battle._enemy_center = Inspector.Child(battle._battle_all.transform, "EnemyCenter").transform;
@@ -113,7 +112,7 @@ public static class GameScene
 
 		// The gift-card dialog: the code's input with the label the code reads, the waiting mark.
 		OptionControl option = OptionControl.Instance;
-		option._duihuan_dlg = Panel(root.transform, "DuiHuanDlg", false);
+		option._duihuan_dlg = Scenes.Dialog(root.transform, "DuiHuanDlg");
 		option._duihuan_input = Inspector.Make<UIInput>("Input", option._duihuan_dlg.transform);
 		option._duihuan_input.label = Inspector.Make<UILabel>("Label", option._duihuan_input.transform);
 		option._duihuan_waiting = Inspector.Child(option._duihuan_dlg.transform, "Waiting");
@@ -132,7 +131,7 @@ public static class GameScene
 
 		// The guide: the first-run crawl, the move guide's event, the guide pictures.
 		GuideControl guide = GuideControl.Instance;
-		guide._first_run = Panel(root.transform, "FirstRun", false);
+		guide._first_run = Scenes.Dialog(root.transform, "FirstRun");
 		guide._first_run_content = Inspector.Child(guide._first_run.transform, "Content");
 		guide._player = map._player.gameObject;
 		guide._player_draw = map._map_player_draw;
@@ -141,7 +140,9 @@ public static class GameScene
 		moveEvent._chat_chars = new[] { "ev_moveguide_char_0" };
 		moveEvent._chat_contents = new[] { "ev_moveguide_content_0" };
 		guide._event_moveguide = moveEvent;
-		guide._guide_ui = Panel(root.transform, "GuideUI", false);
+		guide._guide_ui = Scenes.Dialog(root.transform, "GuideUI");
+		// The guide pictures stand over the team dialog they open and point at.
+		guide._guide_ui.GetComponent<UIPanel>().depth = 50;
 		guide._guide_ui_move = Inspector.Child(guide._guide_ui.transform, "Move");
 		guide._guide_ui_heroinfo1 = Inspector.Child(guide._guide_ui.transform, "HeroInfo1");
 		guide._guide_ui_heroinfo2 = Inspector.Child(guide._guide_ui.transform, "HeroInfo2");
@@ -151,7 +152,7 @@ public static class GameScene
 
 		// Dialogue events: the dialog, and the guide that hears of each event's end.
 		EventControl events = EventControl.Instance;
-		events._event_dlg = Panel(root.transform, "EventDlg", false);
+		events._event_dlg = Scenes.Dialog(root.transform, "EventDlg");
 		events._event_title = Inspector.Make<UILabel>("Title", events._event_dlg.transform);
 		events._event_content = Inspector.Make<UILabel>("Content", events._event_dlg.transform);
 		events._event_icon = Inspector.Make<UITexture>("Icon", events._event_dlg.transform);
@@ -167,8 +168,8 @@ public static class GameScene
 
 		// Equipment slots 0-7 of the team dialog and the guardian dialog, each with its "Add" mark,
 		// inside their dialog.
-		TeamInfoControl.Instance._teaminfo_dlg = Panel(TeamInfoControl.Instance.transform, "_teaminfo_dlg", false);
-		SingleGuardControl.Instance._single_guard_show_dlg = Panel(SingleGuardControl.Instance.transform, "_single_guard_show_dlg", false);
+		TeamInfoControl.Instance._teaminfo_dlg = Scenes.Dialog(TeamInfoControl.Instance.transform, "_teaminfo_dlg");
+		SingleGuardControl.Instance._single_guard_show_dlg = Scenes.Dialog(SingleGuardControl.Instance.transform, "_single_guard_show_dlg");
 		foreach (List<GameObject> slots in new[] { TeamInfoControl.Instance._equipment_slots = new List<GameObject>(),
 				SingleGuardControl.Instance._equipment_slots = new List<GameObject>() }) {
 			bool guard = slots == SingleGuardControl.Instance._equipment_slots;
@@ -183,21 +184,19 @@ public static class GameScene
 		// The team dialog's equipment list and the consumables' hero list: each a grid or table
 		// in a scroll view, inside its own dialog, so the rows close with it.
 		TeamInfoControl teamInfo = TeamInfoControl.Instance;
-		teamInfo._equipment_select_dlg = Panel(teamInfo.transform, "_equipment_select_dlg", false);
+		teamInfo._equipment_select_dlg = Scenes.Dialog(teamInfo.transform, "_equipment_select_dlg");
 		GameObject equipScroll = Inspector.Child(teamInfo._equipment_select_dlg.transform, "ScrollView");
 		equipScroll.AddComponent<UIScrollView>();
 		teamInfo._equipment_select_parent = Inspector.Make<UIGrid>("Grid", equipScroll.transform);
 		SelectHeroControl selectHero = SelectHeroControl.Instance;
-		selectHero._main_dlg = Panel(selectHero.transform, "_main_dlg", false);
+		selectHero._main_dlg = Scenes.Dialog(selectHero.transform, "_main_dlg");
 		GameObject heroScroll = Inspector.Child(selectHero._main_dlg.transform, "ScrollView");
 		heroScroll.AddComponent<UIScrollView>();
 		selectHero._item_parent = Inspector.Make<UITable>("Table", heroScroll.transform).gameObject;
 
 		// The team setting's nine party slots, one per position.
 		TeamSettingControl team = TeamSettingControl.Instance;
-		GameObject teamDlg = Inspector.Child(team.transform, "_teamsetting_dlg");
-		teamDlg.AddComponent<UIPanel>();
-		teamDlg.SetActive(false);
+		GameObject teamDlg = Scenes.Dialog(team.transform, "_teamsetting_dlg");
 		team._teamsetting_dlg = teamDlg;
 		team._slots = new HeroSlotControl[9];
 		for (int i = 0; i < team._slots.Length; i++) {

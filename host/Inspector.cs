@@ -77,7 +77,7 @@ public static class Inspector
 		{ "DreamControl._dream_dead_wake_btn", "_dream_dead_dlg" }, { "DreamControl._dream_dead_over_btn", "_dream_dead_dlg" },
 		{ "TeamInfoControl._reborn", "_teaminfo_dlg" }, { "TeamInfoControl._auto_battle_skill_item_parent", "_auto_cast_setting_dlg" },
 		{ "TeamInfoControl._autobattle_skills", "_auto_cast_setting_dlg" }, { "SingleGuardControl._equip_btn", "_equip_btn_go" },
-		{ "BagControl._bat_sell_btns", "_bag_page" },
+		{ "BagControl._bat_sell_btns", "_bag_page" }, { "DiamondStoreControl._free_diamond_waiting", "_free_diamond_dlg" },
 	};
 
 	/// <summary>

@@ -299,6 +299,9 @@ public class BagJobTests
 			string pick = s.Run("tap BagItemControl#1.OnClickItem", "tap SingleConsumeItemControl.OnClickUse", "screen");
 			Assert.Contains("SelectHeroControl/_main_dlg [open]", pick);
 			Assert.Contains("select_hero_item(Clone)/_heroName/_heroName: hero_name_0", pick);
+			foreach (string behind in new[] { "BagControl.OnTouchBagClose", "BagControl.OnTouchBag", "TeamInfoControl.OnTouchTeam" }) {
+				Assert.Contains("blocked by UI Root/SelectHeroControl/_main_dlg", s.Run("tap " + behind));
+			}
 			s.Run("tap SelectHeroSingleItem#0.OnClickHero", "tap SelectHeroControl.OnClickClose");
 			Assert.Equal(5f, (float)hero._charItemAttribute._attack);
 			Assert.True(hero._charAttribute._attack > attack);

@@ -261,7 +261,7 @@ public class ServiceJobTests
 	{
 		using (HostSession s = new HostSession()) {
 			string screen = s.Run("tap SaveSlotControl#0.OnClickSelect", "tap TitleControl.OnClickStart",
-				"tap DiamondStoreControl.OnOpenDiamondStore", "tap DiamondStoreControl.OnBuyGold", "wait 0.5", "screen");
+				"tap GuideControl.OnHideFirstRun", "tap DiamondStoreControl.OnOpenDiamondStore", "tap DiamondStoreControl.OnBuyGold", "wait 0.5", "screen");
 			Assert.Contains("未成年人不能进行内购", screen);
 			Assert.Contains("UI Root/EditInfoDlg [open]", screen);
 			Assert.DoesNotContain("_buy_diamond_dlg [open]", screen);
@@ -287,6 +287,10 @@ public class ServiceJobTests
 			s.Run("tap DiamondStoreControl.OnClickFreeDiamond", "wait 10");
 			Assert.True(store._free_diamond_waiting.activeSelf);
 			Assert.Equal(0, Diamonds());
+			Assert.DoesNotContain("blocked", s.Run("tap DiamondStoreControl.OnClickCancelWait"));
+			Assert.False(store._free_diamond_waiting.activeSelf);
+			Assert.True(store._free_diamond_dlg.activeSelf);
+			s.Run("tap DiamondStoreControl.OnClickFreeDiamond");
 
 			store.gameObject.SendMessage("interstitialFailedToReceiveAdEvent", "no fill", SendMessageOptions.RequireReceiver);
 			string failed = s.Run("wait 0.5", "screen");

@@ -57,6 +57,7 @@ public class TitleJobTests
 
 			s.NewGame(2);
 			Assert.Equal("Game", Engine.CurrentScene);
+			s.PassGuide();
 			Assert.Equal(DataControl._save_version, PlayerPrefs.GetInt("slot_2_save_version", 0));
 
 			string title = GoHome(s);
@@ -427,6 +428,7 @@ public class TitleJobTests
 	{
 		using (HostSession s = new HostSession()) {
 			s.NewGame();
+			s.PassGuide();
 			for (int i = 0; i < 144; i++) {
 				s.Run("menu AddDiamond");
 			}
