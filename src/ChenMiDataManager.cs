@@ -109,9 +109,6 @@ public class ChenMiDataManager : MonoBehaviour {
             return false;
         }
 
-        int second_offset_18 = time.Year * 366 + time.DayOfYear;
-        if (ValidateCode(idcard)) { SetBirthDay(second_offset_18); }
-        
         return true;
     }
     private static bool ValidateCode(string idcard)
@@ -127,7 +124,9 @@ public class ChenMiDataManager : MonoBehaviour {
         }
 
         for (int i = 0; i < 17; i++) {
-            sum += _factors[i] * Convert.ToInt32(codes[i]);
+            int digit;
+            if (!int.TryParse(codes[i], out digit)) { return false; }
+            sum += _factors[i] * digit;
         }
 
         var ret = sum % 11;

@@ -62,7 +62,7 @@ public class ChenMiUI : MonoBehaviour {
 
     public IEnumerator CheckSFZAsyc(string real_name, string sfz)
     {
-        string url_base = "http://203.0.113.10/rpgServer/public/index.php/index/";
+        string url_base = "https://203.0.113.10/rpgServer/public/index.php/index/";
         string _url = url_base + "sfzauth/checksfz_morgul";
         WWWForm _wForm = new WWWForm();
 
@@ -122,6 +122,8 @@ public class ChenMiUI : MonoBehaviour {
         {
             ChenMiDataManager.SetRealName(real_name);
             ChenMiDataManager.SetShenFenZheng(sfz);
+            DateTime birth = DateTime.ParseExact(sfz.Substring(6, 8), "yyyyMMdd", null);
+            ChenMiDataManager.SetBirthDay(birth.Year * 366 + birth.DayOfYear);
 
             var tip = Instantiate(_tip_obj, _editinfo_dlg.transform.parent).GetComponent<TipControl>();
             tip.transform.localScale = Vector3.one;

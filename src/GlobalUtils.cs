@@ -49,7 +49,7 @@ public class GlobalUtils {
 
             DateTime sDate = DateTime.Today;
 
-            if (jsonResponse.HasField("year") && jsonResponse.HasField("month") && jsonResponse.HasField("day") && jsonResponse.GetField("year").n == sDate.Year && jsonResponse.GetField("month").n == sDate.Month && jsonResponse.GetField("day").n == sDate.Day) {
+            if (jsonResponse.HasField("year") && jsonResponse.HasField("month") && jsonResponse.HasField("day") && jsonResponse.GetField("year").n == sDate.Year && jsonResponse.GetField("month").n == sDate.Month && jsonResponse.GetField("day").n == sDate.Day && CanGetDiamondByShare()) {
                 GetDiamondByShare(fromTitleScene);
             }
         }

@@ -51,9 +51,7 @@ public class GuardianSpiritManager : MonoBehaviour
 
             Utils.Instance.ShowTip(Localization.Get("guard_free_before") + guard._descname + " " + Localization.Get("tip_release_pet"), 0f);
         }
-        
-        
-        
+        _guard_btn.SetActive(_guards.Count > 0);
     }
 
     public void AddGuard(GuardianSpirit guard)

@@ -500,6 +500,7 @@ public class MapControl : MonoBehaviour
         // Special maps always start the player at tile (5,5).
         _player_pos = new Vector2(5, 5);
         _player.localPosition = new Vector3(_player_pos.x * 100, _player_pos.y * 100, 0);
+        _hidden_enemy_count = 0;
 		_total_enemy_count = _enemys.Count;
         RefreshEnemyCount();
         // Only the dream map is a dream floor; the boss arena and the training ground are not.
@@ -1201,7 +1202,7 @@ public class MapControl : MonoBehaviour
         {
             return true;
         }
-		if (_tiles[target_pos] != null)
+		if (_tiles.ContainsKey(target_pos) && _tiles[target_pos] != null)
 		{
             EventContent event_content = _tiles[target_pos].GetComponent<EventContent>();
             if (event_content != null)
@@ -2164,7 +2165,8 @@ public class MapControl : MonoBehaviour
 
         _pets.RemoveAt(index);
         // If the released pet was active, the first remaining pet becomes active, or -1 when none
-        // are left. Then the index is clamped to the shortened list.
+        // are left; a pet before the active one shifts it down. Then the index is clamped to the
+        // shortened list.
         if (index == _cur_pet_index)
         {
             if (_pets.Count > 0)
@@ -2175,6 +2177,10 @@ public class MapControl : MonoBehaviour
             {
                 _cur_pet_index = -1;
             }
+        }
+        else if (index < _cur_pet_index)
+        {
+            _cur_pet_index--;
         }
         if (_cur_pet_index > _pets.Count - 1)
         {
@@ -2729,7 +2735,14 @@ public class MapControl : MonoBehaviour
                                 item._duration /= 2;
                             }
                             item.key = "Stun";
-                            enemy._hufuDeBuffer.Add(item.key, item);
+                            if (enemy._hufuDeBuffer.ContainsKey(item.key))
+                            {
+                                enemy._hufuDeBuffer[item.key]._duration = Mathf.Max(enemy._hufuDeBuffer[item.key]._duration, item._duration);
+                            }
+                            else
+                            {
+                                enemy._hufuDeBuffer.Add(item.key, item);
+                            }
                             Utils.Instance.QuickInstantiate(_map_kill_effect, enemy.transform);
                         }
                         break;
@@ -2854,7 +2867,14 @@ public class MapControl : MonoBehaviour
                                 item._duration /= 2;
                             }
                             item.key = "Stun";
-                            enemy._hufuDeBuffer.Add(item.key, item);
+                            if (enemy._hufuDeBuffer.ContainsKey(item.key))
+                            {
+                                enemy._hufuDeBuffer[item.key]._duration = Mathf.Max(enemy._hufuDeBuffer[item.key]._duration, item._duration);
+                            }
+                            else
+                            {
+                                enemy._hufuDeBuffer.Add(item.key, item);
+                            }
                             Utils.Instance.QuickInstantiate(_map_kill_effect, enemy.transform);
                         }
                         break;

@@ -140,7 +140,9 @@ public class Shiming : MonoBehaviour {
 
         for (int i = 0; i < 17; i++)
         {
-            sum += _factors[i] * Convert.ToInt32(codes[i]);
+            int digit;
+            if (!int.TryParse(codes[i], out digit)) { return false; }
+            sum += _factors[i] * digit;
         }
 
         var ret = sum % 11;

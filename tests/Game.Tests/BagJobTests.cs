@@ -161,6 +161,12 @@ public class BagJobTests
 			s.Run("tap EquipmentItemControl.OnClickBuy");
 			Assert.Equal(gold - wares._price, (int)DataControl.Instance._gold);
 			Assert.Equal(1, BagControl.Instance.GetEquipmentPos(wares));
+
+			// With more than a page (48) in the bag, there is still room to buy.
+			s.Run("menu Get5StarEquip", "tap BagItemControl#0.OnClickItem");
+			wares = (Equipment)HostCommands.FindActive("BagItemControl")[0].GetComponent<BagItemControl>().GetItem();
+			s.Run("tap EquipmentItemControl.OnClickBuy");
+			Assert.Equal(122, BagControl.Instance.GetEquipmentPos(wares));
 		}
 	}
 

@@ -10,6 +10,7 @@ public class ServiceJobTests
 {
 	const string MinorId = "110101201503071248";
 	const string BadChecksumId = "110101199003071234";
+	const string LetterId = "11010A199003071233";
 	const string LockText = "根据国家规定，为保障您的身心健康，您在此时间段不能进行游戏，请您退出游戏，好好休息！";
 
 	static int Diamonds()
@@ -42,8 +43,8 @@ public class ServiceJobTests
 	}
 
 	/// <summary>
-	/// An empty field and an ID with a wrong check digit are refused (its birth date is not kept); a minor's ID is accepted by the
-	/// server but locks the game, and confirming the lock quits.
+	/// An empty field, an ID with a wrong check digit and one with a letter are refused (the birth date is not kept); a minor's ID
+	/// is accepted by the server but locks the game, and confirming the lock quits.
 	/// </summary>
 	[Fact]
 	public void RealName_EmptyAndBadIdRefused_MinorIsLockedOutAndQuits()
@@ -61,6 +62,9 @@ public class ServiceJobTests
 			Assert.Contains("UI Root/EditInfoDlg [open]", bad);
 			Assert.Equal("", ChenMiDataManager.GetShenFenZheng());
 			Assert.Equal(birthday, ChenMiDataManager.GetBirthDay());
+			string letter = s.Run("type UIInput#1 " + LetterId, "tap ChenMiUI.OnClickConfirmEditInfo", "screen");
+			Assert.DoesNotContain("Exception", letter);
+			Assert.Contains("UI Root/EditInfoDlg [open]", letter);
 
 			string minor = s.Run("type UIInput#1 " + MinorId, "tap ChenMiUI.OnClickConfirmEditInfo", "wait 0.5", "screen");
 			Assert.Equal(MinorId, ChenMiDataManager.GetShenFenZheng());
@@ -74,7 +78,10 @@ public class ServiceJobTests
 		}
 	}
 
-	/// <summary>A player who gives no ID counts as a minor: the lock opens after 10 s of play.</summary>
+	/// <summary>
+	/// A player who gives no ID counts as a minor: the lock opens after 10 s of play. An adult's ID that the server never
+	/// confirms (no answer) keeps no birth date: the game started again still locks.
+	/// </summary>
 	[Fact]
 	public void RealName_NoIdGiven_LockAfterTenSeconds()
 	{
@@ -83,6 +90,13 @@ public class ServiceJobTests
 			string screen = s.Run("wait 5", "screen");
 			Assert.Contains("UI Root/ChenmiDlg/Desc: " + LockText, screen);
 			Assert.Contains("blocked by UI Root/ChenmiDlg", s.Run("tap ChenMiUI.ShowEditInfo"));
+		}
+		using (HostSession s = new HostSession(false)) {
+			int birthday = ChenMiDataManager.GetBirthDay();
+			s.NewGame();
+			Assert.Equal(birthday, ChenMiDataManager.GetBirthDay());
+			Engine.LoadScene("Game");
+			Assert.Contains("UI Root/ChenmiDlg/Desc: " + LockText, s.Run("wait 11", "screen"));
 		}
 	}
 

@@ -401,7 +401,8 @@ public class TeamJobTests
 
 	/// <summary>
 	/// J30: the first pet (the game's gift) is shown with its skills and fed bread; two more of one
-	/// star fuse into one of the next star; a pet is released for items and bread.
+	/// star fuse into one of the next star; a pet before the active one is released for items and
+	/// bread, and the active pet stays active.
 	/// </summary>
 	[Fact]
 	public void Pet_Detail_Feed_Fusion_Release()
@@ -440,11 +441,15 @@ public class TeamJobTests
 			Assert.DoesNotContain(other, MapControl.Instance.GetPetList());
 			Assert.Contains("_pet_card/_name/_name: " + fused._descname, Run(s, "screen"));
 
-			string released = Run(s, "tap SinglePetControl.OnClickNext", "tap SinglePetControl.OnClickRelease", "wait 1", "screen");
-			Assert.Single(MapControl.Instance.GetPetList());
+			MapControl.Instance.DropPetToMap(Pet.GeneratePet(1), null);
+			Pet active = MapControl.Instance.GetPetList()[1];
+			string released = Run(s, "wait 2", "tap SinglePetControl.OnClickNext", "tap SinglePetControl.OnClickSetCur",
+				"tap SinglePetControl.OnClickPre", "tap SinglePetControl.OnClickRelease", "wait 1", "screen");
+			Assert.Equal(2, MapControl.Instance.GetPetList().Count);
 			Assert.DoesNotContain("_single_pet_show_dlg [open]", released);
 			Assert.Contains("tip_release_pet", released);
-			Assert.Equal(1, DataControl.Instance.GetBreadCount());
+			Assert.Equal(2, DataControl.Instance.GetBreadCount());
+			Assert.Same(active, MapControl.Instance._pet_state.GetPet());
 		}
 	}
 

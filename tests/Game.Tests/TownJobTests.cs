@@ -503,6 +503,24 @@ public class TownJobTests
 		}
 	}
 
+	/// <summary>Two stun charms in a row: the enemy group near the start, stunned once, keeps the longer stun.</summary>
+	[Fact]
+	public void J28_StunCharms_OnAStunnedEnemy()
+	{
+		using (HostSession s = new HostSession()) {
+			s.NewGame();
+			s.PassGuide();
+			MapControl.Instance.DropHuFuToMap(Charm(HuFu.HuFuType.FeiZao), true, null);
+			MapControl.Instance.DropHuFuToMap(Charm(HuFu.HuFuType.JianGuo), true, null);
+			string used = s.Run("wait 1", "tap HuFuStateControl#0.OnClicked", "tap SingleHuFuControl.OnClickUse", "wait 0.5",
+				"tap HuFuStateControl#1.OnClicked", "tap SingleHuFuControl.OnClickUse", "wait 0.5");
+			Assert.DoesNotContain("Exception", used);
+			Assert.Null(MapControl.Instance._hufu_states[1].GetHuFu());
+			MapEnemyControl enemy = HostCommands.FindActive("MapEnemyControl").Select(c => (MapEnemyControl)c).First(e => e._hufuDeBuffer.ContainsKey("Stun"));
+			Assert.Equal(6, enemy._hufuDeBuffer["Stun"]._duration);
+		}
+	}
+
 	// ------------------------------------------------------------------ J33 boss arena, training ground
 
 	/// <summary>
