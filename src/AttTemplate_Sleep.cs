@@ -1,6 +1,5 @@
 /// <summary>
-/// Status effect on hit, rolled as a percentage. The tooltip reuses the shared attack prefix and
-/// the stun suffix key.
+/// Status effect on hit, rolled as a percentage. The tooltip uses the shared attack prefix.
 /// </summary>
 public class AttTemplate_Sleep : EquipmentAttTemplate
 {
@@ -16,7 +15,7 @@ public class AttTemplate_Sleep : EquipmentAttTemplate
 		equipmentAtt._attDesc = Localization.Get("attr_sleep");
 		// "f0" rounds to a whole number, while "#" below prints nothing for a value of 0.
 		equipmentAtt._attExt = equipmentAtt._value.ToString("f0") + "%";
-		equipmentAtt._attFullDesc = Localization.Get("attr_attack_pre") + equipmentAtt._value.ToString("#") + Localization.Get("attr_stun_end");
+		equipmentAtt._attFullDesc = Localization.Get("attr_attack_pre") + equipmentAtt._value.ToString("#") + "% 导致睡眠";
 	}
 
 	public override EquipmentAtt Generator(int equipmentLevel, int star, Equipment.EquipmentType equipmentType)

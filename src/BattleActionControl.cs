@@ -82,11 +82,11 @@ public class BattleActionControl : MonoBehaviour {
                 // Mana cost is lowered by Reduce_manacost percent: cost 50 with 20 gives 50 * 0.8
                 // = 40.
                 float mpCost = skill.GetCurrentManaCost() * ((100 - hero._charAttribute.Reduce_manacost()) / 100.0f);
-                // For _dontAddCost skills the percentage is added instead, then capped between 0
-                // and the base cost, so with 50 and 20 the shown cost stays 50.
+                // For _dontAddCost skills the result is capped between 0 and the base cost, so a
+                // negative reduction never shows more than the base cost.
                 if(skill._dontAddCost)
                 {
-                   mpCost = skill.GetCurrentManaCost() * ((100 +  hero._charAttribute.Reduce_manacost()) / 100.0f);
+                   mpCost = skill.GetCurrentManaCost() * ((100 - hero._charAttribute.Reduce_manacost()) / 100.0f);
                    mpCost = Mathf.Max(0, Mathf.Min(skill.GetCurrentManaCost(), mpCost));
                 }
                 _mp_cost.text = "MP:" + mpCost.ToString("f0");

@@ -414,9 +414,9 @@ public partial class BattleControl : MonoBehaviour {
             // Mana cost reduction is a percentage: cost 40 with 25 reduction gives 30.
             float cost = skill.GetCurrentManaCost() * (100 - cur_hero._charAttribute.Reduce_manacost()) / 100.0f;
             if (skill._dontAddCost) {
-                // For _dontAddCost skills the same attribute is added instead of subtracted, then
-                // the result is capped at the base cost, so it can never exceed it.
-                cost = skill.GetCurrentManaCost() * (100 + cur_hero._charAttribute.Reduce_manacost()) / 100.0f;
+                // For _dontAddCost skills the result is capped at the base cost, so it can never
+                // exceed it.
+                cost = skill.GetCurrentManaCost() * (100 - cur_hero._charAttribute.Reduce_manacost()) / 100.0f;
                 cost = Mathf.Max(0, Mathf.Min(skill.GetCurrentManaCost(), cost));
             }
 
@@ -742,8 +742,10 @@ public partial class BattleControl : MonoBehaviour {
         }
         else {
             int diamond = 0;
+            // A level of -1 means the enemies were given the first hero's level (LoadEnemy).
+            int enemyLevel = _cur_enemy._ememyLevel == -1 ? _heros[0]._state._level : _cur_enemy._ememyLevel;
 			// Experience is per kill: boss ×3, rare ×2, blue ×1.2 truncated to an integer.
-			_cur_enemy._exp = _killedCount * Economicystem.GetEnemyExp(_cur_enemy._ememyLevel);
+			_cur_enemy._exp = _killedCount * Economicystem.GetEnemyExp(enemyLevel);
 			if (_cur_enemy._isBoss) {
                 _cur_enemy._exp *= 3;
             }
@@ -754,7 +756,7 @@ public partial class BattleControl : MonoBehaviour {
                 _cur_enemy._exp = (int)(1.2f * _cur_enemy._exp);
             }
 
-			_cur_enemy._gold = _killedCount * Economicystem.GetEnemyGold(_cur_enemy._ememyLevel);
+			_cur_enemy._gold = _killedCount * Economicystem.GetEnemyGold(enemyLevel);
 			if (_cur_enemy._isBoss) {
                 _cur_enemy._gold *= 3;
             }
@@ -819,7 +821,7 @@ public partial class BattleControl : MonoBehaviour {
 			}
 
             // Item level is enemy level -1 to +1, and never below 1.
-            int equipmentLevel = UnityEngine.Random.Range(Mathf.Max(1, _cur_enemy._ememyLevel-1), _cur_enemy._ememyLevel + 2);
+            int equipmentLevel = UnityEngine.Random.Range(Mathf.Max(1, enemyLevel-1), enemyLevel + 2);
             equipmentLevel = Mathf.Max(1, equipmentLevel);
 
             for (int i = 0; i < award_equip_count; ++i) {
@@ -858,7 +860,7 @@ public partial class BattleControl : MonoBehaviour {
 				gold = gold * (100+MapControl.Instance.GetPetSkillCurrentValue(PetSkill.SkillType.ChuZhi))/100;
             }
 
-			float petExp = Economicystem.GetEnemyPetExp(_cur_enemy._ememyLevel);
+			float petExp = Economicystem.GetEnemyPetExp(enemyLevel);
 
 			// The map enemy is saved as defeated before the pet, guardian and reward rolls.
 			DataControl.Instance.SaveEnemyState(_cur_enemy._index);
@@ -882,7 +884,7 @@ public partial class BattleControl : MonoBehaviour {
                     MapControl.Instance.DropPetToMap(pet, _cur_enemy.transform, true);
                 }
 
-                petExp = Economicystem.GetBossPetExp(_cur_enemy._ememyLevel);
+                petExp = Economicystem.GetBossPetExp(enemyLevel);
             }
 
             // Guardian drop chance is 50% with no guardians, 5% with one or two, else 2%; it is

@@ -395,17 +395,15 @@ public class CharBase : MonoBehaviour
 			_draw.GetComponent<UIWidget>().color = Color.white;
 		}
 		
-		RefreshHPBar();
-		RefreshMPBar();
-		
-		// Recovery happens after the bars were redrawn, so they show the old values until the next
-		// refresh.
 		if(!IsDead() && recover)
 		{
 			 _draw.GetComponent<UIWidget>().color = Color.white;
 			_state._hp = HPMax();
 			_state._mp = MPMax();
 		}
+		
+		RefreshHPBar();
+		RefreshMPBar();
 		
 		RefreshEpProgress();
 		

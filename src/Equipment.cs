@@ -570,7 +570,7 @@ public class AttTemplate_GuardChance : EquipmentAttTemplate
 		base.FillEquipmentAtt(equipmentAtt);
 		equipmentAtt._attDesc = Localization.Get("guard_attr_chance");
 		equipmentAtt._attExt = equipmentAtt._value.ToString("f1") + "%";
-		equipmentAtt._attFullDesc = Localization.Get("attr_spell_all_add") + equipmentAtt._value.ToString("#");
+		equipmentAtt._attFullDesc = Localization.Get("guard_attr_chance") + equipmentAtt._value.ToString("#");
 	}
 	
 	public override EquipmentAtt Generator(int equipmentLevel, int star, Equipment.EquipmentType equipmentType)

@@ -125,7 +125,7 @@ public class Pet : ItemBase{
 					}
 				}while(mixed_skills.Count > 0);
 			}
-			else{
+			if(i >= fixed_skills.Count && mixed_skills.Count == 0){
 				int skillCount = System.Enum.GetNames(skill.Type.GetType()).Length;
 				do
 				{

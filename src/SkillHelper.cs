@@ -489,6 +489,7 @@ public class SkillHelper {
 					skill._halfAct = true;
 					skill._doubleEffectValue = true;
 				} else {
+					skill._halfAct = false;
 					skill._doubleEffectValue = false;
 				}
 				break;
@@ -1969,7 +1970,7 @@ public class SkillHelper {
 					foreach (CharBase hero in heros) {
 						// lowHp starts at 2, so any hero at or below full HP can be chosen. The
 						// lowest HP share wins, and the first one found wins a tie.
-						if ((hero._state._hp / hero._charAttribute._hp_max) < lowHp) {
+						if ((hero._state._hp / hero._charAttribute.Hp_max()) < lowHp) {
 							finder = hero;
 							lowHp = hero._state._hp / hero._charAttribute.Hp_max();
 						}
@@ -2551,7 +2552,7 @@ public class SkillHelper {
 			// Example: cost 100 with 20 reduction costs 80.
 			float reduceManacost = skill.GetCurrentManaCost() * (100f -self._charAttribute.Reduce_manacost()) / 100f;
 			if (skill._dontAddCost) {
-				reduceManacost = skill.GetCurrentManaCost() * (100f + self._charAttribute.Reduce_manacost()) / 100f;
+				reduceManacost = skill.GetCurrentManaCost() * (100f - self._charAttribute.Reduce_manacost()) / 100f;
 				// For skills that must not cost more, the result is clamped to between 0 and the
 				// base cost.
 				reduceManacost = Mathf.Max(0, Mathf.Min(skill.GetCurrentManaCost(), reduceManacost));
@@ -2917,7 +2918,7 @@ public class SkillHelper {
 			case SkillBase.TargetType.One_front_friend:
 				CharBase tempEnemy2 = findOneRandomTarget(alive_heros, alive_heros_back);
 				if (tempEnemy2 != null) {
-					targetEnemies.Add(tempEnemy2);
+					targetFriends.Add(tempEnemy2);
 				}
 				break;
 				

@@ -111,6 +111,30 @@ public class BattleJobTests
 	}
 
 	/// <summary>
+	/// J16: a passive 40% mana-cost reduction lowers a skill's cost, also on a skill whose cost
+	/// may not rise (as an enhancement sets it): 5 becomes 3, shown and paid.
+	/// </summary>
+	[Fact]
+	public void Battle_ManaCostReduction_OnSkillThatMayNotCostMore()
+	{
+		using (HostSession s = new HostSession()) {
+			s.NewGame();
+			s.PassGuide();
+			CharBase hero = DataControl.Instance._heros[0];
+			hero._skillTree._skillList.Add(Prefabs.Skill(hero.transform, "thrift", SkillBase.SkillCastType.Passive, SkillBase.SkillType.Reduce_manacost,
+				SkillBase.TargetType.Self, 40, 0, 0, 1));
+			hero._skillTree._skillList.Find(k => k._name == "hero0_skill_0")._dontAddCost = true;
+			hero.ResetAttribute();
+			Seed(2);
+			MeetStandingGroup(s);
+			WaitTurn(s);
+			Assert.Contains("_battle_actions1/_mp_cost/_mp_cost: MP:3", s.Run("screen"));
+			s.Run("tap BattleActionControl#1.OnSelected");
+			Assert.Equal(17f, hero._state._mp);
+		}
+	}
+
+	/// <summary>
 	/// J16, refusals and the ways out: a skill above the hero's mana is refused with a tip and the
 	/// hero still chooses; a floor curse forbidding escape refuses it; a plain escape (a coin flip,
 	/// tried until it works) ends the battle with the group still on the map and the party alive;
@@ -231,6 +255,27 @@ public class BattleJobTests
 			Assert.True(hero._state._exp > heroExp || hero._state._level > 2);
 			Assert.True((int)guard._exp > 0);
 			Assert.True(pet.Exp > petExp || pet.Level > 1);
+		}
+	}
+
+	/// <summary>
+	/// J17: the training ground's group fights at the first hero's level (its level is -1), and
+	/// its exp and gold are a kill's at that level.
+	/// </summary>
+	[Fact]
+	public void Awards_TrainingGroup_AtHeroLevel()
+	{
+		using (HostSession s = new HostSession()) {
+			s.NewGame();
+			s.PassGuide();
+			s.Run("tap MapControl.OnClickHome", "wait 2");
+			s.Walk("UUUUULLLL");
+			s.Run("tap TouchControl.OnTouchUp", "wait 1.5");
+			MapEnemyControl group = Group("enemy_group_0");
+			s.Walk("UU");
+			WaitBattle(s);
+			Assert.True(group._gold > 0);
+			Assert.Equal(group._gold / Economicystem.GetEnemyGold(1) * Economicystem.GetEnemyExp(1), group._exp);
 		}
 	}
 

@@ -448,6 +448,22 @@ public class TeamJobTests
 		}
 	}
 
+	/// <summary>J30: two three-star pets with the same skills fuse into a four-star pet with five skills.</summary>
+	[Fact]
+	public void Pet_Fusion_SameSkills()
+	{
+		using (HostSession s = NewGame()) {
+			Pet pet = Pet.GeneratePet(3);
+			MapControl.Instance.DropPetToMap(pet, null);
+			MapControl.Instance.DropPetToMap(Pet.LoadPet(Pet.SavePet(pet)), null);
+			Run(s, "wait 2", "tap PetStateControl.OnClicked", "tap SinglePetControl.OnClickFusion",
+				"tap SelectSpiritControl#1.SetSelected", "tap SinglePetControl.OnClickFusionConfirm");
+			Pet fused = MapControl.Instance.GetPetList()[0];
+			Assert.Equal(4, fused.Star);
+			Assert.Equal(5, fused.GetSkills().Count);
+		}
+	}
+
 	/// <summary>
 	/// J30 refusals: no pet to show; no bread to feed; a locked pet is not released; a pet at its
 	/// top level eats no bread.
