@@ -82,7 +82,10 @@ public class BagItemControl : MonoBehaviour {
             HuFu hufu = _itemBase as HuFu;
             _lv.text = "护符";
             _lv.color = Color.yellow;
-            _bg.color = new Color(1.0f, 1.0f, 0);
+            if (_bg != null)
+            {
+                _bg.color = new Color(1.0f, 1.0f, 0);
+            }
         }
         // The icon path is a folder picked by item kind plus _iconName; for any other kind the
         // folder part is empty.

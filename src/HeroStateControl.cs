@@ -68,7 +68,7 @@ public class HeroStateControl : MonoBehaviour {
     /// <summary>
     /// iTween passes the tweened value as 0–100, so it is divided by 100 to get the bar fraction.
     /// </summary>
-    void OnExpWidthUpdate( int value )
+    void OnExpWidthUpdate( float value )
     {
         _exp_progress.transform.localScale = new Vector3(value / 100f, 1, 1);
         _exp_progress.uvRect = new Rect( 0 , 0 , value / 100f , 1 );

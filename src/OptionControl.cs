@@ -93,12 +93,6 @@ public class OptionControl : MonoBehaviour {
 	public IEnumerator OnChangeFreeDiamond(){
 		_freediamond = !_freediamond;
 		_freediamond_inside.SetActive(_freediamond);
-		if(_freediamond){
-			SoundManager.Instance.ResumeBackGround();
-		}
-		else{
-			SoundManager.Instance.StopBackGround();
-		}
 		DataControl.Instance.SetNeverShowFreeDiamond(!_freediamond);
 		yield break;
 	}

@@ -70,9 +70,11 @@ public class SelectSpiritControl : MonoBehaviour {
                 // highlights.
                 if (target_pet != null && target_pet.GetSkills().ContainsKey(skill.Key))
                 {
-                    // Colour is only set, never reset, so reusing a card can keep green from an
-                    // earlier Setup.
                     _skill_names[skill_index].color = Color.green;
+                }
+                else
+                {
+                    _skill_names[skill_index].color = Color.white;
                 }
             }
             skill_index++;

@@ -315,10 +315,11 @@ public class SingleGuardControl : MonoBehaviour
 
     private void RefreshSkill(GuardianSpirit guard)
     {
-        // Skills beyond the number of UI slots are not shown.
-        for (int i = 0; i < guard._skills.Count; ++i)
+        // Skills beyond the number of UI slots are not shown; slots beyond the guard's skills are hidden.
+        for (int i = 0; i < _skills.Length; ++i)
         {
-            if (i < _skills.Length)
+            _skills[i].gameObject.SetActive(i < guard._skills.Count);
+            if (i < guard._skills.Count)
             {
                 _skills[i].Setup(guard._skills[i]);
             }
@@ -352,6 +353,8 @@ public class SingleGuardControl : MonoBehaviour
         // Re-read after OnGuardDrop, which may have changed _hero_index.
         _choose_btn_go.SetActive(guard._hero_index == -1);
         _drop_btn_go.SetActive(guard._hero_index != -1);
+        if (guard._hero_index == -1)
+            _equiped_to_select_lb.text = string.Empty;
     }
 
     // 遗弃
@@ -455,7 +458,7 @@ public class SingleGuardControl : MonoBehaviour
     /// <summary>
     /// Receives 0..100 from the iTween callbacks and converts it to a 0..1 fraction.
     /// </summary>
-    private void OnExpWidthUpdate(int value)
+    private void OnExpWidthUpdate(float value)
     {
         Utils.SetUITexturePercent(_exp_bar, value / 100.0f);
     }

@@ -92,7 +92,7 @@ public class SingleHuFuControl : MonoBehaviour {
         }
         else
         {
-            _close_btn.SetActive(false);
+            _close_btn.SetActive(true);
             _use_btn.SetActive(true);
             _drop_btn.SetActive(true);
             _unlock_btn.SetActive(false);

@@ -218,9 +218,9 @@ public class TeamInfoControl : MonoBehaviour
             int jw2 = hero2_state._position == -1 ? 0 : 10 - hero2_state._position;
             int p1 = jw1 * 100 + (hero1_state._unlocked ? 1 : 0) * 10 - hero1_state._char_index;
             int p2 = jw2 * 100 + (hero2_state._unlocked ? 1 : 0) * 10 - hero2_state._char_index;
-            // The comparer never returns 0, so heroes with equal scores still get a fixed order.
-            // Returning -1 when p1 is larger puts the higher score first.
-            return p1 > p2 ? -1 : 1;
+            // The higher score comes first; equal scores fall back to the lower _char_index, so the
+            // order stays fixed.
+            return p1 != p2 ? p2.CompareTo(p1) : c1.CompareTo(c2);
         });
     }
 
@@ -353,7 +353,7 @@ public class TeamInfoControl : MonoBehaviour
         }
         else
         {
-            _img.color = Color.white;
+            _img.color = _cur_hero._state._unlocked ? Color.white : Color.black;
             _reborn.SetActive(false);
         }
 
@@ -793,7 +793,7 @@ public class TeamInfoControl : MonoBehaviour
     /// <summary>
     /// iTween calls this by name through onupdate. The value is a percentage from 0 to 100.
     /// </summary>
-    private void OnExpWidthUpdate(int value)
+    private void OnExpWidthUpdate(float value)
     {
         Utils.SetUITexturePercent(_exp_bar, value / 100.0f);
     }

@@ -54,6 +54,7 @@ public class UITextureAnim : MonoBehaviour {
 				if(_cur_frame >= _pngs.Count){
 					if(_loop){
 						_cur_frame = 0;
+						_texture.mainTexture = _pngs[_cur_frame];
 						// A Play during playback only queues one replay; further calls before the
 						// end still give a single extra run.
 						_loop = false;

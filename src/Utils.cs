@@ -61,7 +61,7 @@ public class Utils : MonoBehaviour {
 
 	public static void ClearChildrenInEditor(Transform t)
 	{
-		for( int i =0 ; i<t.childCount ; i++)
+		for( int i = t.childCount - 1 ; i >= 0 ; i--)
 		{
 			Transform child = t.GetChild(i);
 			DestroyImmediate(child.gameObject);
@@ -242,7 +242,7 @@ public class Utils : MonoBehaviour {
     {
         if (Localization.language == "English")
         {
-            if (numb > 10000000)
+            if (numb > 1000000)
             {
                 float num = (float)numb / 1000000;
                 return num.ToString(one_decimal?"0.0":"0.00") + "M";

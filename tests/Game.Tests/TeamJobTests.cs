@@ -379,11 +379,15 @@ public class TeamJobTests
 			Assert.Contains(Tip("tip_cant_release_guard"), last);
 			Assert.Single(GuardianSpiritManager.Instance._guards);
 
-			MapControl.Instance.DropGuardToMap(GuardianSpirit.Generat(), null);
-			GuardianSpirit second = GuardianSpiritManager.Instance._guards[1];
+			// The second has a skill fewer (as one saved with a skill the game no longer has): the
+			// first's last skill is not shown on it.
+			GuardianSpirit second = GuardianSpirit.Generat();
+			second._skills.RemoveAt(3);
+			MapControl.Instance.DropGuardToMap(second, null);
 			string locked = Run(s, "wait 3", "tap SingleGuardControl.ShowNextGuard", "tap SingleGuardControl.OnClickLocked",
 				"tap SingleGuardControl.OnClickRelease", "screen");
 			Assert.Contains("_index_info: 2/2", locked);
+			Assert.DoesNotContain("_skills3/", locked);
 			Assert.Contains(Tip("tip_item_locked"), locked);
 			Assert.Equal(2, GuardianSpiritManager.Instance._guards.Count);
 			Assert.Contains("\"locked\":1", PlayerPrefs.GetString("guardianspirit_" + second._index, ""));

@@ -336,6 +336,9 @@ public class TitleJobTests
 			Assert.False(o._music_inside.activeSelf);
 			Assert.Equal(0, PlayerPrefs.GetInt("soundon", 1));
 			Assert.Equal(0, PlayerPrefs.GetInt("musicon", 1));
+			// The free-diamond switch leaves the music as it is.
+			s.Run("tap OptionControl.OnChangeFreeDiamond", "tap OptionControl.OnChangeFreeDiamond");
+			Assert.False(SoundManager.Instance._backSource.isPlaying);
 
 			s.Run("tap OptionControl.OnTouchControlSetting", "tap OptionControl.OnChooseControl3", "tap OptionControl.OnTouchControlSettingClose");
 			Assert.True(o._control_selections[2].activeSelf);

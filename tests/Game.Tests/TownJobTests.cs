@@ -460,6 +460,7 @@ public class TownJobTests
 			string shown = s.Run("wait 1", "tap HuFuStateControl#0.OnClicked", "screen");
 			Assert.Contains("_name: hufu_CunQianGuan", shown);
 			Assert.Contains("_detailDesc: hufu_desc_CunQianGuan", shown);
+			Assert.True(SingleHuFuControl.Instance._close_btn.activeSelf);
 			s.Run("tap SingleHuFuControl.OnClickUse", "wait 0.5");
 			Assert.Equal(1000 * DataControl.Instance.GetHeroMaxLevel(), Gold());
 			Assert.Null(MapControl.Instance._hufu_states[0].GetHuFu());
