@@ -86,7 +86,6 @@ public class BattleActionControl : MonoBehaviour {
                 // negative reduction never shows more than the base cost.
                 if(skill._dontAddCost)
                 {
-                   mpCost = skill.GetCurrentManaCost() * ((100 - hero._charAttribute.Reduce_manacost()) / 100.0f);
                    mpCost = Mathf.Max(0, Mathf.Min(skill.GetCurrentManaCost(), mpCost));
                 }
                 _mp_cost.text = "MP:" + mpCost.ToString("f0");

@@ -416,7 +416,6 @@ public partial class BattleControl : MonoBehaviour {
             if (skill._dontAddCost) {
                 // For _dontAddCost skills the result is capped at the base cost, so it can never
                 // exceed it.
-                cost = skill.GetCurrentManaCost() * (100 - cur_hero._charAttribute.Reduce_manacost()) / 100.0f;
                 cost = Mathf.Max(0, Mathf.Min(skill.GetCurrentManaCost(), cost));
             }
 

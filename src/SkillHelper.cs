@@ -2552,7 +2552,6 @@ public class SkillHelper {
 			// Example: cost 100 with 20 reduction costs 80.
 			float reduceManacost = skill.GetCurrentManaCost() * (100f -self._charAttribute.Reduce_manacost()) / 100f;
 			if (skill._dontAddCost) {
-				reduceManacost = skill.GetCurrentManaCost() * (100f - self._charAttribute.Reduce_manacost()) / 100f;
 				// For skills that must not cost more, the result is clamped to between 0 and the
 				// base cost.
 				reduceManacost = Mathf.Max(0, Mathf.Min(skill.GetCurrentManaCost(), reduceManacost));
