@@ -102,18 +102,17 @@ public class BagControl : MonoBehaviour
         GameObject itemObj = GameObject.Instantiate(_item_obj) as GameObject;
         BagItemControl bagItemControl = itemObj.GetComponent<BagItemControl>();
         bagItemControl.Setup(itemBase, EquipmentItemControl.EquipmentItemShowType.Sell);
-        Vector2 slot;
-        slot = new Vector2();
+        Vector2 slot = new Vector2();
         if (pos == -1)
         {
-            for (int bag_index = 0; bag_index < _slot_height_count * _bag_count; bag_index++)
+            for (int row = 0; row < _slot_height_count * _bag_count; row++)
             {
-                for (int j = 0; j < _slot_width_count; j++)
+                for (int column = 0; column < _slot_width_count; column++)
                 {
-                    if (_items.ContainsKey(new Vector2(bag_index, j)) == false)
+                    if (_items.ContainsKey(new Vector2(row, column)) == false)
                     {
-                        slot = new Vector2(bag_index, j);
-                        pos = bag_index * _slot_width_count + j;
+                        slot = new Vector2(row, column);
+                        pos = row * _slot_width_count + column;
                         break;
                     }
                 }
