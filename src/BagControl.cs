@@ -126,7 +126,7 @@ public class BagControl : MonoBehaviour
         else
         {
             // A flat pos of 56 becomes row 9, column 2.
-            slot = new Vector2((int)pos / _slot_width_count, (int)pos % _slot_width_count);
+            slot = new Vector2(pos / _slot_width_count, pos % _slot_width_count);
         }
 
         itemObj.transform.parent = _item_parent;
@@ -574,7 +574,7 @@ public class BagControl : MonoBehaviour
     }
     public void RefreshEquipment(int pos)
     {
-        Vector2 slot = new Vector2((int)pos / _slot_width_count, (int)pos % _slot_width_count);
+        Vector2 slot = new Vector2(pos / _slot_width_count, pos % _slot_width_count);
         if(_items.ContainsKey(slot)){
             _items[slot].RefreshItem();
         }
