@@ -701,8 +701,8 @@ public class DataControl: MonoBehaviour
 	/// </summary>
 	public void LoadGuards ()
 	{
-		string search_max_string = ReadString ("guardianspirit_state", string.Empty, false);
-		List<string> index_list = Utils.StringToList (search_max_string);
+		string index_string = ReadString ("guardianspirit_state", string.Empty, false);
+		List<string> index_list = Utils.StringToList (index_string);
 
 		foreach (string index in index_list) {
 			if (index == string.Empty) {
