@@ -1063,7 +1063,7 @@ public class DataControl: MonoBehaviour
             }
 
 			// A stored level above the current cap marks the device as cheating.
-			if ((int)state._level > _maxLevel) {
+			if (state._level > _maxLevel) {
 				WriteInt ("cheat", 1, false);	
 			}
 
