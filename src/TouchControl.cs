@@ -43,8 +43,8 @@ public class TouchControl : MonoBehaviour {
 		if(TeamInfoControl.Instance != null && TeamInfoControl.Instance.IsShowing()) {
 			return false;
 		}
-		// Input stays off until game progress reaches 6.
-		if((int)DataControl.Instance._game_progress < 6) {
+		// Input stays off until game progress reaches GuideOver.
+		if(DataControl.Instance._game_progress < GameProgress.GuideOver) {
 			return false;
 		}
 		if(DeadControl.Instance._dead_screen.activeInHierarchy) {
