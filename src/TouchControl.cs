@@ -88,12 +88,12 @@ public class TouchControl : MonoBehaviour {
 		if(UICamera.isOverUI) {
 			return;
 		}
-		Vector3 vec = new Vector3(fingerPos.x, fingerPos.y, 0);
+		Vector3 tapPos = new Vector3(fingerPos.x, fingerPos.y, 0);
 		// Only taps between 15% and 85% of screen height count, so the top and bottom bands are
 		// left alone.
-		if(vec.y > Screen.height * 0.15f && vec.y < Screen.height * 0.85f) {
+		if(tapPos.y > Screen.height * 0.15f && tapPos.y < Screen.height * 0.85f) {
 			Vector3 center = new Vector3(Screen.width * 0.5f,Screen.height * 0.5f, 0);
-			Vector3 delta = vec - center;
+			Vector3 delta = tapPos - center;
 			// The larger axis of the offset from screen centre wins; on an exact diagonal the
 			// vertical branch is taken.
 			if(Mathf.Abs(delta.x) > Mathf.Abs(delta.y)) {		//横向
