@@ -21,14 +21,14 @@ public class GlobalUtils {
         if (Localization.language == "English")
             return false;
         var dt = DateTime.Today;
-        int th = GlobalUtils.GetDay(dt.Year, dt.Month, dt.Day);
-        return th > DataControl.GetLastShareDay();
+        int today = GlobalUtils.GetDay(dt.Year, dt.Month, dt.Day);
+        return today > DataControl.GetLastShareDay();
     }
     private static void GetDiamondByShare(bool fromTitleScene)
     {
         DateTime dt = DateTime.Today;
-        int 今日 = GlobalUtils.GetDay(dt.Year, dt.Month, dt.Day);
-        DataControl.SetLastShareDay(今日);
+        int today = GlobalUtils.GetDay(dt.Year, dt.Month, dt.Day);
+        DataControl.SetLastShareDay(today);
         if (fromTitleScene) {
             DataControl.AddDiamondDirect(40);
         }
