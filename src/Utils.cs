@@ -244,13 +244,13 @@ public class Utils : MonoBehaviour {
         {
             if (numb > 1000000)
             {
-                float num = (float)numb / 1000000;
-                return num.ToString(one_decimal?"0.0":"0.00") + "M";
+                float millions = (float)numb / 1000000;
+                return millions.ToString(one_decimal?"0.0":"0.00") + "M";
             }
             else if (numb > 1000)
             {
-                float num = (float)numb / 1000;
-                return num.ToString(one_decimal ? "0.0" : "0.00") + "K";
+                float thousands = (float)numb / 1000;
+                return thousands.ToString(one_decimal ? "0.0" : "0.00") + "K";
             }
             else
             {
@@ -261,8 +261,8 @@ public class Utils : MonoBehaviour {
         {
             if (numb > 10000)
             {
-                float num = (float)numb / 10000;
-                return num.ToString(one_decimal?"0.0":"0.00") + "万";
+                float tenThousands = (float)numb / 10000;
+                return tenThousands.ToString(one_decimal?"0.0":"0.00") + "万";
             }
             else
             {
