@@ -1,12 +1,12 @@
-// Tests of the mended calls, run from the host: a hero bought in the store is restored in another
-// save slot, the party's total power sums every unlocked hero, and each hero can equip the weapon
-// kinds its bag rule allows.
+// Tests of the heroes across the roster, run from the host: a hero bought in the store is
+// restored in another save slot, the party's total power sums every unlocked hero, and each hero
+// can equip the weapon kinds its bag rule allows.
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
 [Collection("Engine")]
-public class MendTests
+public class HeroRosterTests
 {
 	[Fact]
 	public void HeroBoughtInTheStoreIsRestoredInAnotherSlot()
