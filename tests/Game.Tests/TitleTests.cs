@@ -1,12 +1,12 @@
-// The jobs of the title screen, the saves, the settings and the editor menu (J01-J03, J34-J36,
-// J44-J46), run from the host's scenes with the player's commands.
+// Tests of the title screen, the saves, the settings and the editor menu, run from the host's
+// scenes with the player's commands.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 [Collection("Engine")]
-public class TitleJobTests
+public class TitleTests
 {
 	const string SlotContent = "/_save_slot_content/_save_slot_content: ";
 
@@ -47,7 +47,7 @@ public class TitleJobTests
 	}
 
 	[Fact]
-	public void J01_ChooseStartAndDeleteASlot()
+	public void ChooseStartAndDeleteASlot()
 	{
 		using (HostSession s = new HostSession()) {
 			s.Run("tap SaveSlotControl#2.OnClickSelect");
@@ -81,7 +81,7 @@ public class TitleJobTests
 	/// in its second cycle shows the cycle badge.
 	/// </summary>
 	[Fact]
-	public void J01_AUsedSlotKeepsItsVersion_ASecondCycleShowsItsBadge()
+	public void AUsedSlotKeepsItsVersion_ASecondCycleShowsItsBadge()
 	{
 		using (HostSession s = new HostSession()) {
 			PlayerPrefs.SetInt("slot_1_state", 1);
@@ -102,7 +102,7 @@ public class TitleJobTests
 	}
 
 	[Fact]
-	public void J02_TheGameStateSurvivesARestartOfTheHost()
+	public void TheGameStateSurvivesARestartOfTheHost()
 	{
 		using (HostSession s = new HostSession()) {
 			s.NewGame(1);
@@ -141,7 +141,7 @@ public class TitleJobTests
 	}
 
 	[Fact]
-	public void J03_TheGuideLeadsFromANewSlotToGuideOver()
+	public void TheGuideLeadsFromANewSlotToGuideOver()
 	{
 		using (HostSession s = new HostSession()) {
 			s.NewGame();
@@ -190,7 +190,7 @@ public class TitleJobTests
 	/// slot left halfway through the guide is finished on its next load.
 	/// </summary>
 	[Fact]
-	public void J03_AChosenSchemeIsNotAskedAgain_AHalfwayGuideIsFinishedOnLoad()
+	public void AChosenSchemeIsNotAskedAgain_AHalfwayGuideIsFinishedOnLoad()
 	{
 		using (HostSession s = new HostSession()) {
 			s.NewGame(0);
@@ -219,7 +219,7 @@ public class TitleJobTests
 	}
 
 	[Fact]
-	public void J34_FirstGiftFirstPetSecondPet()
+	public void FirstGiftFirstPetSecondPet()
 	{
 		using (HostSession s = new HostSession()) {
 			s.NewGame();
@@ -253,7 +253,7 @@ public class TitleJobTests
 	/// first pet's talk is gone once the pet is got.
 	/// </summary>
 	[Fact]
-	public void J34_GiftsAreGivenOnce()
+	public void GiftsAreGivenOnce()
 	{
 		using (HostSession s = new HostSession()) {
 			s.NewGame(0);
@@ -266,7 +266,7 @@ public class TitleJobTests
 			s.Run("tap TouchControl.OnTouchLeft", "tap EventControl.OnClickNext", "tap TouchControl.OnTouchLeft", "tap EventControl.OnClickNext");
 			Assert.Single(MapControl.Instance.GetPetList());
 
-			// The rate-the-app gift (J06) taken on this device adds its unique item to a first gift.
+			// The rate-the-app gift taken on this device adds its unique item to a first gift.
 			GoHome(s);
 			PlayerPrefs.SetInt("hasgot_commentgift_104", 1);
 			s.NewGame(1);
@@ -287,7 +287,7 @@ public class TitleJobTests
 	/// award once: two charms and six exp books; one still in the guide gets none.
 	/// </summary>
 	[Fact]
-	public void J34_OldSaveAward()
+	public void OldSaveAward()
 	{
 		using (HostSession s = new HostSession()) {
 			foreach (int slot in new[] { 0, 1 }) {
@@ -321,7 +321,7 @@ public class TitleJobTests
 	}
 
 	[Fact]
-	public void J35_OptionsSoundMusicAndControlSchemeAreKept()
+	public void OptionsSoundMusicAndControlSchemeAreKept()
 	{
 		using (HostSession s = new HostSession()) {
 			s.NewGame();
@@ -372,7 +372,7 @@ public class TitleJobTests
 	}
 
 	[Fact]
-	public void J36_HelpOpensAndCloses()
+	public void HelpOpensAndCloses()
 	{
 		using (HostSession s = new HostSession()) {
 			s.NewGame();
@@ -387,7 +387,7 @@ public class TitleJobTests
 
 	/// <summary>In a battle neither the options nor the help open.</summary>
 	[Fact]
-	public void J35_J36_OptionsAndHelpAreRefusedInABattle()
+	public void OptionsAndHelpAreRefusedInABattle()
 	{
 		using (HostSession s = new HostSession()) {
 			s.NewGame();
@@ -407,7 +407,7 @@ public class TitleJobTests
 	/// close button closes it and the game goes on; its quit button ends the game.
 	/// </summary>
 	[Fact]
-	public void J44_TheQuitDialogOpensOnADoubleBack()
+	public void TheQuitDialogOpensOnADoubleBack()
 	{
 		using (HostSession s = new HostSession()) {
 			s.NewGame();
@@ -427,7 +427,7 @@ public class TitleJobTests
 
 	/// <summary>A diamond count of 580,000 or more marks the device as cheating at the next load; 576,000 does not.</summary>
 	[Fact]
-	public void J45_AnImpossibleDiamondCountSetsTheCheatFlag()
+	public void AnImpossibleDiamondCountSetsTheCheatFlag()
 	{
 		using (HostSession s = new HostSession()) {
 			s.NewGame();
@@ -456,7 +456,7 @@ public class TitleJobTests
 	}
 
 	[Fact]
-	public void J46_TheEditorMenuItems()
+	public void TheEditorMenuItems()
 	{
 		using (HostSession s = new HostSession()) {
 			s.NewGame();

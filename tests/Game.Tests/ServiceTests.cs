@@ -1,12 +1,12 @@
-// Job tests of the outside services, through the host's scenes and the player's commands: the
-// real-name check and age lock (J43), the share for diamonds (J40), gift cards (J41), the
-// rate-the-app gift (J42), buying diamonds (J38) and free diamonds for an ad (J39).
+// Tests of the outside services, through the host's scenes and the player's commands: the
+// real-name check and age lock, the share for diamonds, gift cards, the rate-the-app gift, buying
+// diamonds and free diamonds for an ad.
 using System;
 using UnityEngine;
 using Xunit;
 
 [Collection("Engine")]
-public class ServiceJobTests
+public class ServiceTests
 {
 	const string MinorId = "110101201503071248";
 	const string BadChecksumId = "110101199003071234";
@@ -24,7 +24,7 @@ public class ServiceJobTests
 		return s.Run("tap SaveSlotControl#0.OnClickSelect", "tap TitleControl.OnClickStart", "wait 6", "screen");
 	}
 
-	// ---------------------------------------------------------------- J43 anti-addiction
+	// ---------------------------------------------------------------- anti-addiction
 
 	/// <summary>The real-name notice opens after 5 s; an adult ID passes and no lock follows.</summary>
 	[Fact]
@@ -100,7 +100,7 @@ public class ServiceJobTests
 		}
 	}
 
-	// ---------------------------------------------------------------- J40 share for diamonds
+	// ---------------------------------------------------------------- share for diamonds
 
 	/// <summary>A share from the options gives 40 diamonds once a day, the date checked with the server.</summary>
 	[Fact]
@@ -144,7 +144,7 @@ public class ServiceJobTests
 		}
 	}
 
-	// ---------------------------------------------------------------- J41 gift cards
+	// ---------------------------------------------------------------- gift cards
 
 	static string Redeem(HostSession s, string code)
 	{
@@ -201,7 +201,7 @@ public class ServiceJobTests
 		}
 	}
 
-	// ---------------------------------------------------------------- J42 rate-the-app gift
+	// ---------------------------------------------------------------- rate-the-app gift
 
 	/// <summary>The saved bag item that holds the name, or null.</summary>
 	static string BagItemNamed(string name)
@@ -238,7 +238,7 @@ public class ServiceJobTests
 		}
 	}
 
-	// ---------------------------------------------------------------- J38 buying diamonds
+	// ---------------------------------------------------------------- buying diamonds
 
 	/// <summary>
 	/// Too few diamonds open the purchase dialog; the payment plugin never answers, so nothing
@@ -282,7 +282,7 @@ public class ServiceJobTests
 		}
 	}
 
-	// ---------------------------------------------------------------- J39 free diamonds for an ad
+	// ---------------------------------------------------------------- free diamonds for an ad
 
 	/// <summary>
 	/// A diamond chest offers free diamonds: the player waits for an ad that never comes; an ad that

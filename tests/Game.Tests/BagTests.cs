@@ -1,11 +1,11 @@
-// Job tests of the bag (J20), one equipment's actions (J21), a hero's gear (J22), consumables
-// (J23) and the diamond store (J37), run from the host as a player runs them: a new game past the
-// guide, loot handed to the player as the map hands it (into the bag, or left on the map).
+// Tests of the bag, one equipment's actions, a hero's gear, consumables and the diamond store,
+// run from the host as a player runs them: a new game past the guide, loot handed to the player
+// as the map hands it (into the bag, or left on the map).
 using UnityEngine;
 using Xunit;
 
 [Collection("Engine")]
-public class BagJobTests
+public class BagTests
 {
 	static HostSession Game()
 	{
@@ -57,12 +57,12 @@ public class BagJobTests
 	}
 
 	/// <summary>
-	/// J20: an item is inspected and locked, the bag is sorted (potions first, then by stars)
+	/// An item is inspected and locked, the bag is sorted (potions first, then by stars)
 	/// onto two pages, page two shows the overflow, the two-star items sell in bulk except the
 	/// locked one, and the bag comes back from the save.
 	/// </summary>
 	[Fact]
-	public void J20_Bag_InspectSortPagesBulkSell()
+	public void Bag_InspectSortPagesBulkSell()
 	{
 		using (HostSession s = Game()) {
 			Equipment two = Give(2);
@@ -113,12 +113,12 @@ public class BagJobTests
 	}
 
 	/// <summary>
-	/// J21: in the second cycle a red item levels up for gold (price by its forge level) and is
+	/// In the second cycle a red item levels up for gold (price by its forge level) and is
 	/// locked, both kept in the save; a bag item sells for a quarter of its price; a shop item is
 	/// bought into the bag.
 	/// </summary>
 	[Fact]
-	public void J21_Equipment_LevelUpLockSellBuy()
+	public void Equipment_LevelUpLockSellBuy()
 	{
 		using (HostSession s = Game()) {
 			DataControl.Instance.SaveZhoumu(1);
@@ -171,12 +171,12 @@ public class BagJobTests
 	}
 
 	/// <summary>
-	/// J21 refusals: a locked item does not sell, a level-up without the gold changes nothing, a
+	/// Refusals: a locked item does not sell, a level-up without the gold changes nothing, a
 	/// shop item without the gold stays in the shop, and in the first cycle a red item offers no
 	/// level-up.
 	/// </summary>
 	[Fact]
-	public void J21_Equipment_Refusals()
+	public void Equipment_Refusals()
 	{
 		using (HostSession s = Game()) {
 			Equipment red = EquipmentGenerator.GetInstance().GeneratorFixedEquipmentById(1);
@@ -213,12 +213,12 @@ public class BagJobTests
 	}
 
 	/// <summary>
-	/// J22: the first hero takes a sword from the bag into the weapon slot (its gear score rises,
+	/// The first hero takes a sword from the bag into the weapon slot (its gear score rises,
 	/// the save keeps it over a reload), then takes it off: it drops at the player and goes back
 	/// into the bag.
 	/// </summary>
 	[Fact]
-	public void J22_Hero_EquipAndUnequip()
+	public void Hero_EquipAndUnequip()
 	{
 		using (HostSession s = Game()) {
 			Equipment sword = Give(3);
@@ -254,11 +254,11 @@ public class BagJobTests
 	}
 
 	/// <summary>
-	/// J22 refusals: the first hero cannot hold a staff (the list stays shut with a tip), and a
+	/// Refusals: the first hero cannot hold a staff (the list stays shut with a tip), and a
 	/// hero not yet unlocked takes no gear.
 	/// </summary>
 	[Fact]
-	public void J22_Hero_WrongWeaponAndLockedHero()
+	public void Hero_WrongWeaponAndLockedHero()
 	{
 		using (HostSession s = Game()) {
 			Give(3, Equipment.EquipmentType.Weapon_Staff);
@@ -278,12 +278,12 @@ public class BagJobTests
 	}
 
 	/// <summary>
-	/// J23: a healing potion heals the party by half and counts down, a strength potion adds 5 to
+	/// A healing potion heals the party by half and counts down, a strength potion adds 5 to
 	/// the chosen hero's attack for good (saved with the hero) and leaves the bag when used up, and
 	/// a potion sells for a quarter of its total price.
 	/// </summary>
 	[Fact]
-	public void J23_Consumables_HealStatSell()
+	public void Consumables_HealStatSell()
 	{
 		using (HostSession s = Game()) {
 			ConsumeItem heal = GivePotion(ConsumeItem.ConsumeItemType.AddHP, 2);
@@ -326,9 +326,9 @@ public class BagJobTests
 		}
 	}
 
-	/// <summary>J23 refusal: a hero not yet unlocked takes no potion; the count stays.</summary>
+	/// <summary>Refusal: a hero not yet unlocked takes no potion; the count stays.</summary>
 	[Fact]
-	public void J23_Consumables_LockedHeroRefused()
+	public void Consumables_LockedHeroRefused()
 	{
 		using (HostSession s = Game()) {
 			ConsumeItem strength = GivePotion(ConsumeItem.ConsumeItemType.Def, 1);
@@ -355,11 +355,11 @@ public class BagJobTests
 	}
 
 	/// <summary>
-	/// J37: diamonds buy 10000 gold, a charm into the first charm slot, a pet and the rogue hero;
+	/// Diamonds buy 10000 gold, a charm into the first charm slot, a pet and the rogue hero;
 	/// the store's counts follow, and all of it is kept over a reload.
 	/// </summary>
 	[Fact]
-	public void J37_DiamondStore_GoldCharmPetHero()
+	public void DiamondStore_GoldCharmPetHero()
 	{
 		using (HostSession s = Game()) {
 			BuyDiamonds(s, "OnBuyDiamond_18yuan", "diamond18yuan");
@@ -395,12 +395,12 @@ public class BagJobTests
 	}
 
 	/// <summary>
-	/// J37 refusals: short of diamonds a hero opens the purchase dialog, whose payment never
+	/// Refusals: short of diamonds a hero opens the purchase dialog, whose payment never
 	/// answers, so nothing is bought; with the three charm slots full, or thirty pets, the store
 	/// takes no diamonds.
 	/// </summary>
 	[Fact]
-	public void J37_DiamondStore_Refusals()
+	public void DiamondStore_Refusals()
 	{
 		using (HostSession s = Game()) {
 			string shortOf = s.Run("tap DiamondStoreControl.OnOpenDiamondStore", "tap DiamondStoreControl.OnUnlockHero_SiLing", "screen");
