@@ -1,4 +1,4 @@
-// Tests of the battle's main loop (BattleControl.StartBattleAsyc, src/BattleControl.2.cs): a new
+// Tests of the battle's main loop (BattleControl.StartBattleAsyc, src/BattleControl.BattleLoop.cs): a new
 // game past the guide; the first hero walks into the standing group of floor 1 at (5,6), made
 // weaker through its difficulty ratio. (A win with its exp and gold:
 // BattleJobTests.Awards_BossKeyGroup_ThenGoldGroup; an escape:
