@@ -1,12 +1,12 @@
 using UnityEngine;
 
-public class Economicystem : object
+public class Economicystem
 {
 	public static int GetEnemyGold(int level)
 	{
 		// Integer cast truncates; level 4 gives 4^1.5 + 5 = 13. Most gold prices below are
 		// multiples of this value, so changing it rescales them all.
-		return (int)(Mathf.Pow((float)level, 1.5f) + 5f);
+		return (int)(Mathf.Pow(level, 1.5f) + 5f);
 	}
 
 	public static int GetResetMapGold(int level)
@@ -33,7 +33,7 @@ public class Economicystem : object
 	public static int GetEquipmentGold(int level)
 	{
 		// Unlike the enemy gold formula there is no +5 offset; level 4 gives 8 * 8 = 64.
-		return (int)(Mathf.Pow((float)level, 1.5f) * 8);
+		return (int)(Mathf.Pow(level, 1.5f) * 8);
 	}
 	
 	public static int GetHufuGold(int level)
@@ -74,7 +74,7 @@ public class Economicystem : object
 	{
 		// Integer division then multiply rounds down to a multiple of 10; level 1 gives 60 / 10 *
 		// 10 = 60.
-		int result = (int)(Mathf.Pow((float)level, 1.2f) * 10f + 50f) / 10 * 10;
+		int result = (int)(Mathf.Pow(level, 1.2f) * 10f + 50f) / 10 * 10;
 		return result;
 	}
 
@@ -84,7 +84,7 @@ public class Economicystem : object
 	public static int GetGuardLevelUpExp(int level, int star)
 	{
 		// Rounds down to a multiple of 50; level 2 gives (int)(56.57 + 50) = 106, then 100.
-		int result = (int)(Mathf.Pow((float)level, 2.5f) * 10f + 50f) / 50 * 50;
+		int result = (int)(Mathf.Pow(level, 2.5f) * 10f + 50f) / 50 * 50;
 		if(star == 2)
 		{
 			// The star 2 multiplier is applied before the level-over-50 doubling, so both can
@@ -124,7 +124,7 @@ public class Economicystem : object
 	{
 		// Rounds down to a multiple of 10; level 1 gives 20. Any star value other than 2 to 4
 		// keeps the base value.
-		int result = (int)(Mathf.Pow((float)level, 1.09f) * 10f + 10f) / 10 * 10;
+		int result = (int)(Mathf.Pow(level, 1.09f) * 10f + 10f) / 10 * 10;
 		if(star == 2)
 		{
 			result *= 3;
@@ -184,7 +184,7 @@ public class Economicystem : object
 	public static int GetLevelUpExp(int level)
 	{
 		// Same curve as the guard formula without star scaling; level 1 gives 60 / 50 * 50 = 50.
-		int result = (int)(Mathf.Pow((float)level, 2.5f) * 10f + 50f) / 50 * 50;
+		int result = (int)(Mathf.Pow(level, 2.5f) * 10f + 50f) / 50 * 50;
 		if(level > 50)
 		{
 			result *= 2;
