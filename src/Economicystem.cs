@@ -74,8 +74,7 @@ public class Economicystem
 	{
 		// Integer division then multiply rounds down to a multiple of 10; level 1 gives 60 / 10 *
 		// 10 = 60.
-		int result = (int)(Mathf.Pow(level, 1.2f) * 10f + 50f) / 10 * 10;
-		return result;
+		return (int)(Mathf.Pow(level, 1.2f) * 10f + 50f) / 10 * 10;
 	}
 
 	/// @param level 当前等级.
