@@ -199,7 +199,7 @@ public partial class BattleControl : MonoBehaviour {
 
                 enemyChar._basicAttrRatio = mapenemy._difficultyRatio;
                 
-                if ((int)mapenemy._ememyLevel == -1) {
+                if (mapenemy._ememyLevel == -1) {
                     // A level of -1 means the enemy matches the level of the first hero in _heros,
                     // which must then be non-empty.
                     enemyChar._state._level = _heros[0]._state._level;
@@ -216,14 +216,14 @@ public partial class BattleControl : MonoBehaviour {
                     foreach (SkillBase skill in enemyChar._skillTree._skillList) {
                         // Enemy skill level grows one step every four character levels: level 13
                         // gives 13/4+1 = 4.
-                        skill._currentLevel = (int)enemyChar._state._level / 4 + 1;
+                        skill._currentLevel = enemyChar._state._level / 4 + 1;
                     }
                 }
                 
                 if (mapenemy._additionSkill != null && enemyChar._skillTree != null) {
                     // The extra skill belongs to the map enemy and is shared, so each spawned
                     // enemy resets its level and adds the same instance to its own skill list.
-                    mapenemy._additionSkill._currentLevel = (int)enemyChar._state._level/2 + 1;
+                    mapenemy._additionSkill._currentLevel = enemyChar._state._level/2 + 1;
                     enemyChar._skillTree._skillList.Add(mapenemy._additionSkill);
                 }
 

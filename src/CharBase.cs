@@ -103,11 +103,11 @@ public class CharBase : MonoBehaviour
 		//计算基础属性
 		if(this is HeroBase)
 		{
-			_charBasicAttribute.CalculationAttributeForHero(_additionLevel + (int)_state._level, ref _charAttribute);
+			_charBasicAttribute.CalculationAttributeForHero(_additionLevel + _state._level, ref _charAttribute);
 		}
 		else
 		{
-			_charBasicAttribute.CalculationAttribute(_additionLevel + (int)_state._level, ref _charAttribute, _basicAttrRatio);
+			_charBasicAttribute.CalculationAttribute(_additionLevel + _state._level, ref _charAttribute, _basicAttrRatio);
 		}
 		
 		//计算进阶属性
@@ -241,7 +241,7 @@ public class CharBase : MonoBehaviour
 			}
 		}
 		
-		_charAttribute._gs += _charBasicAttribute.CalculationGs(_additionLevel + (int)_state._level);
+		_charAttribute._gs += _charBasicAttribute.CalculationGs(_additionLevel + _state._level);
 		_charAttribute._gs += _charItemAttribute.CalculationGs();
 	}
 	
@@ -529,8 +529,8 @@ public class CharBase : MonoBehaviour
 			{
 				if(hero._state._level > maxlevel || (hero._state._level == maxlevel && hero._state._exp > maxexp))
 				{
-					maxexp = (int)hero._state._exp;
-					maxlevel = (int)hero._state._level;
+					maxexp = hero._state._exp;
+					maxlevel = hero._state._level;
 					tibuHero = hero;
 				}
 			}

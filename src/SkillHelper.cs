@@ -3322,9 +3322,9 @@ public class SkillHelper {
 			bb1._duration = 1f;
 			AddBuffer(enemy, "BF_Stun", bb1, false);
 
-			// Level is truncated before ×4. It goes straight to HP with no defence, reduction or
+			// Four times the level. It goes straight to HP with no defence, reduction or
 			// shield.
-			float damage = (int)enemy._state._level * 4;
+			float damage = enemy._state._level * 4;
 			enemy.SetHp(enemy._state._hp - damage);
 			enemy._charAttribute.AddBattleStatusMessage(BattleStatusMessage.StatusType.Damage, "-" + Utils.GetBattleNumberStr(damage));
 		}
@@ -3336,7 +3336,7 @@ public class SkillHelper {
 
 			foreach (CharBase enemy in _enemys) {
 				enemy._charAttribute.AddBattleStatusMessage(BattleStatusMessage.StatusType.Debuffer, Localization.Get("hufu_FengBaoZhiQiu"));
-				float damage = (int)enemy._state._level * 4;
+				float damage = enemy._state._level * 4;
 				enemy.SetHp(enemy._state._hp - damage);
 				enemy._charAttribute.AddBattleStatusMessage(BattleStatusMessage.StatusType.Damage, "-" + Utils.GetBattleNumberStr(damage));
 			}
