@@ -545,8 +545,8 @@ public class CharBase : MonoBehaviour
 			SetPosition(-1);
 			BattleControl.Instance.ExchangeHero(this, tibuHero);
 			tibuHero._charAttribute.AddBattleStatusMessage(BattleStatusMessage.StatusType.Buffer, Localization.Get("pet_skill_name_TiBu"));
-			GameObject hufushow = Resources.Load<GameObject>("SkillEffects/BattlePet");
-			Utils.Instance.QuickInstantiate(hufushow, tibuHero.gameObject.transform).GetComponent<BattlePet>().Setup(MapControl.Instance._pet_state.GetPet()._iconName, true, string.Empty);
+			GameObject petShow = Resources.Load<GameObject>("SkillEffects/BattlePet");
+			Utils.Instance.QuickInstantiate(petShow, tibuHero.gameObject.transform).GetComponent<BattlePet>().Setup(MapControl.Instance._pet_state.GetPet()._iconName, true, string.Empty);
 		}
 		yield return null;
 	}
@@ -560,8 +560,8 @@ public class CharBase : MonoBehaviour
 		SetMp(MPMax() / 2f);		
 		
 		_charAttribute.AddBattleStatusMessage(BattleStatusMessage.StatusType.Buffer, Localization.Get("pet_skill_name_FuHuo"));
-		GameObject hufushow = Resources.Load<GameObject>("SkillEffects/BattlePet");
-		Utils.Instance.QuickInstantiate(hufushow, transform).GetComponent<BattlePet>().Setup(MapControl.Instance._pet_state.GetPet()._iconName, true, string.Empty);
+		GameObject petShow = Resources.Load<GameObject>("SkillEffects/BattlePet");
+		Utils.Instance.QuickInstantiate(petShow, transform).GetComponent<BattlePet>().Setup(MapControl.Instance._pet_state.GetPet()._iconName, true, string.Empty);
 	}
 
 	public void SetHp(float hp)

@@ -621,8 +621,8 @@ public class SkillHelper {
 		    MapControl.Instance.GetPetSkillCurrentValue (PetSkill.SkillType.BaoHu) > 0 && 
 		    Random.Range (0, 100) < MapControl.Instance.GetPetSkillCurrentValue (PetSkill.SkillType.BaoHu)) {
 			enemy._charAttribute.AddBattleStatusMessage(BattleStatusMessage.StatusType.Buffer, Localization.Get("battle_protect"));
-			GameObject hufushow = Resources.Load<GameObject> ("SkillEffects/BattlePet");
-			Utils.Instance.QuickInstantiate(hufushow, enemy.transform).GetComponent<BattlePet>().Setup(MapControl.Instance._pet_state.GetPet()._iconName, true, string.Empty);
+			GameObject petShow = Resources.Load<GameObject> ("SkillEffects/BattlePet");
+			Utils.Instance.QuickInstantiate(petShow, enemy.transform).GetComponent<BattlePet>().Setup(MapControl.Instance._pet_state.GetPet()._iconName, true, string.Empty);
 			return true;
 		}
 		return false;
@@ -1229,8 +1229,8 @@ public class SkillHelper {
 				    && self._state._equipments.ContainsKey(7) && self._state._equipments[7] != null && self._state._equipments[7]._type == Equipment.EquipmentType.Shield) {
 					thorns = thorns * (100f - MapControl.Instance.GetPetSkillCurrentValue(PetSkill.SkillType.YaZhi)) / 100f;
 					self._charAttribute.AddBattleStatusMessage(BattleStatusMessage.StatusType.Buffer, Localization.Get("pet_skill_name_YaZhi"));
-					GameObject hufushow = Resources.Load<GameObject> ("SkillEffects/BattlePet");
-					Utils.Instance.QuickInstantiate(hufushow, self.transform).GetComponent<BattlePet>().Setup(MapControl.Instance._pet_state.GetPet()._iconName, true, string.Empty);
+					GameObject petShow = Resources.Load<GameObject> ("SkillEffects/BattlePet");
+					Utils.Instance.QuickInstantiate(petShow, self.transform).GetComponent<BattlePet>().Setup(MapControl.Instance._pet_state.GetPet()._iconName, true, string.Empty);
 				}
 				if (thorns > 0) {
 					self.SetHp(self._state._hp - thorns);
@@ -1471,8 +1471,8 @@ public class SkillHelper {
 					    && self._state._equipments.ContainsKey(7) && self._state._equipments[7] != null && self._state._equipments[7]._type == Equipment.EquipmentType.Shield) {
 						thorns = thorns * (100f - MapControl.Instance.GetPetSkillCurrentValue(PetSkill.SkillType.YaZhi)) / 100f;
 						self._charAttribute.AddBattleStatusMessage(BattleStatusMessage.StatusType.Buffer, Localization.Get("pet_skill_name_YaZhi"));
-						GameObject hufushow = Resources.Load<GameObject> ("SkillEffects/BattlePet");
-						Utils.Instance.QuickInstantiate(hufushow, self.transform).GetComponent<BattlePet>().Setup(MapControl.Instance._pet_state.GetPet()._iconName, true, string.Empty);
+						GameObject petShow = Resources.Load<GameObject> ("SkillEffects/BattlePet");
+						Utils.Instance.QuickInstantiate(petShow, self.transform).GetComponent<BattlePet>().Setup(MapControl.Instance._pet_state.GetPet()._iconName, true, string.Empty);
 					}
 
 					if (thorns > 0) {
@@ -3202,8 +3202,8 @@ public class SkillHelper {
 		}
 
 		if (hasPetSkill) {
-			GameObject hufushow = Resources.Load<GameObject> ("SkillEffects/BattlePet");
-			Utils.Instance.QuickInstantiate(hufushow, BattleControl.Instance._hero_center).GetComponent<BattlePet>().Setup(MapControl.Instance._pet_state.GetPet()._iconName, true, petMessage);
+			GameObject petShow = Resources.Load<GameObject> ("SkillEffects/BattlePet");
+			Utils.Instance.QuickInstantiate(petShow, BattleControl.Instance._hero_center).GetComponent<BattlePet>().Setup(MapControl.Instance._pet_state.GetPet()._iconName, true, petMessage);
 		}
 
 		//延迟等待
