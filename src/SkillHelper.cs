@@ -33,7 +33,7 @@ public class SkillHelper {
 	/// Guardian version of the passive bonus switch. It only covers the attack, double-attack,
 	/// gold, mf, exp and chance bonuses. Any other skill type falls through and changes nothing.
 	/// </summary>
-	private void CalculationSkillAttribute_gurad(GuardianSpiritAttribute attribute, SkillBase skill, bool isEffect)
+	private void CalculationSkillAttribute_guard(GuardianSpiritAttribute attribute, SkillBase skill, bool isEffect)
 	{
 		float val = 0;
 		SkillBase.SkillType skillType;
@@ -600,10 +600,10 @@ public class SkillHelper {
 			SkillBase skill = skillList [i];
 			if (skill._castType == SkillBase.SkillCastType.Passive && skill._currentLevel + skill._tempLevel > 0) {
 				if (skill._type != SkillBase.SkillType.None) {
-					CalculationSkillAttribute_gurad(attribute, skill, false);
+					CalculationSkillAttribute_guard(attribute, skill, false);
 				}
 				if (skill._effectType != SkillBase.SkillType.None) {
-					CalculationSkillAttribute_gurad(attribute, skill, true);
+					CalculationSkillAttribute_guard(attribute, skill, true);
 				}
 			}
 		}
