@@ -2331,14 +2331,14 @@ public class SkillHelper {
 
 			// Flat act loss: a boss takes a third and a rare enemy half. Example: 300 becomes 100
 			// on a boss.
-			float attackCD2 = val;
+			float flatDelCD = val;
 			if (target._isBoss) {
-				attackCD2 /= 3;
+				flatDelCD /= 3;
 			} else if (target._isRare) {
-				attackCD2 /= 2;
+				flatDelCD /= 2;
 			}
-			target.SetAtkCD(target.GetAtkCD() - attackCD2);
-			target._charAttribute.AddBattleStatusMessage(BattleStatusMessage.StatusType.Sub_act, "-" + attackCD2.ToString ("f0"));
+			target.SetAtkCD(target.GetAtkCD() - flatDelCD);
+			target._charAttribute.AddBattleStatusMessage(BattleStatusMessage.StatusType.Sub_act, "-" + flatDelCD.ToString ("f0"));
 			break;
 
 		//减速度_百分比
@@ -2907,17 +2907,17 @@ public class SkillHelper {
 				
 				//前排的一个敌方
 			case SkillBase.TargetType.One_front_enemy:
-				CharBase tempEnemy1 = findOneRandomTarget(alive_enemys, alive_enemys_back);
-				if (tempEnemy1 != null) {
-					targetEnemies.Add(tempEnemy1);
+				CharBase frontEnemy = findOneRandomTarget(alive_enemys, alive_enemys_back);
+				if (frontEnemy != null) {
+					targetEnemies.Add(frontEnemy);
 				}
 				break;
 				
 				//前排的一个友方
 			case SkillBase.TargetType.One_front_friend:
-				CharBase tempEnemy2 = findOneRandomTarget(alive_heros, alive_heros_back);
-				if (tempEnemy2 != null) {
-					targetFriends.Add(tempEnemy2);
+				CharBase frontFriend = findOneRandomTarget(alive_heros, alive_heros_back);
+				if (frontFriend != null) {
+					targetFriends.Add(frontFriend);
 				}
 				break;
 				
