@@ -1,4 +1,4 @@
-// Jobs of battle, death and the dream (J16, J17, J19, J31), played from the host's scenes with the
+// Battle, death and the dream, played from the host's scenes with the
 // player's commands: a battle met on floor 1, its awards, a party wipe and its death screen, and
 // the dream dungeon opened by its keeper on floor 1.
 using System;
@@ -52,10 +52,10 @@ public class BattleJobTests
 		Environment.SetEnvironmentVariable("UNITY_SEED", null);
 	}
 
-	// ---------------------------------------------------------------- J16 battle
+	// ---------------------------------------------------------------- battle
 
 	/// <summary>
-	/// J16: stepping onto the standing group starts the battle. All stand at speed 100, so every
+	/// Stepping onto the standing group starts the battle. All stand at speed 100, so every
 	/// bar fills in the same action frame and the hero (listed first) chooses before any enemy
 	/// hits; each enemy then acts once before the hero's next turn. The active skill costs its
 	/// mana, the rage skill the full rage bar and hits every enemy; the won battle closes the field.
@@ -111,7 +111,7 @@ public class BattleJobTests
 	}
 
 	/// <summary>
-	/// J16: a passive 40% mana-cost reduction lowers a skill's cost, also on a skill whose cost
+	/// A passive 40% mana-cost reduction lowers a skill's cost, also on a skill whose cost
 	/// may not rise (as an enhancement sets it): 5 becomes 3, shown and paid.
 	/// </summary>
 	[Fact]
@@ -135,7 +135,7 @@ public class BattleJobTests
 	}
 
 	/// <summary>
-	/// J16, refusals and the ways out: a skill above the hero's mana is refused with a tip and the
+	/// Refusals and the ways out: a skill above the hero's mana is refused with a tip and the
 	/// hero still chooses; a floor curse forbidding escape refuses it; a plain escape (a coin flip,
 	/// tried until it works) ends the battle with the group still on the map and the party alive;
 	/// with the automatic battle on, the next encounter is fought out without a choice.
@@ -188,10 +188,10 @@ public class BattleJobTests
 		}
 	}
 
-	// ---------------------------------------------------------------- J17 awards
+	// ---------------------------------------------------------------- awards
 
 	/// <summary>
-	/// J17: the standing group is a boss group holding the floor key. Its win gives the key (the
+	/// The standing group is a boss group holding the floor key. Its win gives the key (the
 	/// ladder lights), boss exp (a level up) and gold, shown rising over the map, two or more
 	/// pieces of gear into the bag, a pet and a guardian. With the guardian on the hero, a gold
 	/// group then gives a diamond per kill, and exp to hero, guardian and pet.
@@ -259,7 +259,7 @@ public class BattleJobTests
 	}
 
 	/// <summary>
-	/// J17: the training ground's group fights at the first hero's level (its level is -1), and
+	/// The training ground's group fights at the first hero's level (its level is -1), and
 	/// its exp and gold are a kill's at that level.
 	/// </summary>
 	[Fact]
@@ -279,7 +279,7 @@ public class BattleJobTests
 		}
 	}
 
-	// ---------------------------------------------------------------- J19 death
+	// ---------------------------------------------------------------- death
 
 	/// <summary>A wounded lone hero meets the standing group and falls: the party is wiped.</summary>
 	static void Die(HostSession s)
@@ -292,7 +292,7 @@ public class BattleJobTests
 	}
 
 	/// <summary>
-	/// J19: the wipe opens the hard-core death screen (score, three heirlooms) and leaves a
+	/// The wipe opens the hard-core death screen (score, three heirlooms) and leaves a
 	/// tombstone where the party fell; the screen comes back at every load. Resurrecting without
 	/// 300 diamonds is refused and opens the purchase dialog; with them, the game reloads alive,
 	/// the tombstone gone.
@@ -340,7 +340,7 @@ public class BattleJobTests
 	}
 
 	/// <summary>
-	/// J19, the other way out: restarting clears the slot and starts a new game with the three
+	/// The other way out: restarting clears the slot and starts a new game with the three
 	/// heirlooms in the bag; the old tombstone lies on floor 1 and, stepped on after a battle,
 	/// gives back a tenth of the gold and is gone.
 	/// </summary>
@@ -374,7 +374,7 @@ public class BattleJobTests
 		}
 	}
 
-	// ---------------------------------------------------------------- J31 dream
+	// ---------------------------------------------------------------- dream
 
 	/// <summary>The battle runs out (automatic battle or the dream's won battles), then the awards and any floor change.</summary>
 	static void WaitBattle(HostSession s)
@@ -418,7 +418,7 @@ public class BattleJobTests
 	}
 
 	/// <summary>
-	/// J31: the keeper opens the dream; with a record of floor 25 the player may start at floor 21.
+	/// The keeper opens the dream; with a record of floor 25 the player may start at floor 21.
 	/// Floor 21 has a curse in force (its stone shows it), rare groups with an extra skill (one made
 	/// a gold group here: a diamond per kill), and, once both groups are beaten, a chest with
 	/// diamonds, gold and exp books; opening it saves the run and leads to floor 22. There a group
@@ -432,7 +432,7 @@ public class BattleJobTests
 			s.PassGuide();
 			OpenDream(s);
 			DataControl.Instance.SetDreamRecord_Level(25);
-			// The dream's battles are won at once (battles themselves are J16's).
+			// The dream's battles are won at once (battles themselves are tested above).
 			BattleControl.Instance._debug_direct_win = true;
 
 			Assert.Contains("UI Root/DreamControl/_goto_dream_dlg [open]", s.Run("tap DreamControl.ShowGoToDreamDlg", "screen"));
@@ -488,7 +488,7 @@ public class BattleJobTests
 	}
 
 	/// <summary>
-	/// J31: a first dream run starts at floor 1, played by the lone hero who met the keeper (the
+	/// A first dream run starts at floor 1, played by the lone hero who met the keeper (the
 	/// battles fought automatically). Floors without a chest lead on at once, floor 3 has its
 	/// chest; on floor 5 the boss group shows once the two groups are beaten, and its chest holds
 	/// four pieces of gear. On floor 6 the hero falls: the result shows the floor and the groups
