@@ -2925,8 +2925,8 @@ public class SkillHelper {
 			case SkillBase.TargetType.One_hasdebuffer_friend:
 				CharBase finder = null;
 				foreach(CharBase fr in friends) {
-					List<BattleBuffer> tempList2 = new List<BattleBuffer>(fr._charAttribute._battleBuffer.Values);
-					foreach (BattleBuffer entry in tempList2) {
+					List<BattleBuffer> buffers = new List<BattleBuffer>(fr._charAttribute._battleBuffer.Values);
+					foreach (BattleBuffer entry in buffers) {
 						if (entry.IsDebuffer()) {
 							finder = fr;
 							targetFriends.Add(finder);
