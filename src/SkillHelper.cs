@@ -33,7 +33,7 @@ public class SkillHelper {
 	/// Guardian version of the passive bonus switch. It only covers the attack, double-attack,
 	/// gold, mf, exp and chance bonuses. Any other skill type falls through and changes nothing.
 	/// </summary>
-	private void CalculationSkillAttribute_gurad(GuardianSpiritAttribute attribute, SkillBase skill, bool isEffect)
+	private void CalculationSkillAttribute_guard(GuardianSpiritAttribute attribute, SkillBase skill, bool isEffect)
 	{
 		float val = 0;
 		SkillBase.SkillType skillType;
@@ -600,10 +600,10 @@ public class SkillHelper {
 			SkillBase skill = skillList [i];
 			if (skill._castType == SkillBase.SkillCastType.Passive && skill._currentLevel + skill._tempLevel > 0) {
 				if (skill._type != SkillBase.SkillType.None) {
-					CalculationSkillAttribute_gurad(attribute, skill, false);
+					CalculationSkillAttribute_guard(attribute, skill, false);
 				}
 				if (skill._effectType != SkillBase.SkillType.None) {
-					CalculationSkillAttribute_gurad(attribute, skill, true);
+					CalculationSkillAttribute_guard(attribute, skill, true);
 				}
 			}
 		}
@@ -621,8 +621,8 @@ public class SkillHelper {
 		    MapControl.Instance.GetPetSkillCurrentValue (PetSkill.SkillType.BaoHu) > 0 && 
 		    Random.Range (0, 100) < MapControl.Instance.GetPetSkillCurrentValue (PetSkill.SkillType.BaoHu)) {
 			enemy._charAttribute.AddBattleStatusMessage(BattleStatusMessage.StatusType.Buffer, Localization.Get("battle_protect"));
-			GameObject hufushow = Resources.Load<GameObject> ("SkillEffects/BattlePet");
-			Utils.Instance.QuickInstantiate(hufushow, enemy.transform).GetComponent<BattlePet>().Setup(MapControl.Instance._pet_state.GetPet()._iconName, true, string.Empty);
+			GameObject petShow = Resources.Load<GameObject> ("SkillEffects/BattlePet");
+			Utils.Instance.QuickInstantiate(petShow, enemy.transform).GetComponent<BattlePet>().Setup(MapControl.Instance._pet_state.GetPet()._iconName, true, string.Empty);
 			return true;
 		}
 		return false;
@@ -1229,8 +1229,8 @@ public class SkillHelper {
 				    && self._state._equipments.ContainsKey(7) && self._state._equipments[7] != null && self._state._equipments[7]._type == Equipment.EquipmentType.Shield) {
 					thorns = thorns * (100f - MapControl.Instance.GetPetSkillCurrentValue(PetSkill.SkillType.YaZhi)) / 100f;
 					self._charAttribute.AddBattleStatusMessage(BattleStatusMessage.StatusType.Buffer, Localization.Get("pet_skill_name_YaZhi"));
-					GameObject hufushow = Resources.Load<GameObject> ("SkillEffects/BattlePet");
-					Utils.Instance.QuickInstantiate(hufushow, self.transform).GetComponent<BattlePet>().Setup(MapControl.Instance._pet_state.GetPet()._iconName, true, string.Empty);
+					GameObject petShow = Resources.Load<GameObject> ("SkillEffects/BattlePet");
+					Utils.Instance.QuickInstantiate(petShow, self.transform).GetComponent<BattlePet>().Setup(MapControl.Instance._pet_state.GetPet()._iconName, true, string.Empty);
 				}
 				if (thorns > 0) {
 					self.SetHp(self._state._hp - thorns);
@@ -1471,8 +1471,8 @@ public class SkillHelper {
 					    && self._state._equipments.ContainsKey(7) && self._state._equipments[7] != null && self._state._equipments[7]._type == Equipment.EquipmentType.Shield) {
 						thorns = thorns * (100f - MapControl.Instance.GetPetSkillCurrentValue(PetSkill.SkillType.YaZhi)) / 100f;
 						self._charAttribute.AddBattleStatusMessage(BattleStatusMessage.StatusType.Buffer, Localization.Get("pet_skill_name_YaZhi"));
-						GameObject hufushow = Resources.Load<GameObject> ("SkillEffects/BattlePet");
-						Utils.Instance.QuickInstantiate(hufushow, self.transform).GetComponent<BattlePet>().Setup(MapControl.Instance._pet_state.GetPet()._iconName, true, string.Empty);
+						GameObject petShow = Resources.Load<GameObject> ("SkillEffects/BattlePet");
+						Utils.Instance.QuickInstantiate(petShow, self.transform).GetComponent<BattlePet>().Setup(MapControl.Instance._pet_state.GetPet()._iconName, true, string.Empty);
 					}
 
 					if (thorns > 0) {
@@ -2331,14 +2331,14 @@ public class SkillHelper {
 
 			// Flat act loss: a boss takes a third and a rare enemy half. Example: 300 becomes 100
 			// on a boss.
-			float attackCD2 = val;
+			float flatDelCD = val;
 			if (target._isBoss) {
-				attackCD2 /= 3;
+				flatDelCD /= 3;
 			} else if (target._isRare) {
-				attackCD2 /= 2;
+				flatDelCD /= 2;
 			}
-			target.SetAtkCD(target.GetAtkCD() - attackCD2);
-			target._charAttribute.AddBattleStatusMessage(BattleStatusMessage.StatusType.Sub_act, "-" + attackCD2.ToString ("f0"));
+			target.SetAtkCD(target.GetAtkCD() - flatDelCD);
+			target._charAttribute.AddBattleStatusMessage(BattleStatusMessage.StatusType.Sub_act, "-" + flatDelCD.ToString ("f0"));
 			break;
 
 		//减速度_百分比
@@ -2907,17 +2907,17 @@ public class SkillHelper {
 				
 				//前排的一个敌方
 			case SkillBase.TargetType.One_front_enemy:
-				CharBase tempEnemy1 = findOneRandomTarget(alive_enemys, alive_enemys_back);
-				if (tempEnemy1 != null) {
-					targetEnemies.Add(tempEnemy1);
+				CharBase frontEnemy = findOneRandomTarget(alive_enemys, alive_enemys_back);
+				if (frontEnemy != null) {
+					targetEnemies.Add(frontEnemy);
 				}
 				break;
 				
 				//前排的一个友方
 			case SkillBase.TargetType.One_front_friend:
-				CharBase tempEnemy2 = findOneRandomTarget(alive_heros, alive_heros_back);
-				if (tempEnemy2 != null) {
-					targetFriends.Add(tempEnemy2);
+				CharBase frontFriend = findOneRandomTarget(alive_heros, alive_heros_back);
+				if (frontFriend != null) {
+					targetFriends.Add(frontFriend);
 				}
 				break;
 				
@@ -2925,8 +2925,8 @@ public class SkillHelper {
 			case SkillBase.TargetType.One_hasdebuffer_friend:
 				CharBase finder = null;
 				foreach(CharBase fr in friends) {
-					List<BattleBuffer> tempList2 = new List<BattleBuffer>(fr._charAttribute._battleBuffer.Values);
-					foreach (BattleBuffer entry in tempList2) {
+					List<BattleBuffer> buffers = new List<BattleBuffer>(fr._charAttribute._battleBuffer.Values);
+					foreach (BattleBuffer entry in buffers) {
 						if (entry.IsDebuffer()) {
 							finder = fr;
 							targetFriends.Add(finder);
@@ -3202,8 +3202,8 @@ public class SkillHelper {
 		}
 
 		if (hasPetSkill) {
-			GameObject hufushow = Resources.Load<GameObject> ("SkillEffects/BattlePet");
-			Utils.Instance.QuickInstantiate(hufushow, BattleControl.Instance._hero_center).GetComponent<BattlePet>().Setup(MapControl.Instance._pet_state.GetPet()._iconName, true, petMessage);
+			GameObject petShow = Resources.Load<GameObject> ("SkillEffects/BattlePet");
+			Utils.Instance.QuickInstantiate(petShow, BattleControl.Instance._hero_center).GetComponent<BattlePet>().Setup(MapControl.Instance._pet_state.GetPet()._iconName, true, petMessage);
 		}
 
 		//延迟等待
@@ -3322,9 +3322,9 @@ public class SkillHelper {
 			bb1._duration = 1f;
 			AddBuffer(enemy, "BF_Stun", bb1, false);
 
-			// Level is truncated before ×4. It goes straight to HP with no defence, reduction or
+			// Four times the level. It goes straight to HP with no defence, reduction or
 			// shield.
-			float damage = (int)enemy._state._level * 4;
+			float damage = enemy._state._level * 4;
 			enemy.SetHp(enemy._state._hp - damage);
 			enemy._charAttribute.AddBattleStatusMessage(BattleStatusMessage.StatusType.Damage, "-" + Utils.GetBattleNumberStr(damage));
 		}
@@ -3336,7 +3336,7 @@ public class SkillHelper {
 
 			foreach (CharBase enemy in _enemys) {
 				enemy._charAttribute.AddBattleStatusMessage(BattleStatusMessage.StatusType.Debuffer, Localization.Get("hufu_FengBaoZhiQiu"));
-				float damage = (int)enemy._state._level * 4;
+				float damage = enemy._state._level * 4;
 				enemy.SetHp(enemy._state._hp - damage);
 				enemy._charAttribute.AddBattleStatusMessage(BattleStatusMessage.StatusType.Damage, "-" + Utils.GetBattleNumberStr(damage));
 			}
