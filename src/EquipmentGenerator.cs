@@ -24,34 +24,34 @@ public class EquipmentGenerator
 
 	public void CalculationEquipmentAttribute_Guard(Equipment equipment, GuardianSpiritAttribute attribute)
 	{
-		float num = 0f;
-		float num2 = 0f;
+		float baseAttack = 0f;
+		float baseMagicAttack = 0f;
 		// Percent accumulators start at 100 so the final scale is 1.0 when no percent bonus is
 		// present.
-		float num3 = 100f;
-		float num4 = 100f;
+		float attackPercent = 100f;
+		float magicAttackPercent = 100f;
 		for (int i = 0; i < equipment._equipmentAttList.Count; i++)
 		{
 			EquipmentAtt equipmentAtt = equipment._equipmentAttList[i];
 			switch (equipmentAtt._type)
 			{
 			case EquipmentAtt.EquipmentAttType.Attack:
-				num = equipmentAtt._value;
+				baseAttack = equipmentAtt._value;
 				break;
 			case EquipmentAtt.EquipmentAttType.Attack_magic:
-				num2 = equipmentAtt._value;
+				baseMagicAttack = equipmentAtt._value;
 				break;
 			case EquipmentAtt.EquipmentAttType.Attack_Add:
 				attribute._attack += equipmentAtt._value;
 				break;
 			case EquipmentAtt.EquipmentAttType.Attack_Add_Percent:
-				num3 += equipmentAtt._value;
+				attackPercent += equipmentAtt._value;
 				break;
 			case EquipmentAtt.EquipmentAttType.Attack_Magic_Add:
 				attribute._attack_magic += equipmentAtt._value;
 				break;
 			case EquipmentAtt.EquipmentAttType.Attack_Magic_Add_Percent:
-				num4 += equipmentAtt._value;
+				magicAttackPercent += equipmentAtt._value;
 				break;
 			case EquipmentAtt.EquipmentAttType.Attack_Double_Percent:
 				attribute._attack_double_percent += equipmentAtt._value;
@@ -109,8 +109,8 @@ public class EquipmentGenerator
 		// Flat attack and magic attack are taken once, the last value seen wins, then scaled by
 		// the summed percent bonuses. Example: Attack 50 with two +20% bonuses gives 50*140/100 =
 		// 70.
-		attribute._attack += num * num3 / 100f;
-		attribute._attack_magic += num2 * num4 / 100f;
+		attribute._attack += baseAttack * attackPercent / 100f;
+		attribute._attack_magic += baseMagicAttack * magicAttackPercent / 100f;
 	}
 
 	/// <summary>
@@ -120,54 +120,54 @@ public class EquipmentGenerator
 	/// </summary>
 	public void CalculationEquipmentAttribute(Equipment equipment, ref CharAttribute charAttribute)
 	{
-		float num = 0f;
-		float num2 = 0f;
-		float num3 = 0f;
-		float num4 = 0f;
-		float num5 = 100f;
-		float num6 = 100f;
-		float num7 = 100f;
-		float num8 = 100f;
+		float baseAttack = 0f;
+		float baseMagicAttack = 0f;
+		float baseDef = 0f;
+		float baseMagicDef = 0f;
+		float attackPercent = 100f;
+		float magicAttackPercent = 100f;
+		float defPercent = 100f;
+		float magicDefPercent = 100f;
 		for (int i = 0; i < equipment._equipmentAttList.Count; i++)
 		{
 			EquipmentAtt equipmentAtt = equipment._equipmentAttList[i];
 			switch (equipmentAtt._type)
 			{
 			case EquipmentAtt.EquipmentAttType.Attack:
-				num = equipmentAtt._value;
+				baseAttack = equipmentAtt._value;
 				break;
 			case EquipmentAtt.EquipmentAttType.Attack_magic:
-				num2 = equipmentAtt._value;
+				baseMagicAttack = equipmentAtt._value;
 				break;
 			case EquipmentAtt.EquipmentAttType.Def:
-				num3 = equipmentAtt._value;
+				baseDef = equipmentAtt._value;
 				break;
 			case EquipmentAtt.EquipmentAttType.Def_magic:
-				num4 = equipmentAtt._value;
+				baseMagicDef = equipmentAtt._value;
 				break;
 			case EquipmentAtt.EquipmentAttType.Attack_Add:
 				charAttribute._attack += equipmentAtt._value;
 				break;
 			case EquipmentAtt.EquipmentAttType.Attack_Add_Percent:
-				num5 += equipmentAtt._value;
+				attackPercent += equipmentAtt._value;
 				break;
 			case EquipmentAtt.EquipmentAttType.Attack_Magic_Add:
 				charAttribute._attack_magic += equipmentAtt._value;
 				break;
 			case EquipmentAtt.EquipmentAttType.Attack_Magic_Add_Percent:
-				num6 += equipmentAtt._value;
+				magicAttackPercent += equipmentAtt._value;
 				break;
 			case EquipmentAtt.EquipmentAttType.Def_Add:
 				charAttribute._def += equipmentAtt._value;
 				break;
 			case EquipmentAtt.EquipmentAttType.Def_Add_Percent:
-				num7 += equipmentAtt._value;
+				defPercent += equipmentAtt._value;
 				break;
 			case EquipmentAtt.EquipmentAttType.Def_Magic_Add:
 				charAttribute._def_magic += equipmentAtt._value;
 				break;
 			case EquipmentAtt.EquipmentAttType.Def_Magic_Add_Percent:
-				num8 += equipmentAtt._value;
+				magicDefPercent += equipmentAtt._value;
 				break;
 			case EquipmentAtt.EquipmentAttType.Speed:
 				charAttribute._speed += equipmentAtt._value;
@@ -340,10 +340,10 @@ public class EquipmentGenerator
 		}
 		// Percent bonuses apply only to this item's base value, not to flat Add bonuses, which
 		// were added directly above.
-		charAttribute._attack += num * num5 / 100f;
-		charAttribute._attack_magic += num2 * num6 / 100f;
-		charAttribute._def += num3 * num7 / 100f;
-		charAttribute._def_magic += num4 * num8 / 100f;
+		charAttribute._attack += baseAttack * attackPercent / 100f;
+		charAttribute._attack_magic += baseMagicAttack * magicAttackPercent / 100f;
+		charAttribute._def += baseDef * defPercent / 100f;
+		charAttribute._def_magic += baseMagicDef * magicDefPercent / 100f;
 	}
 
 	/// <summary>
