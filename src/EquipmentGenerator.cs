@@ -352,33 +352,33 @@ public class EquipmentGenerator
 	/// </summary>
 	public JSONObject SaveEquipment(Equipment equipment, bool isBag)
 	{
-		JSONObject jsonobject = new JSONObject();
-		jsonobject.AddField("type", (int)equipment._type);
-		jsonobject.AddField("star", (int)equipment._star);
-		jsonobject.AddField("name", equipment._descname);
-		jsonobject.AddField("level", (int)equipment._level);
-		jsonobject.AddField("forgelevel", (int)equipment._forgeLevel);
-		jsonobject.AddField("price", equipment._price);
-		jsonobject.AddField("icon", equipment._iconName);
-		jsonobject.AddField("locked", (!equipment._locked) ? 0 : 1);
+		JSONObject json = new JSONObject();
+		json.AddField("type", (int)equipment._type);
+		json.AddField("star", (int)equipment._star);
+		json.AddField("name", equipment._descname);
+		json.AddField("level", (int)equipment._level);
+		json.AddField("forgelevel", (int)equipment._forgeLevel);
+		json.AddField("price", equipment._price);
+		json.AddField("icon", equipment._iconName);
+		json.AddField("locked", (!equipment._locked) ? 0 : 1);
 		if (isBag)
 		{
-			jsonobject.AddField("itemtype", 1);
+			json.AddField("itemtype", 1);
 		}
-		JSONObject jsonobject2 = new JSONObject(JSONObject.Type.ARRAY);
+		JSONObject attrs = new JSONObject(JSONObject.Type.ARRAY);
 		for (int i = 0; i < equipment._equipmentAttList.Count; i++)
 		{
 			EquipmentAtt equipmentAtt = equipment._equipmentAttList[i];
 			if (equipmentAtt != null)
 			{
-				JSONObject jsonobject3 = new JSONObject();
-				jsonobject3.AddField("attrtype", (int)equipmentAtt._type);
-				jsonobject3.AddField("attrvalue", equipmentAtt._value);
-				jsonobject2.Add(jsonobject3);
+				JSONObject attr = new JSONObject();
+				attr.AddField("attrtype", (int)equipmentAtt._type);
+				attr.AddField("attrvalue", equipmentAtt._value);
+				attrs.Add(attr);
 			}
 		}
-		jsonobject.AddField("attrs", jsonobject2);
-		return jsonobject;
+		json.AddField("attrs", attrs);
+		return json;
 	}
 
 	/// <summary>
@@ -422,17 +422,17 @@ public class EquipmentGenerator
 		}
 		if (json.HasField("attrs"))
 		{
-			JSONObject jsonobject = json["attrs"];
-			if (jsonobject.Count > 0)
+			JSONObject attrs = json["attrs"];
+			if (attrs.Count > 0)
 			{
-				for (int i = 0; i < jsonobject.Count; i++)
+				for (int i = 0; i < attrs.Count; i++)
 				{
-					JSONObject jsonobject2 = jsonobject[i];
-					if ((object)jsonobject2 != null)
+					JSONObject attr = attrs[i];
+					if ((object)attr != null)
 					{
 						EquipmentAtt equipmentAtt = new EquipmentAtt();
-						equipmentAtt._type = (EquipmentAtt.EquipmentAttType)((int)jsonobject2["attrtype"].n);
-						equipmentAtt._value = jsonobject2["attrvalue"].f;
+						equipmentAtt._type = (EquipmentAtt.EquipmentAttType)((int)attr["attrtype"].n);
+						equipmentAtt._value = attr["attrvalue"].f;
 						EquipmentAttTemplate equipmentAttTemplate = this.FindEquipmentAttTemplate(equipmentAtt._type);
 						// Descriptions and derived fields are rebuilt from the template, since
 						// only type and value are saved.
