@@ -503,45 +503,45 @@ public class EquipmentGenerator
 			GameObject gameObject = FixedEquipmentDB.Instance.FindByLevel(equipmentLevel, false);
 			if (gameObject != null)
 			{
-				Equipment equipment2 = this.GeneratorFixedEquipment(gameObject);
+				Equipment fixedEquipment = this.GeneratorFixedEquipment(gameObject);
 				// In a later playthrough (Zhoumu 1 or more), a unique with several attributes that
 				// is more than ten levels under the drop level is raised to a random level up to
 				// nine below it. Example: unique level 20, drop level 50 gives a new level in
 				// 20..40.
-				if (equipment2._equipmentAttList.Count > 1 && DataControl.Instance.GetZhoumu() >= 1 && (int)equipment2._level < equipmentLevel - 10)
+				if (fixedEquipment._equipmentAttList.Count > 1 && DataControl.Instance.GetZhoumu() >= 1 && (int)fixedEquipment._level < equipmentLevel - 10)
 				{
-					int num = UnityEngine.Random.Range((int)equipment2._level, equipmentLevel - 9);
-					int addlevel = num - (int)equipment2._level;
-					this.FixedEquipmentLevelUp(equipment2, addlevel, false);
+					int newLevel = UnityEngine.Random.Range((int)fixedEquipment._level, equipmentLevel - 9);
+					int addlevel = newLevel - (int)fixedEquipment._level;
+					this.FixedEquipmentLevelUp(fixedEquipment, addlevel, false);
 				}
-				return equipment2;
+				return fixedEquipment;
 			}
 			equipment._star = 5;
 		}
 		equipment._type = type;
 		equipment._iconName = this.GetIconNameByType(equipment._type, (int)equipment._level);
-		List<EquipmentAttTemplate> list = new List<EquipmentAttTemplate>();
+		List<EquipmentAttTemplate> baseTemplates = new List<EquipmentAttTemplate>();
 		foreach (EquipmentAttTemplate equipmentAttTemplate in this.equipmentAttTemplateList)
 		{
 			if (equipmentAttTemplate.IsBaseAtt() && equipmentAttTemplate.IsSupport(equipment._type))
 			{
-				list.Add(equipmentAttTemplate);
+				baseTemplates.Add(equipmentAttTemplate);
 			}
 		}
-		if (list.Count > 0)
+		if (baseTemplates.Count > 0)
 		{
 			// Exactly one base attribute is picked at random from those the type supports; if none
 			// support it, the item gets only extras.
-			EquipmentAttTemplate equipmentAttTemplate2 = list[UnityEngine.Random.Range(0, list.Count)];
-			EquipmentAtt equipmentAtt = equipmentAttTemplate2.Generator(equipmentLevel, (int)equipment._star, equipment._type);
-			equipmentAttTemplate2.FillEquipmentAtt(equipmentAtt);
+			EquipmentAttTemplate baseTemplate = baseTemplates[UnityEngine.Random.Range(0, baseTemplates.Count)];
+			EquipmentAtt equipmentAtt = baseTemplate.Generator(equipmentLevel, (int)equipment._star, equipment._type);
+			baseTemplate.FillEquipmentAtt(equipmentAtt);
 			equipment._equipmentAttList.Add(equipmentAtt);
 		}
 		// A base attribute plus star minus one extra attributes, so a five-star item has five
 		// attributes.
-		int num2 = (int)equipment._star;
-		num2--;
-		for (int i = 0; i < num2; i++)
+		int extraAttCount = (int)equipment._star;
+		extraAttCount--;
+		for (int i = 0; i < extraAttCount; i++)
 		{
 			this.GeneratorEquipmentAtt(equipment, equipmentLevel);
 		}
