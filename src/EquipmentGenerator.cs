@@ -500,10 +500,10 @@ public class EquipmentGenerator
 		// back to a random five-star instead.
 		if ((int)equipment._star == 6)
 		{
-			GameObject gameObject = FixedEquipmentDB.Instance.FindByLevel(equipmentLevel, false);
-			if (gameObject != null)
+			GameObject fixedEquipmentObj = FixedEquipmentDB.Instance.FindByLevel(equipmentLevel, false);
+			if (fixedEquipmentObj != null)
 			{
-				Equipment fixedEquipment = this.GeneratorFixedEquipment(gameObject);
+				Equipment fixedEquipment = this.GeneratorFixedEquipment(fixedEquipmentObj);
 				// In a later playthrough (Zhoumu 1 or more), a unique with several attributes that
 				// is more than ten levels under the drop level is raised to a random level up to
 				// nine below it. Example: unique level 20, drop level 50 gives a new level in
@@ -869,16 +869,16 @@ public class EquipmentGenerator
 
 	public Equipment GeneratorFixedEquipmentById(int id)
 	{
-		GameObject gameObject = FixedEquipmentDB.Instance.FindById(id);
-		if (gameObject != null)
+		GameObject fixedEquipmentObj = FixedEquipmentDB.Instance.FindById(id);
+		if (fixedEquipmentObj != null)
 		{
-			Equipment equipment = this.GeneratorFixedEquipment(gameObject);
+			Equipment equipment = this.GeneratorFixedEquipment(fixedEquipmentObj);
 			if (DataControl.Instance.GetZhoumu() >= 1)
 			{
 				// In a later playthrough a unique obtained by id gains a random 0 to Zhoumu*50
 				// levels; Random.Range with int bounds excludes the upper bound, hence the +1.
-				int num = UnityEngine.Random.Range((int)equipment._level, (int)equipment._level + DataControl.Instance.GetZhoumu() * 50 + 1);
-				int addlevel = num - (int)equipment._level;
+				int newLevel = UnityEngine.Random.Range((int)equipment._level, (int)equipment._level + DataControl.Instance.GetZhoumu() * 50 + 1);
+				int addlevel = newLevel - (int)equipment._level;
 				this.FixedEquipmentLevelUp(equipment, addlevel, false);
 			}
 			return equipment;
@@ -890,15 +890,15 @@ public class EquipmentGenerator
 	{
 		// Prefers the lookup with the flag set, then falls back to the one without; returns null
 		// if neither finds an item.
-		GameObject gameObject = FixedEquipmentDB.Instance.FindByLevel(level, true);
-		if (gameObject != null)
+		GameObject fixedEquipmentObj = FixedEquipmentDB.Instance.FindByLevel(level, true);
+		if (fixedEquipmentObj != null)
 		{
-			return this.GeneratorFixedEquipment(gameObject);
+			return this.GeneratorFixedEquipment(fixedEquipmentObj);
 		}
-		gameObject = FixedEquipmentDB.Instance.FindByLevel(level, false);
-		if (gameObject != null)
+		fixedEquipmentObj = FixedEquipmentDB.Instance.FindByLevel(level, false);
+		if (fixedEquipmentObj != null)
 		{
-			return this.GeneratorFixedEquipment(gameObject);
+			return this.GeneratorFixedEquipment(fixedEquipmentObj);
 		}
 		return null;
 	}
@@ -920,13 +920,13 @@ public class EquipmentGenerator
 			{
 				EquipmentAtt equipmentAtt = equipment._equipmentAttList[i];
 				EquipmentAttTemplate equipmentAttTemplate = this.FindEquipmentAttTemplate(equipmentAtt._type);
-				EquipmentAtt equipmentAtt2 = equipmentAttTemplate.Generator(equipment._level, (int)equipment._star, equipment._type);
-				equipmentAtt._value = Mathf.Max(equipmentAtt._value, equipmentAtt2._value);
+				EquipmentAtt rolledAtt = equipmentAttTemplate.Generator(equipment._level, (int)equipment._star, equipment._type);
+				equipmentAtt._value = Mathf.Max(equipmentAtt._value, rolledAtt._value);
 				// A single-attribute unique at level 100 or more gets ten times the fresh roll,
 				// replacing the kept maximum.
 				if (equipment._equipmentAttList.Count == 1 && (int)equipment._level >= 100)
 				{
-					equipmentAtt._value = equipmentAtt2._value * 10f;
+					equipmentAtt._value = rolledAtt._value * 10f;
 				}
 				equipmentAttTemplate.FillEquipmentAtt(equipmentAtt);
 			}
@@ -944,31 +944,31 @@ public class EquipmentGenerator
 
 	public Equipment GeneratorFixedEquipment(GameObject fixedEquipmentObj)
 	{
-		FixedEquipment component = fixedEquipmentObj.GetComponent<FixedEquipment>();
+		FixedEquipment fixedEquipment = fixedEquipmentObj.GetComponent<FixedEquipment>();
 		Equipment equipment = new Equipment();
-		equipment._level = component._dropLevel;
+		equipment._level = fixedEquipment._dropLevel;
 		equipment._star = 6;
-		equipment._type = component._type;
-		if (component._icon != null)
+		equipment._type = fixedEquipment._type;
+		if (fixedEquipment._icon != null)
 		{
-			equipment._iconName = component._icon;
+			equipment._iconName = fixedEquipment._icon;
 		}
 		else
 		{
 			equipment._iconName = this.GetIconNameByType(equipment._type, (int)equipment._level);
 		}
-		FixedEquipmentAtt[] componentsInChildren = fixedEquipmentObj.GetComponentsInChildren<FixedEquipmentAtt>(true);
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		FixedEquipmentAtt[] fixedAtts = fixedEquipmentObj.GetComponentsInChildren<FixedEquipmentAtt>(true);
+		for (int i = 0; i < fixedAtts.Length; i++)
 		{
-			EquipmentAttTemplate equipmentAttTemplate = this.FindEquipmentAttTemplate(componentsInChildren[i]._type);
+			EquipmentAttTemplate equipmentAttTemplate = this.FindEquipmentAttTemplate(fixedAtts[i]._type);
 			EquipmentAtt equipmentAtt = null;
 			// A positive designer value is used as is and marked fixed; zero or less rolls the
 			// attribute at the item's level.
-			if (componentsInChildren[i]._value > 0f)
+			if (fixedAtts[i]._value > 0f)
 			{
 				equipmentAtt = new EquipmentAtt();
-				equipmentAtt._type = componentsInChildren[i]._type;
-				equipmentAtt._value = componentsInChildren[i]._value;
+				equipmentAtt._type = fixedAtts[i]._type;
+				equipmentAtt._value = fixedAtts[i]._value;
 				equipmentAtt._fixedValue = true;
 			}
 			else
@@ -978,15 +978,15 @@ public class EquipmentGenerator
 			equipmentAttTemplate.FillEquipmentAtt(equipmentAtt);
 			equipment._equipmentAttList.Add(equipmentAtt);
 		}
-		equipment._descname = component.GetDescName();
+		equipment._descname = fixedEquipment.GetDescName();
 		// A zero price on the definition means the price is generated from level and star.
-		if (component._price == 0)
+		if (fixedEquipment._price == 0)
 		{
 			this.GeneratorPrice(equipment);
 		}
 		else
 		{
-			equipment._price = component._price;
+			equipment._price = fixedEquipment._price;
 		}
 		this.GeneratorGs(equipment);
 		return equipment;
