@@ -695,12 +695,12 @@ public class EquipmentGenerator
 	{
 		// Each forge level costs 10000 more; the DuanZao pet skill is a percent discount. Example:
 		// forge level 2 with a 25 discount gives 30000*75/100 = 22500.
-		float num = (float)(((int)equipment._forgeLevel + 1) * 10000);
+		float price = (float)(((int)equipment._forgeLevel + 1) * 10000);
 		if (MapControl.Instance.GetPetSkillCurrentValue(PetSkill.SkillType.DuanZao) > 0f)
 		{
-			num = num * (100f - MapControl.Instance.GetPetSkillCurrentValue(PetSkill.SkillType.DuanZao)) / 100f;
+			price = price * (100f - MapControl.Instance.GetPetSkillCurrentValue(PetSkill.SkillType.DuanZao)) / 100f;
 		}
-		return num;
+		return price;
 	}
 
 	private void GeneratorPrice(Equipment equipment)
@@ -713,14 +713,14 @@ public class EquipmentGenerator
 
 	private void GeneratorDescName(Equipment equipment)
 	{
-		int num = (int)equipment._level;
+		int level = (int)equipment._level;
 		// Name tier steps every ten levels and is capped at the last name in the localized list;
 		// an item type missing from the dictionary throws.
-		int num2 = (num - 1) / 10;
-		num2 = Mathf.Min(num2, this._equipmentNames[equipment._type].Length - 1);
-		if (num2 < this._equipmentNames[equipment._type].Length)
+		int nameIndex = (level - 1) / 10;
+		nameIndex = Mathf.Min(nameIndex, this._equipmentNames[equipment._type].Length - 1);
+		if (nameIndex < this._equipmentNames[equipment._type].Length)
 		{
-			equipment._descname = this._equipmentNames[equipment._type][num2];
+			equipment._descname = this._equipmentNames[equipment._type][nameIndex];
 		}
 	}
 
@@ -734,29 +734,29 @@ public class EquipmentGenerator
 
 	private void GeneratorEquipmentAtt(Equipment equipment, int equipmentLevel)
 	{
-		float num = 0f;
+		float totalWeight = 0f;
 		foreach (EquipmentAttTemplate equipmentAttTemplate in this.equipmentAttTemplateList)
 		{
 			if (!equipmentAttTemplate.IsBaseAtt() && equipmentAttTemplate.IsSupport(equipment._type) && equipmentAttTemplate.IsSupportLevel(equipmentLevel))
 			{
-				num += equipmentAttTemplate.GetWeight();
+				totalWeight += equipmentAttTemplate.GetWeight();
 			}
 		}
 		// Roulette selection: each eligible template's share is its weight over the total, and the
 		// first running share to reach the roll wins. If no template is eligible the total is zero
 		// and nothing is added.
-		float num2 = UnityEngine.Random.Range(0f, 1f);
-		float num3 = 0f;
+		float roll = UnityEngine.Random.Range(0f, 1f);
+		float runningShare = 0f;
 		for (int i = 0; i < this.equipmentAttTemplateList.Count; i++)
 		{
-			EquipmentAttTemplate equipmentAttTemplate2 = this.equipmentAttTemplateList[i];
-			if (!equipmentAttTemplate2.IsBaseAtt() && equipmentAttTemplate2.IsSupport(equipment._type) && equipmentAttTemplate2.IsSupportLevel(equipmentLevel))
+			EquipmentAttTemplate equipmentAttTemplate = this.equipmentAttTemplateList[i];
+			if (!equipmentAttTemplate.IsBaseAtt() && equipmentAttTemplate.IsSupport(equipment._type) && equipmentAttTemplate.IsSupportLevel(equipmentLevel))
 			{
-				num3 += equipmentAttTemplate2.GetWeight() / num;
-				if (num2 <= num3)
+				runningShare += equipmentAttTemplate.GetWeight() / totalWeight;
+				if (roll <= runningShare)
 				{
-					EquipmentAtt equipmentAtt = equipmentAttTemplate2.Generator(equipmentLevel, (int)equipment._star, equipment._type);
-					equipmentAttTemplate2.FillEquipmentAtt(equipmentAtt);
+					EquipmentAtt equipmentAtt = equipmentAttTemplate.Generator(equipmentLevel, (int)equipment._star, equipment._type);
+					equipmentAttTemplate.FillEquipmentAtt(equipmentAtt);
 					equipment._equipmentAttList.Add(equipmentAtt);
 					break;
 				}
@@ -766,20 +766,20 @@ public class EquipmentGenerator
 
 	private void GeneratorGs(Equipment equipment)
 	{
-		float num = 0f;
+		float gs = 0f;
 		for (int i = 0; i < equipment._equipmentAttList.Count; i++)
 		{
 			EquipmentAtt equipmentAtt = equipment._equipmentAttList[i];
 			EquipmentAttTemplate equipmentAttTemplate = this.FindEquipmentAttTemplate(equipmentAtt._type);
-			num += equipmentAttTemplate.GetGs(equipmentAtt, equipment._level);
+			gs += equipmentAttTemplate.GetGs(equipmentAtt, equipment._level);
 		}
 		// Gear score is the rounded sum of each attribute's score at the item's level.
-		equipment._gs = (int)Mathf.Round(num);
+		equipment._gs = (int)Mathf.Round(gs);
 	}
 
 	private int GeneratorStar(int equipmentLevel, float enemyMf, float heroMf)
 	{
-		float[] array = new float[]
+		float[] starWeights = new float[]
 		{
 			60f,
 			20f,
@@ -790,26 +790,26 @@ public class EquipmentGenerator
 		};
 		// Magic find shifts every star weight by the same amount, scaled down by level. Example:
 		// heroMf 100 at level 40 gives 100*10/50 = 20, plus enemyMf.
-		float num = heroMf * 10f / (float)(equipmentLevel + 10) + enemyMf;
-		float num2 = 0f;
+		float mfBonus = heroMf * 10f / (float)(equipmentLevel + 10) + enemyMf;
+		float totalWeight = 0f;
 		// Only positive weights enter the total, so a negative star weight contributes nothing
 		// until magic find lifts it above zero.
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < starWeights.Length; i++)
 		{
-			if (array[i] + num > 0f)
+			if (starWeights[i] + mfBonus > 0f)
 			{
-				num2 += array[i] + num;
+				totalWeight += starWeights[i] + mfBonus;
 			}
 		}
 		// The second pass adds raw weights, negatives included, so low-star buckets with negative
 		// weight shrink the running sum; the roll still lands on the first star whose running sum
 		// reaches it.
-		float num3 = UnityEngine.Random.Range(0f, num2);
-		float num4 = 0f;
-		for (int j = 0; j < array.Length; j++)
+		float roll = UnityEngine.Random.Range(0f, totalWeight);
+		float runningWeight = 0f;
+		for (int j = 0; j < starWeights.Length; j++)
 		{
-			num4 += array[j] + num;
-			if (num3 <= num4)
+			runningWeight += starWeights[j] + mfBonus;
+			if (roll <= runningWeight)
 			{
 				return j + 1;
 			}
@@ -821,7 +821,7 @@ public class EquipmentGenerator
 
 	private Equipment.EquipmentType GeneratorType(int star)
 	{
-		float[] array = new float[]
+		float[] typeWeights = new float[]
 		{
 			10f,
 			10f,
@@ -841,30 +841,30 @@ public class EquipmentGenerator
 		// normalising.
 		if (star == 1)
 		{
-			array[4] = (array[5] = 0f);
+			typeWeights[4] = (typeWeights[5] = 0f);
 		}
-		float num = 0f;
-		for (int i = 0; i < array.Length; i++)
+		float totalWeight = 0f;
+		for (int i = 0; i < typeWeights.Length; i++)
 		{
-			num += array[i];
+			totalWeight += typeWeights[i];
 		}
-		float num2 = UnityEngine.Random.Range(0f, 1f);
-		float num3 = 0f;
-		int num4 = 0;
-		for (int j = 0; j < array.Length; j++)
+		float roll = UnityEngine.Random.Range(0f, 1f);
+		float runningShare = 0f;
+		int typeValue = 0;
+		for (int j = 0; j < typeWeights.Length; j++)
 		{
-			num3 += array[j] / num;
-			if (num2 <= num3)
+			runningShare += typeWeights[j] / totalWeight;
+			if (roll <= runningShare)
 			{
 				// Equipment types are bit flags, so the chosen index j maps to the value 1 << j;
 				// the weight array order must follow the flag order.
-				num4 = 1 << j;
+				typeValue = 1 << j;
 				break;
 			}
 		}
 		// If float rounding leaves the roll above the last running sum, the loop never breaks and
 		// the result is type 0.
-		return (Equipment.EquipmentType)num4;
+		return (Equipment.EquipmentType)typeValue;
 	}
 
 	public Equipment GeneratorFixedEquipmentById(int id)
