@@ -450,32 +450,32 @@ public class EquipmentGenerator
 	{
 		// Icon tier steps every ten levels and caps at 8. Example: level 1-10 gives 0, level 35
 		// gives 3, level 95 and above gives 8.
-		int num = (equipmentLevel - 1) / 10;
-		num = Mathf.Min(8, num);
+		int tier = (equipmentLevel - 1) / 10;
+		tier = Mathf.Min(8, tier);
 		switch (type)
 		{
 		case Equipment.EquipmentType.Shield:
-			return "Shield" + num;
+			return "Shield" + tier;
 		case Equipment.EquipmentType.Head:
-			return "Head" + num;
+			return "Head" + tier;
 		case Equipment.EquipmentType.Body:
-			return "Body" + num;
+			return "Body" + tier;
 		case Equipment.EquipmentType.Foot:
-			return "Foot" + num;
+			return "Foot" + tier;
 		case Equipment.EquipmentType.Ring:
-			return "Ring" + num;
+			return "Ring" + tier;
 		case Equipment.EquipmentType.Neck:
-			return "Neck" + num;
+			return "Neck" + tier;
 		case Equipment.EquipmentType.Weapon_Staff:
-			return "Weapon_Staff" + num;
+			return "Weapon_Staff" + tier;
 		case Equipment.EquipmentType.Weapon_Sword:
-			return "Weapon_Sword" + num;
+			return "Weapon_Sword" + tier;
 		case Equipment.EquipmentType.Weapon_Bow:
-			return "Weapon_Bow" + num;
+			return "Weapon_Bow" + tier;
 		case Equipment.EquipmentType.Weapon_Pike:
-			return "Weapon_Pike" + num;
+			return "Weapon_Pike" + tier;
 		case Equipment.EquipmentType.Weapon_Gun:
-			return "Weapon_Gun" + num;
+			return "Weapon_Gun" + tier;
 		case Equipment.EquipmentType.Guard_Weapon:
 			return "ball_zhihui";
 		case Equipment.EquipmentType.Guard_Misc:
