@@ -1007,7 +1007,7 @@ public class EquipmentGenerator
 
 	private void test(int count, int level, int mf)
 	{
-		string text = string.Concat(new object[]
+		string report = string.Concat(new object[]
 		{
 			"装备等级: ",
 			level,
@@ -1020,18 +1020,18 @@ public class EquipmentGenerator
 		for (int i = 0; i < count; i++)
 		{
 			Equipment equipment = this.Generator(level, 0f, (float)mf);
-			string text2 = "装备星级： " + equipment._star;
-			text2 = text2 + "  \t装备名称： " + equipment._descname;
-			text2 += "  \n装备属性：";
+			string itemText = "装备星级： " + equipment._star;
+			itemText = itemText + "  \t装备名称： " + equipment._descname;
+			itemText += "  \n装备属性：";
 			foreach (EquipmentAtt equipmentAtt in equipment._equipmentAttList)
 			{
-				text2 += equipmentAtt._attFullDesc;
-				text2 += "; ";
+				itemText += equipmentAtt._attFullDesc;
+				itemText += "; ";
 			}
-			text = text + text2 + "\n\n";
+			report = report + itemText + "\n\n";
 			BagControl.Instance.AddItem(equipment, -1, false);
 		}
-		UnityEngine.Debug.Log(text);
+		UnityEngine.Debug.Log(report);
 	}
 
 	private static EquipmentGenerator instance;
