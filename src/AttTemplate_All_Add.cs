@@ -26,7 +26,7 @@ public class AttTemplate_All_Add : EquipmentAttTemplate
 		return new EquipmentAtt
 		{
 			_type = EquipmentAtt.EquipmentAttType.All_Add,
-			_value = (float)UnityEngine.Random.Range(1, equipmentLevel / 20 + 1)
+			_value = UnityEngine.Random.Range(1, equipmentLevel / 20 + 1)
 		};
 	}
 }

@@ -23,7 +23,7 @@ public class AttTemplate_Attack_Add : EquipmentAttTemplate
 		return new EquipmentAtt
 		{
 			_type = EquipmentAtt.EquipmentAttType.Attack_Add,
-			_value = (float)this.GeneratorValue(equipmentLevel, 1f, 60f, true)
+			_value = this.GeneratorValue(equipmentLevel, 1f, 60f, true)
 		};
 	}
 

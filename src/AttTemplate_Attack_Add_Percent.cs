@@ -28,7 +28,7 @@ public class AttTemplate_Attack_Add_Percent : EquipmentAttTemplate
 		equipmentAtt._type = EquipmentAtt.EquipmentAttType.Attack_Add_Percent;
 		// The max is exclusive, so this is level+40 to level+90 inclusive. Level 10 gives 50 to
 		// 100.
-		equipmentAtt._value = (float)UnityEngine.Random.Range(equipmentLevel + 40, equipmentLevel + 90 + 1);
+		equipmentAtt._value = UnityEngine.Random.Range(equipmentLevel + 40, equipmentLevel + 90 + 1);
 		// The floor of 1 only bites when level+90 is below 1.
 		equipmentAtt._value = Mathf.Max(1f, equipmentAtt._value);
 		return equipmentAtt;
@@ -37,6 +37,6 @@ public class AttTemplate_Attack_Add_Percent : EquipmentAttTemplate
 	public override float GetGs(EquipmentAtt equipmentAtt, int level)
 	{
 		// Value 60 at level 10 gives 60*10*8/100 = 48. At level 0 the score is 0.
-		return equipmentAtt._value * (float)level * 8f / 100f;
+		return equipmentAtt._value * level * 8f / 100f;
 	}
 }

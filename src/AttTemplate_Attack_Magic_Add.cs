@@ -24,7 +24,7 @@ public class AttTemplate_Attack_Magic_Add : EquipmentAttTemplate
 		return new EquipmentAtt
 		{
 			_type = EquipmentAtt.EquipmentAttType.Attack_Magic_Add,
-			_value = (float)this.GeneratorValue(equipmentLevel, 1f, 60f, true)
+			_value = this.GeneratorValue(equipmentLevel, 1f, 60f, true)
 		};
 	}
 

@@ -27,7 +27,7 @@ public class AttTemplate_Attack_Magic_Add_Percent : EquipmentAttTemplate
 		EquipmentAtt equipmentAtt = new EquipmentAtt();
 		equipmentAtt._type = EquipmentAtt.EquipmentAttType.Attack_Magic_Add_Percent;
 		// Inclusive range from level+40 to level+90; level 20 gives 60 to 110.
-		equipmentAtt._value = (float)UnityEngine.Random.Range(equipmentLevel + 40, equipmentLevel + 90 + 1);
+		equipmentAtt._value = UnityEngine.Random.Range(equipmentLevel + 40, equipmentLevel + 90 + 1);
 		// Has an effect only for very negative levels.
 		equipmentAtt._value = Mathf.Max(1f, equipmentAtt._value);
 		return equipmentAtt;
@@ -36,6 +36,6 @@ public class AttTemplate_Attack_Magic_Add_Percent : EquipmentAttTemplate
 	public override float GetGs(EquipmentAtt equipmentAtt, int level)
 	{
 		// Factor 6 instead of 8: value 80 at level 20 gives 96.
-		return equipmentAtt._value * (float)level * 6f / 100f;
+		return equipmentAtt._value * level * 6f / 100f;
 	}
 }

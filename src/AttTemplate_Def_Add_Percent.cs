@@ -28,7 +28,7 @@ public class AttTemplate_Def_Add_Percent : EquipmentAttTemplate
 		equipmentAtt._type = EquipmentAtt.EquipmentAttType.Def_Add_Percent;
 		// Random.Range with ints excludes its max, so this spans level+40 to level+90. Level 30
 		// gives 70 to 120.
-		equipmentAtt._value = (float)UnityEngine.Random.Range(equipmentLevel + 40, equipmentLevel + 90 + 1);
+		equipmentAtt._value = UnityEngine.Random.Range(equipmentLevel + 40, equipmentLevel + 90 + 1);
 		// Clamps to at least 1, which matters only for levels below -89.
 		equipmentAtt._value = Mathf.Max(1f, equipmentAtt._value);
 		return equipmentAtt;
@@ -37,6 +37,6 @@ public class AttTemplate_Def_Add_Percent : EquipmentAttTemplate
 	public override float GetGs(EquipmentAtt equipmentAtt, int level)
 	{
 		// Value 70 at level 30 gives 70*30*6/100 = 126. Level 0 scores 0.
-		return equipmentAtt._value * (float)level * 6f / 100f;
+		return equipmentAtt._value * level * 6f / 100f;
 	}
 }

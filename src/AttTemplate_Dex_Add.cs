@@ -26,7 +26,7 @@ public class AttTemplate_Dex_Add : EquipmentAttTemplate
 		return new EquipmentAtt
 		{
 			_type = EquipmentAtt.EquipmentAttType.Dex_Add,
-			_value = (float)UnityEngine.Random.Range(1, equipmentLevel / 10 + 1)
+			_value = UnityEngine.Random.Range(1, equipmentLevel / 10 + 1)
 		};
 	}
 }

@@ -24,7 +24,7 @@ public class AttTemplate_Forbid_Magic : EquipmentAttTemplate
 		return new EquipmentAtt
 		{
 			_type = EquipmentAtt.EquipmentAttType.Forbid_Magic,
-			_value = (float)this.GeneratorValue(equipmentLevel, 15f, 30f, true)
+			_value = this.GeneratorValue(equipmentLevel, 15f, 30f, true)
 		};
 	}
 

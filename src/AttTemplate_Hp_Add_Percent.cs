@@ -25,7 +25,7 @@ public class AttTemplate_Hp_Add_Percent : EquipmentAttTemplate
 		return new EquipmentAtt
 		{
 			_type = EquipmentAtt.EquipmentAttType.Hp_Add_Percent,
-			_value = (float)this.GeneratorValue(equipmentLevel, 1f, 30f, true)
+			_value = this.GeneratorValue(equipmentLevel, 1f, 30f, true)
 		};
 	}
 
@@ -33,6 +33,6 @@ public class AttTemplate_Hp_Add_Percent : EquipmentAttTemplate
 	{
 		// Score grows with level: value 10 at level 20 gives 10*24*30/100 = 72. The +4 keeps low
 		// levels above zero.
-		return equipmentAtt._value * ((float)level + 4f) * 30f / 100f;
+		return equipmentAtt._value * (level + 4f) * 30f / 100f;
 	}
 }

@@ -23,7 +23,7 @@ public class AttTemplate_Mp_Add : EquipmentAttTemplate
 		return new EquipmentAtt
 		{
 			_type = EquipmentAtt.EquipmentAttType.Mp_Add,
-			_value = (float)this.GeneratorValue(equipmentLevel, 1f, 120f, true)
+			_value = this.GeneratorValue(equipmentLevel, 1f, 120f, true)
 		};
 	}
 

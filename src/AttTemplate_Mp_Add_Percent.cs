@@ -23,7 +23,7 @@ public class AttTemplate_Mp_Add_Percent : EquipmentAttTemplate
 		return new EquipmentAtt
 		{
 			_type = EquipmentAtt.EquipmentAttType.Mp_Add_Percent,
-			_value = (float)this.GeneratorValue(equipmentLevel, 1f, 30f, true)
+			_value = this.GeneratorValue(equipmentLevel, 1f, 30f, true)
 		};
 	}
 
@@ -31,6 +31,6 @@ public class AttTemplate_Mp_Add_Percent : EquipmentAttTemplate
 	{
 		// Level-scaled score: value 5 at level 6 gives 5*10*0.3 = 15. The result is 0 only at
 		// level -4.
-		return equipmentAtt._value * ((float)level + 4f) * 30f / 100f;
+		return equipmentAtt._value * (level + 4f) * 30f / 100f;
 	}
 }

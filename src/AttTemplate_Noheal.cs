@@ -23,7 +23,7 @@ public class AttTemplate_Noheal : EquipmentAttTemplate
 		return new EquipmentAtt
 		{
 			_type = EquipmentAtt.EquipmentAttType.Noheal,
-			_value = (float)this.GeneratorValue(equipmentLevel, 50f, 80f, true)
+			_value = this.GeneratorValue(equipmentLevel, 50f, 80f, true)
 		};
 	}
 

@@ -23,7 +23,7 @@ public class AttTemplate_Poisoning : EquipmentAttTemplate
 		return new EquipmentAtt
 		{
 			_type = EquipmentAtt.EquipmentAttType.Poisoning,
-			_value = (float)this.GeneratorValue(equipmentLevel, 10f, 120f, true)
+			_value = this.GeneratorValue(equipmentLevel, 10f, 120f, true)
 		};
 	}
 

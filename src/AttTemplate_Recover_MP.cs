@@ -23,7 +23,7 @@ public class AttTemplate_Recover_MP : EquipmentAttTemplate
 		return new EquipmentAtt
 		{
 			_type = EquipmentAtt.EquipmentAttType.Recover_MP,
-			_value = (float)this.GeneratorValue(equipmentLevel, 1f, 30f, true)
+			_value = this.GeneratorValue(equipmentLevel, 1f, 30f, true)
 		};
 	}
 

@@ -23,7 +23,7 @@ public class AttTemplate_Sleep : EquipmentAttTemplate
 		return new EquipmentAtt
 		{
 			_type = EquipmentAtt.EquipmentAttType.Sleep,
-			_value = (float)this.GeneratorValue(equipmentLevel, 15f, 30f, true)
+			_value = this.GeneratorValue(equipmentLevel, 15f, 30f, true)
 		};
 	}
 

@@ -23,7 +23,7 @@ public class AttTemplate_Slow : EquipmentAttTemplate
 		return new EquipmentAtt
 		{
 			_type = EquipmentAtt.EquipmentAttType.Slow,
-			_value = (float)this.GeneratorValue(equipmentLevel, 30f, 50f, true)
+			_value = this.GeneratorValue(equipmentLevel, 30f, 50f, true)
 		};
 	}
 

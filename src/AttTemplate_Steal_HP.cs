@@ -23,7 +23,7 @@ public class AttTemplate_Steal_HP : EquipmentAttTemplate
 		return new EquipmentAtt
 		{
 			_type = EquipmentAtt.EquipmentAttType.Steal_HP,
-			_value = (float)this.GeneratorValue(equipmentLevel, 1f, 5f, true)
+			_value = this.GeneratorValue(equipmentLevel, 1f, 5f, true)
 		};
 	}
 

@@ -23,7 +23,7 @@ public class AttTemplate_Steal_MP : EquipmentAttTemplate
 		return new EquipmentAtt
 		{
 			_type = EquipmentAtt.EquipmentAttType.Steal_MP,
-			_value = (float)this.GeneratorValue(equipmentLevel, 1f, 3f, true)
+			_value = this.GeneratorValue(equipmentLevel, 1f, 3f, true)
 		};
 	}
 

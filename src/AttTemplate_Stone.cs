@@ -25,7 +25,7 @@ public class AttTemplate_Stone : EquipmentAttTemplate
 		return new EquipmentAtt
 		{
 			_type = EquipmentAtt.EquipmentAttType.Stone,
-			_value = (float)this.GeneratorValue(equipmentLevel, 5f, 10f, true)
+			_value = this.GeneratorValue(equipmentLevel, 5f, 10f, true)
 		};
 	}
 

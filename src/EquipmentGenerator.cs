@@ -695,7 +695,7 @@ public class EquipmentGenerator
 	{
 		// Each forge level costs 10000 more; the DuanZao pet skill is a percent discount. Example:
 		// forge level 2 with a 25 discount gives 30000*75/100 = 22500.
-		float price = (float)(((int)equipment._forgeLevel + 1) * 10000);
+		float price = ((int)equipment._forgeLevel + 1) * 10000;
 		if (MapControl.Instance.GetPetSkillCurrentValue(PetSkill.SkillType.DuanZao) > 0f)
 		{
 			price = price * (100f - MapControl.Instance.GetPetSkillCurrentValue(PetSkill.SkillType.DuanZao)) / 100f;
@@ -790,7 +790,7 @@ public class EquipmentGenerator
 		};
 		// Magic find shifts every star weight by the same amount, scaled down by level. Example:
 		// heroMf 100 at level 40 gives 100*10/50 = 20, plus enemyMf.
-		float mfBonus = heroMf * 10f / (float)(equipmentLevel + 10) + enemyMf;
+		float mfBonus = heroMf * 10f / (equipmentLevel + 10) + enemyMf;
 		float totalWeight = 0f;
 		// Only positive weights enter the total, so a negative star weight contributes nothing
 		// until magic find lifts it above zero.
@@ -1019,7 +1019,7 @@ public class EquipmentGenerator
 		});
 		for (int i = 0; i < count; i++)
 		{
-			Equipment equipment = this.Generator(level, 0f, (float)mf);
+			Equipment equipment = this.Generator(level, 0f, mf);
 			string itemText = "装备星级： " + equipment._star;
 			itemText = itemText + "  \t装备名称： " + equipment._descname;
 			itemText += "  \n装备属性：";
