@@ -6,7 +6,7 @@ public class AttTemplate_Attack_Add : EquipmentAttTemplate
 	public AttTemplate_Attack_Add()
 	{
 		this._weight = 10;
-		this._supportEquipment = (Equipment.EquipmentType)8112;
+		this._supportEquipment = Equipment.EquipmentType.Weapon_Phy | Equipment.EquipmentType.Misc | Equipment.EquipmentType.Guard_Weapon | Equipment.EquipmentType.Guard_Misc;
 	}
 
 	public override void FillEquipmentAtt(EquipmentAtt equipmentAtt)

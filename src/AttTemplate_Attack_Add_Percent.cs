@@ -10,7 +10,7 @@ public class AttTemplate_Attack_Add_Percent : EquipmentAttTemplate
 	public AttTemplate_Attack_Add_Percent()
 	{
 		this._weight = 2;
-		this._supportEquipment = (Equipment.EquipmentType)3968;
+		this._supportEquipment = Equipment.EquipmentType.Weapon_Phy | Equipment.EquipmentType.Guard_Weapon;
 	}
 
 	public override void FillEquipmentAtt(EquipmentAtt equipmentAtt)

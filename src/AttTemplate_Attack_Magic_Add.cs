@@ -7,7 +7,7 @@ public class AttTemplate_Attack_Magic_Add : EquipmentAttTemplate
 	public AttTemplate_Attack_Magic_Add()
 	{
 		this._weight = 10;
-		this._supportEquipment = (Equipment.EquipmentType)6256;
+		this._supportEquipment = Equipment.EquipmentType.Weapon_Mag | Equipment.EquipmentType.Misc | Equipment.EquipmentType.Guard_Weapon | Equipment.EquipmentType.Guard_Misc;
 	}
 
 	public override void FillEquipmentAtt(EquipmentAtt equipmentAtt)

@@ -10,7 +10,7 @@ public class AttTemplate_Attack_Magic_Add_Percent : EquipmentAttTemplate
 	public AttTemplate_Attack_Magic_Add_Percent()
 	{
 		this._weight = 2;
-		this._supportEquipment = (Equipment.EquipmentType)2112;
+		this._supportEquipment = Equipment.EquipmentType.Weapon_Mag | Equipment.EquipmentType.Guard_Weapon;
 	}
 
 	public override void FillEquipmentAtt(EquipmentAtt equipmentAtt)

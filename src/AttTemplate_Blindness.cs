@@ -6,7 +6,7 @@ public class AttTemplate_Blindness : EquipmentAttTemplate
 	public AttTemplate_Blindness()
 	{
 		this._weight = 10;
-		this._supportEquipment = (Equipment.EquipmentType)4016;
+		this._supportEquipment = Equipment.EquipmentType.Weapon_Phy | Equipment.EquipmentType.Misc | Equipment.EquipmentType.Guard_Weapon;
 	}
 
 	public override void FillEquipmentAtt(EquipmentAtt equipmentAtt)

@@ -7,7 +7,7 @@ public class AttTemplate_Hp_Add_Percent : EquipmentAttTemplate
 	public AttTemplate_Hp_Add_Percent()
 	{
 		this._weight = 10;
-		this._supportEquipment = (Equipment.EquipmentType)47;
+		this._supportEquipment = Equipment.EquipmentType.Armor | Equipment.EquipmentType.Neck;
 	}
 
 	public override void FillEquipmentAtt(EquipmentAtt equipmentAtt)

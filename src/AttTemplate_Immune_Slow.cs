@@ -6,7 +6,7 @@ public class AttTemplate_Immune_Slow : EquipmentAttTemplate
 	public AttTemplate_Immune_Slow()
 	{
 		this._weight = 1;
-		this._supportEquipment = (Equipment.EquipmentType)63;
+		this._supportEquipment = Equipment.EquipmentType.Armor | Equipment.EquipmentType.Misc;
 		this._minLevel = 30;
 	}
 

@@ -7,7 +7,7 @@ public class AttTemplate_Immune_Stun : EquipmentAttTemplate
 	{
 		// Weight 1 and a level floor of 30 make it rarer than the level-scaled attributes.
 		this._weight = 1;
-		this._supportEquipment = (Equipment.EquipmentType)63;
+		this._supportEquipment = Equipment.EquipmentType.Armor | Equipment.EquipmentType.Misc;
 		this._minLevel = 30;
 	}
 

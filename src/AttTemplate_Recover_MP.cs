@@ -6,7 +6,7 @@ public class AttTemplate_Recover_MP : EquipmentAttTemplate
 	public AttTemplate_Recover_MP()
 	{
 		this._weight = 10;
-		this._supportEquipment = (Equipment.EquipmentType)63;
+		this._supportEquipment = Equipment.EquipmentType.Armor | Equipment.EquipmentType.Misc;
 	}
 
 	public override void FillEquipmentAtt(EquipmentAtt equipmentAtt)

@@ -6,7 +6,7 @@ public class AttTemplate_Steal_HP : EquipmentAttTemplate
 	public AttTemplate_Steal_HP()
 	{
 		this._weight = 5;
-		this._supportEquipment = (Equipment.EquipmentType)1968;
+		this._supportEquipment = Equipment.EquipmentType.Weapon_Phy | Equipment.EquipmentType.Misc;
 	}
 
 	public override void FillEquipmentAtt(EquipmentAtt equipmentAtt)

@@ -6,7 +6,7 @@ public class AttTemplate_Steal_MP : EquipmentAttTemplate
 	public AttTemplate_Steal_MP()
 	{
 		this._weight = 2;
-		this._supportEquipment = (Equipment.EquipmentType)1968;
+		this._supportEquipment = Equipment.EquipmentType.Weapon_Phy | Equipment.EquipmentType.Misc;
 	}
 
 	public override void FillEquipmentAtt(EquipmentAtt equipmentAtt)

@@ -7,7 +7,7 @@ public class AttTemplate_Stone : EquipmentAttTemplate
 	public AttTemplate_Stone()
 	{
 		this._weight = 0;
-		this._supportEquipment = (Equipment.EquipmentType)2049;
+		this._supportEquipment = Equipment.EquipmentType.Shield | Equipment.EquipmentType.Guard_Weapon;
 	}
 
 	public override void FillEquipmentAtt(EquipmentAtt equipmentAtt)
