@@ -7,7 +7,7 @@ public class AttTemplate_Attack_Magic_Add : EquipmentAttTemplate
 	public AttTemplate_Attack_Magic_Add()
 	{
 		this._weight = 10;
-		this._supportEquipment = (Equipment.EquipmentType)6256;
+		this._supportEquipment = Equipment.EquipmentType.Weapon_Mag | Equipment.EquipmentType.Misc | Equipment.EquipmentType.Guard_Weapon | Equipment.EquipmentType.Guard_Misc;
 	}
 
 	public override void FillEquipmentAtt(EquipmentAtt equipmentAtt)
@@ -24,7 +24,7 @@ public class AttTemplate_Attack_Magic_Add : EquipmentAttTemplate
 		return new EquipmentAtt
 		{
 			_type = EquipmentAtt.EquipmentAttType.Attack_Magic_Add,
-			_value = (float)this.GeneratorValue(equipmentLevel, 1f, 60f, true)
+			_value = this.GeneratorValue(equipmentLevel, 1f, 60f, true)
 		};
 	}
 

@@ -6,7 +6,7 @@ public class AttTemplate_Recover_MP : EquipmentAttTemplate
 	public AttTemplate_Recover_MP()
 	{
 		this._weight = 10;
-		this._supportEquipment = (Equipment.EquipmentType)63;
+		this._supportEquipment = Equipment.EquipmentType.Armor | Equipment.EquipmentType.Misc;
 	}
 
 	public override void FillEquipmentAtt(EquipmentAtt equipmentAtt)
@@ -23,7 +23,7 @@ public class AttTemplate_Recover_MP : EquipmentAttTemplate
 		return new EquipmentAtt
 		{
 			_type = EquipmentAtt.EquipmentAttType.Recover_MP,
-			_value = (float)this.GeneratorValue(equipmentLevel, 1f, 30f, true)
+			_value = this.GeneratorValue(equipmentLevel, 1f, 30f, true)
 		};
 	}
 

@@ -6,7 +6,7 @@ public class AttTemplate_Steal_HP : EquipmentAttTemplate
 	public AttTemplate_Steal_HP()
 	{
 		this._weight = 5;
-		this._supportEquipment = (Equipment.EquipmentType)1968;
+		this._supportEquipment = Equipment.EquipmentType.Weapon_Phy | Equipment.EquipmentType.Misc;
 	}
 
 	public override void FillEquipmentAtt(EquipmentAtt equipmentAtt)
@@ -23,7 +23,7 @@ public class AttTemplate_Steal_HP : EquipmentAttTemplate
 		return new EquipmentAtt
 		{
 			_type = EquipmentAtt.EquipmentAttType.Steal_HP,
-			_value = (float)this.GeneratorValue(equipmentLevel, 1f, 5f, true)
+			_value = this.GeneratorValue(equipmentLevel, 1f, 5f, true)
 		};
 	}
 

@@ -7,7 +7,7 @@ public class AttTemplate_Stone : EquipmentAttTemplate
 	public AttTemplate_Stone()
 	{
 		this._weight = 0;
-		this._supportEquipment = (Equipment.EquipmentType)2049;
+		this._supportEquipment = Equipment.EquipmentType.Shield | Equipment.EquipmentType.Guard_Weapon;
 	}
 
 	public override void FillEquipmentAtt(EquipmentAtt equipmentAtt)
@@ -25,7 +25,7 @@ public class AttTemplate_Stone : EquipmentAttTemplate
 		return new EquipmentAtt
 		{
 			_type = EquipmentAtt.EquipmentAttType.Stone,
-			_value = (float)this.GeneratorValue(equipmentLevel, 5f, 10f, true)
+			_value = this.GeneratorValue(equipmentLevel, 5f, 10f, true)
 		};
 	}
 

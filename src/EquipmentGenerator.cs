@@ -24,34 +24,34 @@ public class EquipmentGenerator
 
 	public void CalculationEquipmentAttribute_Guard(Equipment equipment, GuardianSpiritAttribute attribute)
 	{
-		float num = 0f;
-		float num2 = 0f;
+		float baseAttack = 0f;
+		float baseMagicAttack = 0f;
 		// Percent accumulators start at 100 so the final scale is 1.0 when no percent bonus is
 		// present.
-		float num3 = 100f;
-		float num4 = 100f;
+		float attackPercent = 100f;
+		float magicAttackPercent = 100f;
 		for (int i = 0; i < equipment._equipmentAttList.Count; i++)
 		{
 			EquipmentAtt equipmentAtt = equipment._equipmentAttList[i];
 			switch (equipmentAtt._type)
 			{
 			case EquipmentAtt.EquipmentAttType.Attack:
-				num = equipmentAtt._value;
+				baseAttack = equipmentAtt._value;
 				break;
 			case EquipmentAtt.EquipmentAttType.Attack_magic:
-				num2 = equipmentAtt._value;
+				baseMagicAttack = equipmentAtt._value;
 				break;
 			case EquipmentAtt.EquipmentAttType.Attack_Add:
 				attribute._attack += equipmentAtt._value;
 				break;
 			case EquipmentAtt.EquipmentAttType.Attack_Add_Percent:
-				num3 += equipmentAtt._value;
+				attackPercent += equipmentAtt._value;
 				break;
 			case EquipmentAtt.EquipmentAttType.Attack_Magic_Add:
 				attribute._attack_magic += equipmentAtt._value;
 				break;
 			case EquipmentAtt.EquipmentAttType.Attack_Magic_Add_Percent:
-				num4 += equipmentAtt._value;
+				magicAttackPercent += equipmentAtt._value;
 				break;
 			case EquipmentAtt.EquipmentAttType.Attack_Double_Percent:
 				attribute._attack_double_percent += equipmentAtt._value;
@@ -109,8 +109,8 @@ public class EquipmentGenerator
 		// Flat attack and magic attack are taken once, the last value seen wins, then scaled by
 		// the summed percent bonuses. Example: Attack 50 with two +20% bonuses gives 50*140/100 =
 		// 70.
-		attribute._attack += num * num3 / 100f;
-		attribute._attack_magic += num2 * num4 / 100f;
+		attribute._attack += baseAttack * attackPercent / 100f;
+		attribute._attack_magic += baseMagicAttack * magicAttackPercent / 100f;
 	}
 
 	/// <summary>
@@ -120,54 +120,54 @@ public class EquipmentGenerator
 	/// </summary>
 	public void CalculationEquipmentAttribute(Equipment equipment, ref CharAttribute charAttribute)
 	{
-		float num = 0f;
-		float num2 = 0f;
-		float num3 = 0f;
-		float num4 = 0f;
-		float num5 = 100f;
-		float num6 = 100f;
-		float num7 = 100f;
-		float num8 = 100f;
+		float baseAttack = 0f;
+		float baseMagicAttack = 0f;
+		float baseDef = 0f;
+		float baseMagicDef = 0f;
+		float attackPercent = 100f;
+		float magicAttackPercent = 100f;
+		float defPercent = 100f;
+		float magicDefPercent = 100f;
 		for (int i = 0; i < equipment._equipmentAttList.Count; i++)
 		{
 			EquipmentAtt equipmentAtt = equipment._equipmentAttList[i];
 			switch (equipmentAtt._type)
 			{
 			case EquipmentAtt.EquipmentAttType.Attack:
-				num = equipmentAtt._value;
+				baseAttack = equipmentAtt._value;
 				break;
 			case EquipmentAtt.EquipmentAttType.Attack_magic:
-				num2 = equipmentAtt._value;
+				baseMagicAttack = equipmentAtt._value;
 				break;
 			case EquipmentAtt.EquipmentAttType.Def:
-				num3 = equipmentAtt._value;
+				baseDef = equipmentAtt._value;
 				break;
 			case EquipmentAtt.EquipmentAttType.Def_magic:
-				num4 = equipmentAtt._value;
+				baseMagicDef = equipmentAtt._value;
 				break;
 			case EquipmentAtt.EquipmentAttType.Attack_Add:
 				charAttribute._attack += equipmentAtt._value;
 				break;
 			case EquipmentAtt.EquipmentAttType.Attack_Add_Percent:
-				num5 += equipmentAtt._value;
+				attackPercent += equipmentAtt._value;
 				break;
 			case EquipmentAtt.EquipmentAttType.Attack_Magic_Add:
 				charAttribute._attack_magic += equipmentAtt._value;
 				break;
 			case EquipmentAtt.EquipmentAttType.Attack_Magic_Add_Percent:
-				num6 += equipmentAtt._value;
+				magicAttackPercent += equipmentAtt._value;
 				break;
 			case EquipmentAtt.EquipmentAttType.Def_Add:
 				charAttribute._def += equipmentAtt._value;
 				break;
 			case EquipmentAtt.EquipmentAttType.Def_Add_Percent:
-				num7 += equipmentAtt._value;
+				defPercent += equipmentAtt._value;
 				break;
 			case EquipmentAtt.EquipmentAttType.Def_Magic_Add:
 				charAttribute._def_magic += equipmentAtt._value;
 				break;
 			case EquipmentAtt.EquipmentAttType.Def_Magic_Add_Percent:
-				num8 += equipmentAtt._value;
+				magicDefPercent += equipmentAtt._value;
 				break;
 			case EquipmentAtt.EquipmentAttType.Speed:
 				charAttribute._speed += equipmentAtt._value;
@@ -340,10 +340,10 @@ public class EquipmentGenerator
 		}
 		// Percent bonuses apply only to this item's base value, not to flat Add bonuses, which
 		// were added directly above.
-		charAttribute._attack += num * num5 / 100f;
-		charAttribute._attack_magic += num2 * num6 / 100f;
-		charAttribute._def += num3 * num7 / 100f;
-		charAttribute._def_magic += num4 * num8 / 100f;
+		charAttribute._attack += baseAttack * attackPercent / 100f;
+		charAttribute._attack_magic += baseMagicAttack * magicAttackPercent / 100f;
+		charAttribute._def += baseDef * defPercent / 100f;
+		charAttribute._def_magic += baseMagicDef * magicDefPercent / 100f;
 	}
 
 	/// <summary>
@@ -352,33 +352,33 @@ public class EquipmentGenerator
 	/// </summary>
 	public JSONObject SaveEquipment(Equipment equipment, bool isBag)
 	{
-		JSONObject jsonobject = new JSONObject();
-		jsonobject.AddField("type", (int)equipment._type);
-		jsonobject.AddField("star", (int)equipment._star);
-		jsonobject.AddField("name", equipment._descname);
-		jsonobject.AddField("level", (int)equipment._level);
-		jsonobject.AddField("forgelevel", (int)equipment._forgeLevel);
-		jsonobject.AddField("price", equipment._price);
-		jsonobject.AddField("icon", equipment._iconName);
-		jsonobject.AddField("locked", (!equipment._locked) ? 0 : 1);
+		JSONObject json = new JSONObject();
+		json.AddField("type", (int)equipment._type);
+		json.AddField("star", (int)equipment._star);
+		json.AddField("name", equipment._descname);
+		json.AddField("level", (int)equipment._level);
+		json.AddField("forgelevel", (int)equipment._forgeLevel);
+		json.AddField("price", equipment._price);
+		json.AddField("icon", equipment._iconName);
+		json.AddField("locked", (!equipment._locked) ? 0 : 1);
 		if (isBag)
 		{
-			jsonobject.AddField("itemtype", 1);
+			json.AddField("itemtype", 1);
 		}
-		JSONObject jsonobject2 = new JSONObject(JSONObject.Type.ARRAY);
+		JSONObject attrs = new JSONObject(JSONObject.Type.ARRAY);
 		for (int i = 0; i < equipment._equipmentAttList.Count; i++)
 		{
 			EquipmentAtt equipmentAtt = equipment._equipmentAttList[i];
 			if (equipmentAtt != null)
 			{
-				JSONObject jsonobject3 = new JSONObject();
-				jsonobject3.AddField("attrtype", (int)equipmentAtt._type);
-				jsonobject3.AddField("attrvalue", equipmentAtt._value);
-				jsonobject2.Add(jsonobject3);
+				JSONObject attr = new JSONObject();
+				attr.AddField("attrtype", (int)equipmentAtt._type);
+				attr.AddField("attrvalue", equipmentAtt._value);
+				attrs.Add(attr);
 			}
 		}
-		jsonobject.AddField("attrs", jsonobject2);
-		return jsonobject;
+		json.AddField("attrs", attrs);
+		return json;
 	}
 
 	/// <summary>
@@ -422,17 +422,17 @@ public class EquipmentGenerator
 		}
 		if (json.HasField("attrs"))
 		{
-			JSONObject jsonobject = json["attrs"];
-			if (jsonobject.Count > 0)
+			JSONObject attrs = json["attrs"];
+			if (attrs.Count > 0)
 			{
-				for (int i = 0; i < jsonobject.Count; i++)
+				for (int i = 0; i < attrs.Count; i++)
 				{
-					JSONObject jsonobject2 = jsonobject[i];
-					if ((object)jsonobject2 != null)
+					JSONObject attr = attrs[i];
+					if ((object)attr != null)
 					{
 						EquipmentAtt equipmentAtt = new EquipmentAtt();
-						equipmentAtt._type = (EquipmentAtt.EquipmentAttType)((int)jsonobject2["attrtype"].n);
-						equipmentAtt._value = jsonobject2["attrvalue"].f;
+						equipmentAtt._type = (EquipmentAtt.EquipmentAttType)((int)attr["attrtype"].n);
+						equipmentAtt._value = attr["attrvalue"].f;
 						EquipmentAttTemplate equipmentAttTemplate = this.FindEquipmentAttTemplate(equipmentAtt._type);
 						// Descriptions and derived fields are rebuilt from the template, since
 						// only type and value are saved.
@@ -450,32 +450,32 @@ public class EquipmentGenerator
 	{
 		// Icon tier steps every ten levels and caps at 8. Example: level 1-10 gives 0, level 35
 		// gives 3, level 95 and above gives 8.
-		int num = (equipmentLevel - 1) / 10;
-		num = Mathf.Min(8, num);
+		int tier = (equipmentLevel - 1) / 10;
+		tier = Mathf.Min(8, tier);
 		switch (type)
 		{
 		case Equipment.EquipmentType.Shield:
-			return "Shield" + num;
+			return "Shield" + tier;
 		case Equipment.EquipmentType.Head:
-			return "Head" + num;
+			return "Head" + tier;
 		case Equipment.EquipmentType.Body:
-			return "Body" + num;
+			return "Body" + tier;
 		case Equipment.EquipmentType.Foot:
-			return "Foot" + num;
+			return "Foot" + tier;
 		case Equipment.EquipmentType.Ring:
-			return "Ring" + num;
+			return "Ring" + tier;
 		case Equipment.EquipmentType.Neck:
-			return "Neck" + num;
+			return "Neck" + tier;
 		case Equipment.EquipmentType.Weapon_Staff:
-			return "Weapon_Staff" + num;
+			return "Weapon_Staff" + tier;
 		case Equipment.EquipmentType.Weapon_Sword:
-			return "Weapon_Sword" + num;
+			return "Weapon_Sword" + tier;
 		case Equipment.EquipmentType.Weapon_Bow:
-			return "Weapon_Bow" + num;
+			return "Weapon_Bow" + tier;
 		case Equipment.EquipmentType.Weapon_Pike:
-			return "Weapon_Pike" + num;
+			return "Weapon_Pike" + tier;
 		case Equipment.EquipmentType.Weapon_Gun:
-			return "Weapon_Gun" + num;
+			return "Weapon_Gun" + tier;
 		case Equipment.EquipmentType.Guard_Weapon:
 			return "ball_zhihui";
 		case Equipment.EquipmentType.Guard_Misc:
@@ -500,48 +500,48 @@ public class EquipmentGenerator
 		// back to a random five-star instead.
 		if ((int)equipment._star == 6)
 		{
-			GameObject gameObject = FixedEquipmentDB.Instance.FindByLevel(equipmentLevel, false);
-			if (gameObject != null)
+			GameObject fixedEquipmentObj = FixedEquipmentDB.Instance.FindByLevel(equipmentLevel, false);
+			if (fixedEquipmentObj != null)
 			{
-				Equipment equipment2 = this.GeneratorFixedEquipment(gameObject);
+				Equipment fixedEquipment = this.GeneratorFixedEquipment(fixedEquipmentObj);
 				// In a later playthrough (Zhoumu 1 or more), a unique with several attributes that
 				// is more than ten levels under the drop level is raised to a random level up to
 				// nine below it. Example: unique level 20, drop level 50 gives a new level in
 				// 20..40.
-				if (equipment2._equipmentAttList.Count > 1 && DataControl.Instance.GetZhoumu() >= 1 && (int)equipment2._level < equipmentLevel - 10)
+				if (fixedEquipment._equipmentAttList.Count > 1 && DataControl.Instance.GetZhoumu() >= 1 && (int)fixedEquipment._level < equipmentLevel - 10)
 				{
-					int num = UnityEngine.Random.Range((int)equipment2._level, equipmentLevel - 9);
-					int addlevel = num - (int)equipment2._level;
-					this.FixedEquipmentLevelUp(equipment2, addlevel, false);
+					int newLevel = UnityEngine.Random.Range((int)fixedEquipment._level, equipmentLevel - 9);
+					int addlevel = newLevel - (int)fixedEquipment._level;
+					this.FixedEquipmentLevelUp(fixedEquipment, addlevel, false);
 				}
-				return equipment2;
+				return fixedEquipment;
 			}
 			equipment._star = 5;
 		}
 		equipment._type = type;
 		equipment._iconName = this.GetIconNameByType(equipment._type, (int)equipment._level);
-		List<EquipmentAttTemplate> list = new List<EquipmentAttTemplate>();
+		List<EquipmentAttTemplate> baseTemplates = new List<EquipmentAttTemplate>();
 		foreach (EquipmentAttTemplate equipmentAttTemplate in this.equipmentAttTemplateList)
 		{
 			if (equipmentAttTemplate.IsBaseAtt() && equipmentAttTemplate.IsSupport(equipment._type))
 			{
-				list.Add(equipmentAttTemplate);
+				baseTemplates.Add(equipmentAttTemplate);
 			}
 		}
-		if (list.Count > 0)
+		if (baseTemplates.Count > 0)
 		{
 			// Exactly one base attribute is picked at random from those the type supports; if none
 			// support it, the item gets only extras.
-			EquipmentAttTemplate equipmentAttTemplate2 = list[UnityEngine.Random.Range(0, list.Count)];
-			EquipmentAtt equipmentAtt = equipmentAttTemplate2.Generator(equipmentLevel, (int)equipment._star, equipment._type);
-			equipmentAttTemplate2.FillEquipmentAtt(equipmentAtt);
+			EquipmentAttTemplate baseTemplate = baseTemplates[UnityEngine.Random.Range(0, baseTemplates.Count)];
+			EquipmentAtt equipmentAtt = baseTemplate.Generator(equipmentLevel, (int)equipment._star, equipment._type);
+			baseTemplate.FillEquipmentAtt(equipmentAtt);
 			equipment._equipmentAttList.Add(equipmentAtt);
 		}
 		// A base attribute plus star minus one extra attributes, so a five-star item has five
 		// attributes.
-		int num2 = (int)equipment._star;
-		num2--;
-		for (int i = 0; i < num2; i++)
+		int extraAttCount = (int)equipment._star;
+		extraAttCount--;
+		for (int i = 0; i < extraAttCount; i++)
 		{
 			this.GeneratorEquipmentAtt(equipment, equipmentLevel);
 		}
@@ -695,12 +695,12 @@ public class EquipmentGenerator
 	{
 		// Each forge level costs 10000 more; the DuanZao pet skill is a percent discount. Example:
 		// forge level 2 with a 25 discount gives 30000*75/100 = 22500.
-		float num = (float)(((int)equipment._forgeLevel + 1) * 10000);
+		float price = ((int)equipment._forgeLevel + 1) * 10000;
 		if (MapControl.Instance.GetPetSkillCurrentValue(PetSkill.SkillType.DuanZao) > 0f)
 		{
-			num = num * (100f - MapControl.Instance.GetPetSkillCurrentValue(PetSkill.SkillType.DuanZao)) / 100f;
+			price = price * (100f - MapControl.Instance.GetPetSkillCurrentValue(PetSkill.SkillType.DuanZao)) / 100f;
 		}
-		return num;
+		return price;
 	}
 
 	private void GeneratorPrice(Equipment equipment)
@@ -713,14 +713,14 @@ public class EquipmentGenerator
 
 	private void GeneratorDescName(Equipment equipment)
 	{
-		int num = (int)equipment._level;
+		int level = (int)equipment._level;
 		// Name tier steps every ten levels and is capped at the last name in the localized list;
 		// an item type missing from the dictionary throws.
-		int num2 = (num - 1) / 10;
-		num2 = Mathf.Min(num2, this._equipmentNames[equipment._type].Length - 1);
-		if (num2 < this._equipmentNames[equipment._type].Length)
+		int nameIndex = (level - 1) / 10;
+		nameIndex = Mathf.Min(nameIndex, this._equipmentNames[equipment._type].Length - 1);
+		if (nameIndex < this._equipmentNames[equipment._type].Length)
 		{
-			equipment._descname = this._equipmentNames[equipment._type][num2];
+			equipment._descname = this._equipmentNames[equipment._type][nameIndex];
 		}
 	}
 
@@ -734,29 +734,29 @@ public class EquipmentGenerator
 
 	private void GeneratorEquipmentAtt(Equipment equipment, int equipmentLevel)
 	{
-		float num = 0f;
+		float totalWeight = 0f;
 		foreach (EquipmentAttTemplate equipmentAttTemplate in this.equipmentAttTemplateList)
 		{
 			if (!equipmentAttTemplate.IsBaseAtt() && equipmentAttTemplate.IsSupport(equipment._type) && equipmentAttTemplate.IsSupportLevel(equipmentLevel))
 			{
-				num += equipmentAttTemplate.GetWeight();
+				totalWeight += equipmentAttTemplate.GetWeight();
 			}
 		}
 		// Roulette selection: each eligible template's share is its weight over the total, and the
 		// first running share to reach the roll wins. If no template is eligible the total is zero
 		// and nothing is added.
-		float num2 = UnityEngine.Random.Range(0f, 1f);
-		float num3 = 0f;
+		float roll = UnityEngine.Random.Range(0f, 1f);
+		float runningShare = 0f;
 		for (int i = 0; i < this.equipmentAttTemplateList.Count; i++)
 		{
-			EquipmentAttTemplate equipmentAttTemplate2 = this.equipmentAttTemplateList[i];
-			if (!equipmentAttTemplate2.IsBaseAtt() && equipmentAttTemplate2.IsSupport(equipment._type) && equipmentAttTemplate2.IsSupportLevel(equipmentLevel))
+			EquipmentAttTemplate equipmentAttTemplate = this.equipmentAttTemplateList[i];
+			if (!equipmentAttTemplate.IsBaseAtt() && equipmentAttTemplate.IsSupport(equipment._type) && equipmentAttTemplate.IsSupportLevel(equipmentLevel))
 			{
-				num3 += equipmentAttTemplate2.GetWeight() / num;
-				if (num2 <= num3)
+				runningShare += equipmentAttTemplate.GetWeight() / totalWeight;
+				if (roll <= runningShare)
 				{
-					EquipmentAtt equipmentAtt = equipmentAttTemplate2.Generator(equipmentLevel, (int)equipment._star, equipment._type);
-					equipmentAttTemplate2.FillEquipmentAtt(equipmentAtt);
+					EquipmentAtt equipmentAtt = equipmentAttTemplate.Generator(equipmentLevel, (int)equipment._star, equipment._type);
+					equipmentAttTemplate.FillEquipmentAtt(equipmentAtt);
 					equipment._equipmentAttList.Add(equipmentAtt);
 					break;
 				}
@@ -766,20 +766,20 @@ public class EquipmentGenerator
 
 	private void GeneratorGs(Equipment equipment)
 	{
-		float num = 0f;
+		float gs = 0f;
 		for (int i = 0; i < equipment._equipmentAttList.Count; i++)
 		{
 			EquipmentAtt equipmentAtt = equipment._equipmentAttList[i];
 			EquipmentAttTemplate equipmentAttTemplate = this.FindEquipmentAttTemplate(equipmentAtt._type);
-			num += equipmentAttTemplate.GetGs(equipmentAtt, equipment._level);
+			gs += equipmentAttTemplate.GetGs(equipmentAtt, equipment._level);
 		}
 		// Gear score is the rounded sum of each attribute's score at the item's level.
-		equipment._gs = (int)Mathf.Round(num);
+		equipment._gs = (int)Mathf.Round(gs);
 	}
 
 	private int GeneratorStar(int equipmentLevel, float enemyMf, float heroMf)
 	{
-		float[] array = new float[]
+		float[] starWeights = new float[]
 		{
 			60f,
 			20f,
@@ -790,26 +790,26 @@ public class EquipmentGenerator
 		};
 		// Magic find shifts every star weight by the same amount, scaled down by level. Example:
 		// heroMf 100 at level 40 gives 100*10/50 = 20, plus enemyMf.
-		float num = heroMf * 10f / (float)(equipmentLevel + 10) + enemyMf;
-		float num2 = 0f;
+		float mfBonus = heroMf * 10f / (equipmentLevel + 10) + enemyMf;
+		float totalWeight = 0f;
 		// Only positive weights enter the total, so a negative star weight contributes nothing
 		// until magic find lifts it above zero.
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < starWeights.Length; i++)
 		{
-			if (array[i] + num > 0f)
+			if (starWeights[i] + mfBonus > 0f)
 			{
-				num2 += array[i] + num;
+				totalWeight += starWeights[i] + mfBonus;
 			}
 		}
 		// The second pass adds raw weights, negatives included, so low-star buckets with negative
 		// weight shrink the running sum; the roll still lands on the first star whose running sum
 		// reaches it.
-		float num3 = UnityEngine.Random.Range(0f, num2);
-		float num4 = 0f;
-		for (int j = 0; j < array.Length; j++)
+		float roll = UnityEngine.Random.Range(0f, totalWeight);
+		float runningWeight = 0f;
+		for (int j = 0; j < starWeights.Length; j++)
 		{
-			num4 += array[j] + num;
-			if (num3 <= num4)
+			runningWeight += starWeights[j] + mfBonus;
+			if (roll <= runningWeight)
 			{
 				return j + 1;
 			}
@@ -821,7 +821,7 @@ public class EquipmentGenerator
 
 	private Equipment.EquipmentType GeneratorType(int star)
 	{
-		float[] array = new float[]
+		float[] typeWeights = new float[]
 		{
 			10f,
 			10f,
@@ -841,44 +841,44 @@ public class EquipmentGenerator
 		// normalising.
 		if (star == 1)
 		{
-			array[4] = (array[5] = 0f);
+			typeWeights[4] = (typeWeights[5] = 0f);
 		}
-		float num = 0f;
-		for (int i = 0; i < array.Length; i++)
+		float totalWeight = 0f;
+		for (int i = 0; i < typeWeights.Length; i++)
 		{
-			num += array[i];
+			totalWeight += typeWeights[i];
 		}
-		float num2 = UnityEngine.Random.Range(0f, 1f);
-		float num3 = 0f;
-		int num4 = 0;
-		for (int j = 0; j < array.Length; j++)
+		float roll = UnityEngine.Random.Range(0f, 1f);
+		float runningShare = 0f;
+		int typeValue = 0;
+		for (int j = 0; j < typeWeights.Length; j++)
 		{
-			num3 += array[j] / num;
-			if (num2 <= num3)
+			runningShare += typeWeights[j] / totalWeight;
+			if (roll <= runningShare)
 			{
 				// Equipment types are bit flags, so the chosen index j maps to the value 1 << j;
 				// the weight array order must follow the flag order.
-				num4 = 1 << j;
+				typeValue = 1 << j;
 				break;
 			}
 		}
 		// If float rounding leaves the roll above the last running sum, the loop never breaks and
 		// the result is type 0.
-		return (Equipment.EquipmentType)num4;
+		return (Equipment.EquipmentType)typeValue;
 	}
 
 	public Equipment GeneratorFixedEquipmentById(int id)
 	{
-		GameObject gameObject = FixedEquipmentDB.Instance.FindById(id);
-		if (gameObject != null)
+		GameObject fixedEquipmentObj = FixedEquipmentDB.Instance.FindById(id);
+		if (fixedEquipmentObj != null)
 		{
-			Equipment equipment = this.GeneratorFixedEquipment(gameObject);
+			Equipment equipment = this.GeneratorFixedEquipment(fixedEquipmentObj);
 			if (DataControl.Instance.GetZhoumu() >= 1)
 			{
 				// In a later playthrough a unique obtained by id gains a random 0 to Zhoumu*50
 				// levels; Random.Range with int bounds excludes the upper bound, hence the +1.
-				int num = UnityEngine.Random.Range((int)equipment._level, (int)equipment._level + DataControl.Instance.GetZhoumu() * 50 + 1);
-				int addlevel = num - (int)equipment._level;
+				int newLevel = UnityEngine.Random.Range((int)equipment._level, (int)equipment._level + DataControl.Instance.GetZhoumu() * 50 + 1);
+				int addlevel = newLevel - (int)equipment._level;
 				this.FixedEquipmentLevelUp(equipment, addlevel, false);
 			}
 			return equipment;
@@ -890,15 +890,15 @@ public class EquipmentGenerator
 	{
 		// Prefers the lookup with the flag set, then falls back to the one without; returns null
 		// if neither finds an item.
-		GameObject gameObject = FixedEquipmentDB.Instance.FindByLevel(level, true);
-		if (gameObject != null)
+		GameObject fixedEquipmentObj = FixedEquipmentDB.Instance.FindByLevel(level, true);
+		if (fixedEquipmentObj != null)
 		{
-			return this.GeneratorFixedEquipment(gameObject);
+			return this.GeneratorFixedEquipment(fixedEquipmentObj);
 		}
-		gameObject = FixedEquipmentDB.Instance.FindByLevel(level, false);
-		if (gameObject != null)
+		fixedEquipmentObj = FixedEquipmentDB.Instance.FindByLevel(level, false);
+		if (fixedEquipmentObj != null)
 		{
-			return this.GeneratorFixedEquipment(gameObject);
+			return this.GeneratorFixedEquipment(fixedEquipmentObj);
 		}
 		return null;
 	}
@@ -920,13 +920,13 @@ public class EquipmentGenerator
 			{
 				EquipmentAtt equipmentAtt = equipment._equipmentAttList[i];
 				EquipmentAttTemplate equipmentAttTemplate = this.FindEquipmentAttTemplate(equipmentAtt._type);
-				EquipmentAtt equipmentAtt2 = equipmentAttTemplate.Generator(equipment._level, (int)equipment._star, equipment._type);
-				equipmentAtt._value = Mathf.Max(equipmentAtt._value, equipmentAtt2._value);
+				EquipmentAtt rolledAtt = equipmentAttTemplate.Generator(equipment._level, (int)equipment._star, equipment._type);
+				equipmentAtt._value = Mathf.Max(equipmentAtt._value, rolledAtt._value);
 				// A single-attribute unique at level 100 or more gets ten times the fresh roll,
 				// replacing the kept maximum.
 				if (equipment._equipmentAttList.Count == 1 && (int)equipment._level >= 100)
 				{
-					equipmentAtt._value = equipmentAtt2._value * 10f;
+					equipmentAtt._value = rolledAtt._value * 10f;
 				}
 				equipmentAttTemplate.FillEquipmentAtt(equipmentAtt);
 			}
@@ -944,31 +944,31 @@ public class EquipmentGenerator
 
 	public Equipment GeneratorFixedEquipment(GameObject fixedEquipmentObj)
 	{
-		FixedEquipment component = fixedEquipmentObj.GetComponent<FixedEquipment>();
+		FixedEquipment fixedEquipment = fixedEquipmentObj.GetComponent<FixedEquipment>();
 		Equipment equipment = new Equipment();
-		equipment._level = component._dropLevel;
+		equipment._level = fixedEquipment._dropLevel;
 		equipment._star = 6;
-		equipment._type = component._type;
-		if (component._icon != null)
+		equipment._type = fixedEquipment._type;
+		if (fixedEquipment._icon != null)
 		{
-			equipment._iconName = component._icon;
+			equipment._iconName = fixedEquipment._icon;
 		}
 		else
 		{
 			equipment._iconName = this.GetIconNameByType(equipment._type, (int)equipment._level);
 		}
-		FixedEquipmentAtt[] componentsInChildren = fixedEquipmentObj.GetComponentsInChildren<FixedEquipmentAtt>(true);
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		FixedEquipmentAtt[] fixedAtts = fixedEquipmentObj.GetComponentsInChildren<FixedEquipmentAtt>(true);
+		for (int i = 0; i < fixedAtts.Length; i++)
 		{
-			EquipmentAttTemplate equipmentAttTemplate = this.FindEquipmentAttTemplate(componentsInChildren[i]._type);
+			EquipmentAttTemplate equipmentAttTemplate = this.FindEquipmentAttTemplate(fixedAtts[i]._type);
 			EquipmentAtt equipmentAtt = null;
 			// A positive designer value is used as is and marked fixed; zero or less rolls the
 			// attribute at the item's level.
-			if (componentsInChildren[i]._value > 0f)
+			if (fixedAtts[i]._value > 0f)
 			{
 				equipmentAtt = new EquipmentAtt();
-				equipmentAtt._type = componentsInChildren[i]._type;
-				equipmentAtt._value = componentsInChildren[i]._value;
+				equipmentAtt._type = fixedAtts[i]._type;
+				equipmentAtt._value = fixedAtts[i]._value;
 				equipmentAtt._fixedValue = true;
 			}
 			else
@@ -978,15 +978,15 @@ public class EquipmentGenerator
 			equipmentAttTemplate.FillEquipmentAtt(equipmentAtt);
 			equipment._equipmentAttList.Add(equipmentAtt);
 		}
-		equipment._descname = component.GetDescName();
+		equipment._descname = fixedEquipment.GetDescName();
 		// A zero price on the definition means the price is generated from level and star.
-		if (component._price == 0)
+		if (fixedEquipment._price == 0)
 		{
 			this.GeneratorPrice(equipment);
 		}
 		else
 		{
-			equipment._price = component._price;
+			equipment._price = fixedEquipment._price;
 		}
 		this.GeneratorGs(equipment);
 		return equipment;
@@ -1007,7 +1007,7 @@ public class EquipmentGenerator
 
 	private void test(int count, int level, int mf)
 	{
-		string text = string.Concat(new object[]
+		string report = string.Concat(new object[]
 		{
 			"装备等级: ",
 			level,
@@ -1019,19 +1019,19 @@ public class EquipmentGenerator
 		});
 		for (int i = 0; i < count; i++)
 		{
-			Equipment equipment = this.Generator(level, 0f, (float)mf);
-			string text2 = "装备星级： " + equipment._star;
-			text2 = text2 + "  \t装备名称： " + equipment._descname;
-			text2 += "  \n装备属性：";
+			Equipment equipment = this.Generator(level, 0f, mf);
+			string itemText = "装备星级： " + equipment._star;
+			itemText = itemText + "  \t装备名称： " + equipment._descname;
+			itemText += "  \n装备属性：";
 			foreach (EquipmentAtt equipmentAtt in equipment._equipmentAttList)
 			{
-				text2 += equipmentAtt._attFullDesc;
-				text2 += "; ";
+				itemText += equipmentAtt._attFullDesc;
+				itemText += "; ";
 			}
-			text = text + text2 + "\n\n";
+			report = report + itemText + "\n\n";
 			BagControl.Instance.AddItem(equipment, -1, false);
 		}
-		UnityEngine.Debug.Log(text);
+		UnityEngine.Debug.Log(report);
 	}
 
 	private static EquipmentGenerator instance;
