@@ -1,4 +1,4 @@
-// The map jobs as a player runs them from the host: moving, floors and the floor key, chests,
+// The map as a player uses it from the host: moving, floors and the floor key, chests,
 // doors and people, spring and trap tiles, the recovery bottles, the transport list and the way
 // home. Each test starts a new game, past the guide on floor 1 at (1,7) (host/Prefabs.cs Floor,
 // Town and Dream give the layout).
@@ -48,7 +48,7 @@ public class MapJobTests
 	}
 
 	[Fact]
-	public void J04_Move_ButtonsKeysSwipe_WallStops_EnemyTakesItsTurn()
+	public void Move_ButtonsKeysSwipe_WallStops_EnemyTakesItsTurn()
 	{
 		using (HostSession s = Start(7, false)) {
 			// Before the guide is over, keys and swipes are refused.
@@ -93,7 +93,7 @@ public class MapJobTests
 	/// tile: a beaten group no longer blocks it.
 	/// </summary>
 	[Fact]
-	public void J04_AWalkingGroupPassesABeatenGroupsTile()
+	public void AWalkingGroupPassesABeatenGroupsTile()
 	{
 		using (HostSession s = Start()) {
 			s.Walk("RRRDR", 0.3f);
@@ -111,7 +111,7 @@ public class MapJobTests
 	}
 
 	[Fact]
-	public void J05_Floor_LadderNeedsTheKey_KeyLeadsDown_LadderUpLeadsBack()
+	public void Floor_LadderNeedsTheKey_KeyLeadsDown_LadderUpLeadsBack()
 	{
 		using (HostSession s = Start()) {
 			string refused = s.Walk("RRRDDDDDRRRRR", 0.3f) + s.Run("screen");
@@ -153,7 +153,7 @@ public class MapJobTests
 	}
 
 	[Fact]
-	public void J06_Chest_OpensOnce_GoldAndDrops_ThenThePopUps()
+	public void Chest_OpensOnce_GoldAndDrops_ThenThePopUps()
 	{
 		using (HostSession s = Start()) {
 			// A battle first: the chest must not count its enemy killed once more.
@@ -192,7 +192,7 @@ public class MapJobTests
 	}
 
 	[Fact]
-	public void J07_Door_OpensOnTheBump_Person_TalksAndBlocks()
+	public void Door_OpensOnTheBump_Person_TalksAndBlocks()
 	{
 		using (HostSession s = Start()) {
 			s.Walk("RRRDDDDDRRRR", 0.3f);
@@ -225,7 +225,7 @@ public class MapJobTests
 	}
 
 	[Fact]
-	public void J08_Trap_Hurts_Spring_Heals_OnceOnly()
+	public void Trap_Hurts_Spring_Heals_OnceOnly()
 	{
 		using (HostSession s = Start()) {
 			float max = Leader()._charAttribute.Hp_max();
@@ -249,7 +249,7 @@ public class MapJobTests
 	}
 
 	[Fact]
-	public void J08_BuffStone_InTheDream_ShowsItsBuff()
+	public void BuffStone_InTheDream_ShowsItsBuff()
 	{
 		using (HostSession s = Start()) {
 			// A dream record from earlier runs lets the dream start on floor 21, where a buff is in force.
@@ -272,7 +272,7 @@ public class MapJobTests
 	}
 
 	[Fact]
-	public void J09_Bottles_UsedOnTheMap_RefilledByTheChief()
+	public void Bottles_UsedOnTheMap_RefilledByTheChief()
 	{
 		using (HostSession s = Start()) {
 			float max = Leader()._charAttribute.Hp_max();
@@ -305,7 +305,7 @@ public class MapJobTests
 	}
 
 	[Fact]
-	public void J10_Transport_ListsTheFloors_TakesThePlayerThere()
+	public void Transport_ListsTheFloors_TakesThePlayerThere()
 	{
 		using (HostSession s = Start()) {
 			s.Run("tap MapControl.OnClickHome", "wait 1");
@@ -330,7 +330,7 @@ public class MapJobTests
 	}
 
 	[Fact]
-	public void J11_Home_ToTheVillage_AndBackDownItsLadder()
+	public void Home_ToTheVillage_AndBackDownItsLadder()
 	{
 		using (HostSession s = Start()) {
 			string town = s.Run("tap MapControl.OnClickHome", "wait 1", "screen");

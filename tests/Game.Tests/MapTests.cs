@@ -16,7 +16,8 @@ public class MapTests
 	/// <summary>
 	/// The group and the player step into each other's tiles in one turn: that swap is an
 	/// encounter (MapControl.CheckBattle's second case), the battle opens and the player stays.
-	/// (The group stepping onto a waiting player: MapJobTests.J04.)
+	/// (The group stepping onto a waiting player:
+	/// MapJobTests.Move_ButtonsKeysSwipe_WallStops_EnemyTakesItsTurn.)
 	/// </summary>
 	[Fact]
 	public void EnemyTurn_SwapWithThePlayer_StartsItsBattle()
@@ -50,8 +51,8 @@ public class MapTests
 			s.Walk("DDDDD", 0.3f);
 			s.Run("wait 3");
 
-			// The chest opened (MapJobTests.J06); the game scene again: the map state is read back
-			// from the save, the floor rebuilt.
+			// The chest opened (MapJobTests.Chest_OpensOnce_GoldAndDrops_ThenThePopUps); the game
+			// scene again: the map state is read back from the save, the floor rebuilt.
 			Engine.LoadScene("Game");
 			Engine.Run(1);
 			MapChestControl reloaded = Array.Find(MapControl.Instance._tile_parent.GetComponentsInChildren<MapChestControl>(), c => c._pos == new Vector2(1, 2));

@@ -1,4 +1,4 @@
-// Job tests of the village and the map's offers, run from the host as a player runs them: hiring,
+// Tests of the village and the map's offers, run from the host as a player runs them: hiring,
 // the shop, the elder, the altar, drops, charms, the game clear and the special maps.
 using System.Collections.Generic;
 using System.Linq;
@@ -34,14 +34,14 @@ public class TownJobTests
 		return (HeroBase)DataControl.Instance._heros[i];
 	}
 
-	// ------------------------------------------------------------------ J12 hire a hero
+	// ------------------------------------------------------------------ hire a hero
 
 	/// <summary>
 	/// The knight for hire on the village's top row: his dialog shows his price, paying it puts
 	/// him in the team and he leaves the village; the thief joins after his talk.
 	/// </summary>
 	[Fact]
-	public void J12_HireForGold_HeroJoins()
+	public void HireForGold_HeroJoins()
 	{
 		using (HostSession s = Village()) {
 			DataControl.Instance.AddGold(5000 - Gold());
@@ -74,7 +74,7 @@ public class TownJobTests
 
 	/// <summary>Without the price in gold the hire is refused: a tip, the dialog stays, no hero.</summary>
 	[Fact]
-	public void J12_Hire_RefusedWithoutGold()
+	public void Hire_RefusedWithoutGold()
 	{
 		using (HostSession s = Village()) {
 			s.Walk("UUUUU");
@@ -88,7 +88,7 @@ public class TownJobTests
 		}
 	}
 
-	// ------------------------------------------------------------------ J13 the shop
+	// ------------------------------------------------------------------ the shop
 
 	/// <summary>Walks from (15,2) to the shop keeper at (12,5) and opens the shop.</summary>
 	static string OpenShop(HostSession s)
@@ -115,7 +115,7 @@ public class TownJobTests
 	/// and leaves the shop), then the stock is refreshed for the shown price.
 	/// </summary>
 	[Fact]
-	public void J13_Shop_Buy_Refresh()
+	public void Shop_Buy_Refresh()
 	{
 		using (HostSession s = Village()) {
 			DataControl.Instance.AddGold(1000000 - Gold());
@@ -153,7 +153,7 @@ public class TownJobTests
 	/// bag (three pages) take nothing and leave the stock as it was.
 	/// </summary>
 	[Fact]
-	public void J13_Shop_RefusedWithoutGoldOrRoom()
+	public void Shop_RefusedWithoutGoldOrRoom()
 	{
 		using (HostSession s = Village()) {
 			DataControl.Instance.AddGold(-Gold());
@@ -178,14 +178,14 @@ public class TownJobTests
 		}
 	}
 
-	// ------------------------------------------------------------------ J08 the recover light
+	// ------------------------------------------------------------------ the recover light
 
 	/// <summary>
 	/// The recover light beside the spawn, at (16,3): it heals every hero of the team and refills
 	/// the bottles, on every visit.
 	/// </summary>
 	[Fact]
-	public void J08_RecoverLight_HealsAndRefillsBottles()
+	public void RecoverLight_HealsAndRefillsBottles()
 	{
 		using (HostSession s = Village()) {
 			// The thief's talk hands him over with this call.
@@ -212,7 +212,7 @@ public class TownJobTests
 		}
 	}
 
-	// ------------------------------------------------------------------ J14 the elder
+	// ------------------------------------------------------------------ the elder
 
 	/// <summary>
 	/// The elder at the top right: a dead hero is revived for his price from the revive list (the
@@ -220,7 +220,7 @@ public class TownJobTests
 	/// close again) and the player walks on.
 	/// </summary>
 	[Fact]
-	public void J14_Elder_Revive_ResetMaps()
+	public void Elder_Revive_ResetMaps()
 	{
 		using (HostSession s = Village()) {
 			DataControl.Instance.AddGold(100000 - Gold());
@@ -259,7 +259,7 @@ public class TownJobTests
 
 	/// <summary>Without gold the revive and the reset are refused: the hero stays dead, chests stay open.</summary>
 	[Fact]
-	public void J14_Elder_RefusedWithoutGold()
+	public void Elder_RefusedWithoutGold()
 	{
 		using (HostSession s = Village()) {
 			DataControl.Instance.AddGold(-Gold());
@@ -280,14 +280,14 @@ public class TownJobTests
 		}
 	}
 
-	// ------------------------------------------------------------------ J15 the altar
+	// ------------------------------------------------------------------ the altar
 
 	/// <summary>
 	/// The altar on floor 1 at (2,6) offers a charm, a piece of gear and a potion; the charm is
 	/// bought: its price is paid, it goes into a free charm slot and the altar is spent.
 	/// </summary>
 	[Fact]
-	public void J15_Altar_BuyOneItem()
+	public void Altar_BuyOneItem()
 	{
 		using (HostSession s = new HostSession()) {
 			s.NewGame();
@@ -316,7 +316,7 @@ public class TownJobTests
 
 	/// <summary>Without the price the altar keeps its offer and is not spent.</summary>
 	[Fact]
-	public void J15_Altar_RefusedWithoutGold()
+	public void Altar_RefusedWithoutGold()
 	{
 		using (HostSession s = new HostSession()) {
 			s.NewGame();
@@ -332,7 +332,7 @@ public class TownJobTests
 		}
 	}
 
-	// ------------------------------------------------------------------ J18 drops on the map
+	// ------------------------------------------------------------------ drops on the map
 
 	static HuFu Charm(HuFu.HuFuType type)
 	{
@@ -345,7 +345,7 @@ public class TownJobTests
 	/// the player makes room and taps them.
 	/// </summary>
 	[Fact]
-	public void J18_PickUpDrops()
+	public void PickUpDrops()
 	{
 		using (HostSession s = new HostSession()) {
 			s.NewGame();
@@ -398,7 +398,7 @@ public class TownJobTests
 	/// over the cap of 30 is refused with a tip.
 	/// </summary>
 	[Fact]
-	public void J18_PickUp_RefusedWithoutRoom()
+	public void PickUp_RefusedWithoutRoom()
 	{
 		using (HostSession s = new HostSession()) {
 			s.NewGame();
@@ -429,7 +429,7 @@ public class TownJobTests
 		}
 	}
 
-	// ------------------------------------------------------------------ J28 charms
+	// ------------------------------------------------------------------ charms
 
 	/// <summary>
 	/// Slot 3 is bought for its price; a coin-jar charm from a drop is used on the map for gold and
@@ -437,7 +437,7 @@ public class TownJobTests
 	/// the game scene built again from the save loads it back by its type, with the slots' locks.
 	/// </summary>
 	[Fact]
-	public void J28_Charms_Unlock_Use_InBattle()
+	public void Charms_Unlock_Use_InBattle()
 	{
 		using (HostSession s = new HostSession()) {
 			s.NewGame();
@@ -491,7 +491,7 @@ public class TownJobTests
 
 	/// <summary>Without its price a locked slot stays locked, with a tip.</summary>
 	[Fact]
-	public void J28_UnlockSlot_RefusedWithoutGold()
+	public void UnlockSlot_RefusedWithoutGold()
 	{
 		using (HostSession s = new HostSession()) {
 			s.NewGame();
@@ -506,7 +506,7 @@ public class TownJobTests
 
 	/// <summary>Two stun charms in a row: the enemy group near the start, stunned once, keeps the longer stun.</summary>
 	[Fact]
-	public void J28_StunCharms_OnAStunnedEnemy()
+	public void StunCharms_OnAStunnedEnemy()
 	{
 		using (HostSession s = new HostSession()) {
 			s.NewGame();
@@ -522,7 +522,7 @@ public class TownJobTests
 		}
 	}
 
-	// ------------------------------------------------------------------ J33 boss arena, training ground
+	// ------------------------------------------------------------------ boss arena, training ground
 
 	/// <summary>
 	/// From the village's top row: the arena keeper takes the player to the boss arena, whose boss
@@ -530,7 +530,7 @@ public class TownJobTests
 	/// the village; the trainer takes the player to the training ground.
 	/// </summary>
 	[Fact]
-	public void J33_BossArena_TrainingGround()
+	public void BossArena_TrainingGround()
 	{
 		using (HostSession s = Village()) {
 			s.Walk("UUUUU");
@@ -561,7 +561,7 @@ public class TownJobTests
 		}
 	}
 
-	// ------------------------------------------------------------------ J32 game clear, cycles
+	// ------------------------------------------------------------------ game clear, cycles
 
 	/// <summary>
 	/// On the last floor the final boss talks, then is beaten in an auto battle: the cycle count
@@ -570,7 +570,7 @@ public class TownJobTests
 	/// floor 1 with the cycle shown, enemies 50 levels higher and the level cap lifted.
 	/// </summary>
 	[Fact]
-	public void J32_FinalBoss_GameClear_NextCycle()
+	public void FinalBoss_GameClear_NextCycle()
 	{
 		using (HostSession s = new HostSession()) {
 			s.NewGame();
