@@ -21,7 +21,6 @@ public class HireControl : MonoBehaviour {
     /// Instance is set in the constructor, so it points to the last component created.
     /// </summary>
     public HireControl()
-        : base()
     {
         Instance = this;
     }

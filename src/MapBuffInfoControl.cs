@@ -10,7 +10,6 @@ public class MapBuffInfoControl : MonoBehaviour {
     /// Instance is set in the constructor, so the last component created wins.
     /// </summary>
     public MapBuffInfoControl()
-        : base()
     {
         Instance = this;
     }
