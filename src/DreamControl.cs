@@ -244,7 +244,7 @@ public class DreamControl : MonoBehaviour {
                             int count = 4;
                             if (index%10 == 0) {
                                 count = 6;
-                                level = (int)index * 2 + 20;
+                                level = index * 2 + 20;
                             }
                             for (int i = 0; i < count; i++) {
                                 Equipment equip = null;

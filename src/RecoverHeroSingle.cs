@@ -26,14 +26,14 @@ public class RecoverHeroSingle : MonoBehaviour {
     {
         _name.text = _hero.GetName();
         _level.text = "等级" + _hero._state._level.ToString();
-        _gold.text = "需要花费" + Economicystem.GetRecoverHeroGold( (int)_hero._state._level ) + "金币";
+        _gold.text = "需要花费" + Economicystem.GetRecoverHeroGold( _hero._state._level ) + "金币";
     }
 
     public void OnClickRecover()
     {
         // The dead check comes first, so gold is only taken for a dead hero; AddGold with a
         // negative amount is relied on to refuse and return false when gold is short.
-        if (_hero.IsDead() && DataControl.Instance.AddGold(-Economicystem.GetRecoverHeroGold((int)_hero._state._level)))
+        if (_hero.IsDead() && DataControl.Instance.AddGold(-Economicystem.GetRecoverHeroGold(_hero._state._level)))
         {
             SoundManager.Instance.PlaySound("interface_coin_change");
             //显示回复信息

@@ -19,7 +19,7 @@ public class UseMapItemControl : MonoBehaviour {
 	public void OnTouchFullHpMp() {
 		bool is_max = true;
 		foreach(CharBase chara in DataControl.Instance._heros) {
-			if((bool)chara._state._unlocked && (chara._state._hp < chara._charAttribute.Hp_max() || chara._state._mp < chara._charAttribute.Mp_max())) {
+			if(chara._state._unlocked && (chara._state._hp < chara._charAttribute.Hp_max() || chara._state._mp < chara._charAttribute.Mp_max())) {
 				is_max = false;
 				break;
 			}
@@ -30,12 +30,12 @@ public class UseMapItemControl : MonoBehaviour {
 		}else if(DataControl.Instance.UseRecoverBottle(-1)) {
 			//恢复所有英雄体力
 			foreach(CharBase chara in DataControl.Instance._heros) {
-				if((bool)chara._state._unlocked) {
+				if(chara._state._unlocked) {
 					chara.SetHp(chara._charAttribute.Hp_max());
 				}
 			}
 			foreach(CharBase chara in DataControl.Instance._heros) {
-				if((bool)chara._state._unlocked) {
+				if(chara._state._unlocked) {
 					chara.SetMp(chara._charAttribute.Mp_max());
 				}
 			}
