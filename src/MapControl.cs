@@ -929,11 +929,11 @@ public class MapControl : MonoBehaviour
             }
 
             // The gate is placed at the player's start, just under the entry tile. It appears only
-            // once game progress reaches 6, or later through ShowZhaLan.
+            // once game progress reaches GuideOver, or later through ShowZhaLan.
             GameObject zhalan = Utils.Instance.QuickInstantiate(_zhalan, newmap);
             zhalan.transform.localPosition = new Vector3(_player_pos.x * 100, (_player_pos.y + 1) * 100 - 30, 0);
             _cur_zhalan = zhalan.GetComponentInChildren<ZhaLanAppare>();
-            if ((int)DataControl.Instance._game_progress >= 6)
+            if (DataControl.Instance._game_progress >= GameProgress.GuideOver)
             {
                 _cur_zhalan.StartAppare();
             }
@@ -954,7 +954,7 @@ public class MapControl : MonoBehaviour
             // guide uses (10,1), and a finished guide uses (15,2).
             if (_cur_map_index == -100)
             {
-                if ((int)DataControl.Instance._game_progress == 0)
+                if (DataControl.Instance._game_progress == GameProgress.GameStart1)
                 {
                     _player.localScale = new Vector3(0.001f, 0.001f, 0.001f);
                     _player_pos = new Vector2(10, 5);
@@ -975,7 +975,7 @@ public class MapControl : MonoBehaviour
             }
             else
             {
-                if ((int)DataControl.Instance._game_progress == 0)
+                if (DataControl.Instance._game_progress == GameProgress.GameStart1)
                 {
                     _map_player_draw.transform.localScale = new Vector3(0.001f, 0.001f, 0.001f);
                     _player_pos = new Vector2(5, 5);
