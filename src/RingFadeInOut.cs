@@ -12,10 +12,10 @@ public class RingFadeInOut : MonoBehaviour {
     {
         // GetChild(0) throws when there are no children rather than returning null, so this object
         // needs at least one child.
-        Transform transform1 = this.transform.GetChild(0);
-        if(transform1 != null)
+        Transform ring = this.transform.GetChild(0);
+        if(ring != null)
         {
-            StartCoroutine(TweenAlphaLoop(transform1.gameObject));
+            StartCoroutine(TweenAlphaLoop(ring.gameObject));
         }
     }
 
