@@ -26,22 +26,22 @@ public class HideFarObject : MonoBehaviour {
             _refresh_cd -= 0.5f;
             if (_children != null)
             {
-                foreach (UITexture i in _children)
+                foreach (UITexture texture in _children)
                 {
                     // Textures 500 or more wide or tall are skipped, so large backgrounds always
                     // stay as they are.
-                    if (i == null || i.width >= 500 || i.height >= 500 )
+                    if (texture == null || texture.width >= 500 || texture.height >= 500 )
                         continue;
 
                     // Textures within 1.6 world units of the player are shown and farther ones
                     // hidden. Each state is written only when it changes.
-                    if ((i.transform.position - MapControl.Instance._player.position).magnitude <= 1.6f && i.enabled == false )
+                    if ((texture.transform.position - MapControl.Instance._player.position).magnitude <= 1.6f && texture.enabled == false )
                     {
-                        i.enabled = true;
+                        texture.enabled = true;
                     }
-                    if ((i.transform.position - MapControl.Instance._player.position).magnitude > 1.6f && i.enabled == true )
+                    if ((texture.transform.position - MapControl.Instance._player.position).magnitude > 1.6f && texture.enabled == true )
                     {
-                        i.enabled = false;
+                        texture.enabled = false;
                     }
 
                 }
