@@ -17,7 +17,7 @@ public class MapTests
 	/// The group and the player step into each other's tiles in one turn: that swap is an
 	/// encounter (MapControl.CheckBattle's second case), the battle opens and the player stays.
 	/// (The group stepping onto a waiting player:
-	/// MapJobTests.Move_ButtonsKeysSwipe_WallStops_EnemyTakesItsTurn.)
+	/// MapPlayTests.Move_ButtonsKeysSwipe_WallStops_EnemyTakesItsTurn.)
 	/// </summary>
 	[Fact]
 	public void EnemyTurn_SwapWithThePlayer_StartsItsBattle()
@@ -51,7 +51,7 @@ public class MapTests
 			s.Walk("DDDDD", 0.3f);
 			s.Run("wait 3");
 
-			// The chest opened (MapJobTests.Chest_OpensOnce_GoldAndDrops_ThenThePopUps); the game
+			// The chest opened (MapPlayTests.Chest_OpensOnce_GoldAndDrops_ThenThePopUps); the game
 			// scene again: the map state is read back from the save, the floor rebuilt.
 			Engine.LoadScene("Game");
 			Engine.Run(1);

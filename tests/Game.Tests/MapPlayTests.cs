@@ -8,7 +8,7 @@ using UnityEngine;
 using Xunit;
 
 [Collection("Engine")]
-public class MapJobTests
+public class MapPlayTests
 {
 	/// <summary>
 	/// A new game past the guide. The game's random numbers are seeded, so the battles and the

@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 [Collection("Engine")]
-public class TownJobTests
+public class TownTests
 {
 	/// <summary>A new game past the guide, then home to the village (the player at (15,2)).</summary>
 	static HostSession Village()
