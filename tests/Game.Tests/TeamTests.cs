@@ -1,4 +1,4 @@
-// Jobs of the team, skills, guardians and pets (J24-J27, J29, J30), run from the host's Game
+// The team, skills, auto battle, formation, guardians and pets, run from the host's Game
 // scene with the player's commands after a new game and the guide. What a chest, a battle or an
 // event would hand over (exp books, mohun, bread, a guardian, a pet) is given through the
 // game's own calls; the rest is taps.
@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 
 [Collection("Engine")]
-public class TeamJobTests
+public class TeamTests
 {
 	/// <summary>A new game past the guide; the game's random numbers are seeded, so battles repeat.</summary>
 	static HostSession NewGame()
@@ -36,7 +36,7 @@ public class TeamJobTests
 		return "_tip_label: " + key;
 	}
 
-	/// <summary>J24: the hero's view and attributes; an exp book levels the hero; a dead hero is revived for gold.</summary>
+	/// <summary>The team screen: the hero's view and attributes; an exp book levels the hero; a dead hero is revived for gold.</summary>
 	[Fact]
 	public void TeamInfo_ExpBook_ReviveForGold()
 	{
@@ -83,7 +83,7 @@ public class TeamJobTests
 		}
 	}
 
-	/// <summary>J24 refusals: no exp book left; a revive without the gold for it; a revive in the dream.</summary>
+	/// <summary>Team screen refusals: no exp book left; a revive without the gold for it; a revive in the dream.</summary>
 	[Fact]
 	public void TeamInfo_NoExpBook_NoGoldForRevive_InDream()
 	{
@@ -116,7 +116,7 @@ public class TeamJobTests
 	}
 
 	/// <summary>
-	/// J25: at level 12 with 11 points, the later skill (learn level 11) is learned and raised in
+	/// Skills: at level 12 with 11 points, the later skill (learn level 11) is learned and raised in
 	/// its info dialog; points and levels are saved.
 	/// </summary>
 	[Fact]
@@ -147,7 +147,7 @@ public class TeamJobTests
 	}
 
 	/// <summary>
-	/// J25 refusals: with no skill point, below a skill's learn level and at its top level the
+	/// Skill refusals: with no skill point, below a skill's learn level and at its top level the
 	/// upgrade buttons are switched off and take no tap.
 	/// </summary>
 	[Fact]
@@ -185,7 +185,7 @@ public class TeamJobTests
 	}
 
 	/// <summary>
-	/// J26: the basic attack and the first skill go into the auto-battle order, the first place is
+	/// The auto-battle order: the basic attack and the first skill go into the auto-battle order, the first place is
 	/// taken out again; the order is saved and comes back with the next load of the game.
 	/// </summary>
 	[Fact]
@@ -221,7 +221,7 @@ public class TeamJobTests
 		}
 	}
 
-	/// <summary>J26 refusal: the order holds five places; a sixth is refused.</summary>
+	/// <summary>Auto-battle refusal: the order holds five places; a sixth is refused.</summary>
 	[Fact]
 	public void AutoBattle_SixthPlaceRefused()
 	{
@@ -238,7 +238,7 @@ public class TeamJobTests
 	}
 
 	/// <summary>
-	/// J27: with a second hero hired, the first is taken out of its place and put back into the
+	/// The formation: with a second hero hired, the first is taken out of its place and put back into the
 	/// first free one; the new place is saved, the hero stands there in battle, and the team
 	/// screen shows it in battle.
 	/// </summary>
@@ -276,7 +276,7 @@ public class TeamJobTests
 		}
 	}
 
-	/// <summary>J27 refusal: the last hero in the team cannot be taken out.</summary>
+	/// <summary>Formation refusal: the last hero in the team cannot be taken out.</summary>
 	[Fact]
 	public void Formation_LastHeroStays()
 	{
@@ -290,7 +290,7 @@ public class TeamJobTests
 	}
 
 	/// <summary>
-	/// J29: a guardian from a battle drop is shown with its skills, fed mohun to level up, equipped
+	/// Guardians: a guardian from a battle drop is shown with its skills, fed mohun to level up, equipped
 	/// to the first hero from the team screen (and taken off again), and given a guardian weapon
 	/// from the bag.
 	/// </summary>
@@ -353,7 +353,7 @@ public class TeamJobTests
 	}
 
 	/// <summary>
-	/// J29 refusals, then a release: no guardian to show; no mohun to feed; no guardian weapon in
+	/// Guardian refusals, then a release: no guardian to show; no mohun to feed; no guardian weapon in
 	/// the bag; the last guardian and a locked one are not released; an unlocked one is, for mohun.
 	/// </summary>
 	[Fact]
@@ -404,7 +404,7 @@ public class TeamJobTests
 	}
 
 	/// <summary>
-	/// J30: the first pet (the game's gift) is shown with its skills and fed bread; two more of one
+	/// Pets: the first pet (the game's gift) is shown with its skills and fed bread; two more of one
 	/// star fuse into one of the next star; a pet before the active one is released for items and
 	/// bread, and the active pet stays active.
 	/// </summary>
@@ -457,7 +457,7 @@ public class TeamJobTests
 		}
 	}
 
-	/// <summary>J30: two three-star pets with the same skills fuse into a four-star pet with five skills.</summary>
+	/// <summary>Pets: two three-star pets with the same skills fuse into a four-star pet with five skills.</summary>
 	[Fact]
 	public void Pet_Fusion_SameSkills()
 	{
@@ -474,7 +474,7 @@ public class TeamJobTests
 	}
 
 	/// <summary>
-	/// J30 refusals: no pet to show; no bread to feed; a locked pet is not released; a pet at its
+	/// Pet refusals: no pet to show; no bread to feed; a locked pet is not released; a pet at its
 	/// top level eats no bread.
 	/// </summary>
 	[Fact]
@@ -507,7 +507,7 @@ public class TeamJobTests
 	}
 
 	/// <summary>
-	/// J29/J30 in battle: the first hero's guardian follows up its attacks (its picture shows on
+	/// Guardians and pets in battle: the first hero's guardian follows up its attacks (its picture shows on
 	/// the hero), and the active pet gains exp from the win.
 	/// </summary>
 	[Fact]
