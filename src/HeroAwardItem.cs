@@ -33,7 +33,7 @@ public class HeroAwardItem : MonoBehaviour
         _exp_lb.text = "exp +" + exp;
 
         // 先记录下动画前一个值
-        int last_percent = 100 * (int)hero._state._exp / hero._state.LevelUpExp();
+        int last_percent = 100 * hero._state._exp / hero._state.LevelUpExp();
 
         // 加经验
         bool isLvUp = hero.AddExp(exp);
@@ -48,7 +48,7 @@ public class HeroAwardItem : MonoBehaviour
         }
 
         // 再获得当前值
-        int final_percent = 100 * (int)hero._state._exp / hero._state.LevelUpExp();
+        int final_percent = 100 * hero._state._exp / hero._state.LevelUpExp();
 
         _lv_lb.text = "lv" + hero._state._level;
 

@@ -40,9 +40,8 @@ public class HeroStateControl : MonoBehaviour {
         _mp_progress.transform.localScale = new Vector3(wid1, 1, 1);
         _mp_progress.uvRect = new Rect(0, _mp_progress.uvRect.y, wid1, _mp_progress.uvRect.height);
 
-        // The cast applies to _exp alone, so integer division drops the fraction. Example: 45 of
-        // 200 exp gives 4500 / 200 = 22 percent.
-        int value = 100 * (int)_hero._state._exp / _hero._state.LevelUpExp();
+        // Integer division drops the fraction. Example: 45 of 200 exp gives 4500 / 200 = 22 percent.
+        int value = 100 * _hero._state._exp / _hero._state.LevelUpExp();
 
         // A new value below the bar's current width means a level-up happened. The bar fills to
         // 100, then restarts from 0 after a 0.25 s delay. The 1-point margin absorbs rounding.

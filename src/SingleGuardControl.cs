@@ -221,7 +221,7 @@ public class SingleGuardControl : MonoBehaviour
 
         // Fraction of the current level, e.g. 30 of 120 exp gives 0.25; scale and UV are set
         // together so the texture is cropped, not squashed.
-        float percent = (float)guard._exp / (float)guard.LevelUpExp();
+        float percent = (float)guard._exp / guard.LevelUpExp();
         _exp_bar.transform.localScale = new Vector3(percent, 1f, 1f);
         _exp_bar.uvRect = new Rect(0f, 0f, percent, 1f);
 

@@ -157,7 +157,7 @@ public class SingleHuFuControl : MonoBehaviour {
             DataControl.Instance.UnlockHuFuSlot( _hufu_index );
             Utils.Instance.ShowTip(Localization.Get("tip_hufu_slot_unlock"), 0f);
             // After paying, the same slot opens again as unlocked and empty, with paging kept.
-            Show((HuFu)null, EquipmentItemControl.EquipmentItemShowType.Select, false, _hufu_index);
+            Show(null, EquipmentItemControl.EquipmentItemShowType.Select, false, _hufu_index);
             MapControl.Instance.RefreshHuFuState();
         }
     }

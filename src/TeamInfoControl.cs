@@ -183,7 +183,7 @@ public class TeamInfoControl : MonoBehaviour
 
         // The ratios are capped at 1, so the bars never overflow when a value goes past its
         // maximum.
-        Utils.SetUITexturePercent(_exp_bar, Mathf.Min(1.0f, (float)_cur_hero._state._exp / (float)_cur_hero._state.LevelUpExp()));
+        Utils.SetUITexturePercent(_exp_bar, Mathf.Min(1.0f, (float)_cur_hero._state._exp / _cur_hero._state.LevelUpExp()));
         Utils.SetUITexturePercent(_hp_bar, Mathf.Min(1.0f, _cur_hero._state._hp / _cur_hero.HPMax()));
         Utils.SetUITexturePercent(_mp_bar, Mathf.Min(1.0f, _cur_hero._state._mp / _cur_hero.MPMax()));
 
@@ -325,7 +325,7 @@ public class TeamInfoControl : MonoBehaviour
         {
             _img.color = Color.black;
             _reborn.SetActive(true);
-            float cost = Economicystem.GetRecoverHeroGold((int)_cur_hero._state._level);
+            float cost = Economicystem.GetRecoverHeroGold(_cur_hero._state._level);
             // The TongLing pet skill value acts as a percentage discount. Example: cost 2000 with
             // value 25 gives 2000 * 75 / 100 = 1500. OnClickReborn repeats this formula so the
             // shown price matches the price charged.
@@ -709,7 +709,7 @@ public class TeamInfoControl : MonoBehaviour
             }
             else
             {
-                float cost = Economicystem.GetRecoverHeroGold((int)_cur_hero._state._level);
+                float cost = Economicystem.GetRecoverHeroGold(_cur_hero._state._level);
                 if (MapControl.Instance.GetPetSkillCurrentValue(PetSkill.SkillType.TongLing) > 0.0f)
                     cost = cost * (100.0f - MapControl.Instance.GetPetSkillCurrentValue(PetSkill.SkillType.TongLing)) / 100.0f;
                 // AddGold with a negative amount is the spend. Revival happens only when it
