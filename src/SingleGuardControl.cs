@@ -169,15 +169,15 @@ public class SingleGuardControl : MonoBehaviour
             {
                 // The "Add" hint is shown on an empty slot only when the bag holds equipment that
                 // fits it.
-                Transform trans = _equipment_slots[i].transform.FindChild("Add");
-                if (trans != null)
+                Transform addBtn = _equipment_slots[i].transform.FindChild("Add");
+                if (addBtn != null)
                 {
                     string desc = string.Empty;
                     List<Equipment> eqs = BagControl.Instance.GetGuardEquipmentBySlotIndex(i, ref desc);
                     if (eqs.Count <= 0)
-                        trans.gameObject.SetActive(false);
+                        addBtn.gameObject.SetActive(false);
                     else
-                        trans.gameObject.SetActive(true);
+                        addBtn.gameObject.SetActive(true);
                 }
             }
         }
@@ -674,10 +674,10 @@ public class SingleGuardControl : MonoBehaviour
     private void SetEquipment(int pos, Equipment equipment)
     {
         GameObject equipmentItem = Utils.Instance.QuickInstantiate(_equipment_show_obj, _equipment_slots[pos].transform);
-        BagItemControl comp = equipmentItem.GetComponent<BagItemControl>();
-        comp.Setup(equipment, EquipmentItemControl.EquipmentItemShowType.Change);
+        BagItemControl ctrl = equipmentItem.GetComponent<BagItemControl>();
+        ctrl.Setup(equipment, EquipmentItemControl.EquipmentItemShowType.Change);
         // The collider is turned off so taps reach the slot behind rather than the item.
-        comp.GetComponent<BoxCollider>().enabled = false;
+        ctrl.GetComponent<BoxCollider>().enabled = false;
         _equipments.Add(pos, equipmentItem);
     }
 

@@ -275,10 +275,10 @@ public class TeamInfoControl : MonoBehaviour
                 if (addBtn != null)
                 {
                     string slotname = string.Empty;
-                    List<Equipment> list = BagControl.Instance.GetEquipmentBySlotIndex(i, _cur_hero._char_index, ref slotname);
+                    List<Equipment> equipNeeded = BagControl.Instance.GetEquipmentBySlotIndex(i, _cur_hero._char_index, ref slotname);
                     // The Add button appears only when the bag holds at least one item that fits
                     // this slot and this hero.
-                    if (!_cur_hero._state._unlocked || list.Count <= 0)
+                    if (!_cur_hero._state._unlocked || equipNeeded.Count <= 0)
                         addBtn.gameObject.SetActive(false);
                     else
                         addBtn.gameObject.SetActive(true);
@@ -500,11 +500,11 @@ public class TeamInfoControl : MonoBehaviour
     public void ShowSelectEquipmentDlg()
     {
         string slotname = string.Empty;
-        List<Equipment> list = BagControl.Instance.GetEquipmentBySlotIndex(_cur_equipment_index, _cur_hero._char_index, ref slotname);
+        List<Equipment> equipNeeded = BagControl.Instance.GetEquipmentBySlotIndex(_cur_equipment_index, _cur_hero._char_index, ref slotname);
         _sel_equip_title.text = slotname;
         // With no matching equipment, the dialog stays closed and only a tip appears. The title is
         // still updated.
-        if (list.Count <= 0)
+        if (equipNeeded.Count <= 0)
         {
             print("无对应装备！");
             Utils.Instance.ShowTip(Localization.Get("tip_no_equip"));
@@ -519,7 +519,7 @@ public class TeamInfoControl : MonoBehaviour
             if (_equipment_select_parent.transform.GetChild(i) != _equipment_select_parent.transform)
                 Destroy(_equipment_select_parent.transform.GetChild(i).gameObject);
         }
-        foreach (Equipment equip in list)
+        foreach (Equipment equip in equipNeeded)
         {
             GameObject item = GameObject.Instantiate(_equipment_select_obj) as GameObject;
             item.transform.parent = _equipment_select_parent.transform;
@@ -639,12 +639,12 @@ public class TeamInfoControl : MonoBehaviour
 
     private void ShowAttrDetail(string text, string value, bool max = false)
     {
-        GameObject fight_item = Utils.Instance.QuickInstantiate(_attr_detail_obj, _attr_detail_parent.transform);
-        Utils.FindChild(fight_item, "Text").GetComponent<UILabel>().text = text;
+        GameObject item = Utils.Instance.QuickInstantiate(_attr_detail_obj, _attr_detail_parent.transform);
+        Utils.FindChild(item, "Text").GetComponent<UILabel>().text = text;
         if (max)
-            Utils.FindChild(fight_item, "Value").GetComponent<UILabel>().text = "[FF8000FF]" + value;
+            Utils.FindChild(item, "Value").GetComponent<UILabel>().text = "[FF8000FF]" + value;
         else
-            Utils.FindChild(fight_item, "Value").GetComponent<UILabel>().text = value;
+            Utils.FindChild(item, "Value").GetComponent<UILabel>().text = value;
     }
 
     public void OnOpenAttrDetail()
