@@ -30,15 +30,15 @@ public class HeroStateControl : MonoBehaviour {
         }
         // The bar is capped at full when current HP exceeds the maximum, for example after the
         // maximum drops. Nothing here guards against a maximum of zero.
-        float wid = Mathf.Min(1, _hero._state._hp / _hero.HPMax());
-        _hp_progress.transform.localScale = new Vector3(wid,1,1);
+        float hp_wid = Mathf.Min(1, _hero._state._hp / _hero.HPMax());
+        _hp_progress.transform.localScale = new Vector3(hp_wid,1,1);
         // The UV width matches the scale, so the texture is cropped rather than squashed. Example:
         // 30 of 120 HP gives 0.25.
-        _hp_progress.uvRect = new Rect( 0, _hp_progress.uvRect.y , wid , _hp_progress.uvRect.height );
+        _hp_progress.uvRect = new Rect( 0, _hp_progress.uvRect.y , hp_wid , _hp_progress.uvRect.height );
 
-        float wid1 = Mathf.Min(1, _hero._state._mp / _hero.MPMax());
-        _mp_progress.transform.localScale = new Vector3(wid1, 1, 1);
-        _mp_progress.uvRect = new Rect(0, _mp_progress.uvRect.y, wid1, _mp_progress.uvRect.height);
+        float mp_wid = Mathf.Min(1, _hero._state._mp / _hero.MPMax());
+        _mp_progress.transform.localScale = new Vector3(mp_wid, 1, 1);
+        _mp_progress.uvRect = new Rect(0, _mp_progress.uvRect.y, mp_wid, _mp_progress.uvRect.height);
 
         // Integer division drops the fraction. Example: 45 of 200 exp gives 4500 / 200 = 22 percent.
         int value = 100 * _hero._state._exp / _hero._state.LevelUpExp();
