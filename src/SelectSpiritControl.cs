@@ -96,12 +96,12 @@ public class SelectSpiritControl : MonoBehaviour {
     {
         _selected_sign.SetActive(true);
         // Clears the sign on all sibling cards under the same parent so only one stays selected.
-        SelectSpiritControl[] selectedSpirits = transform.parent.GetComponentsInChildren<SelectSpiritControl>();
-        foreach (var selectedSpirit in selectedSpirits)
+        SelectSpiritControl[] cards = transform.parent.GetComponentsInChildren<SelectSpiritControl>();
+        foreach (var card in cards)
         {
-            if (selectedSpirit != this)
+            if (card != this)
             {
-                selectedSpirit.SetUnSelected();
+                card.SetUnSelected();
             }
         }
     }
