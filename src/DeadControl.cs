@@ -171,11 +171,11 @@ public class DeadControl : MonoBehaviour {
 
 			_consumeItems.Add(item);
 
-			GameObject new_equip = Instantiate(_item_obj) as GameObject;
-			new_equip.transform.parent = _item_parent.transform;
-			new_equip.transform.localScale = Vector3.one;
-			new_equip.transform.localPosition = Vector3.zero;
-			var control = new_equip.GetComponent<BagItemControl>();
+			GameObject new_item = Instantiate(_item_obj) as GameObject;
+			new_item.transform.parent = _item_parent.transform;
+			new_item.transform.localScale = Vector3.one;
+			new_item.transform.localPosition = Vector3.zero;
+			var control = new_item.GetComponent<BagItemControl>();
 			control.Setup(item, EquipmentItemControl.EquipmentItemShowType.None);
 		}
 		
