@@ -203,8 +203,8 @@ public class SingleGuardControl : MonoBehaviour
     {
         for (int i = 0; i < GuardianSpiritManager.Instance._guards.Count; ++i)
         {
-            GuardianSpirit g = GuardianSpiritManager.Instance._guards[i];
-            if (g._index == guardIndex)
+            GuardianSpirit guard = GuardianSpiritManager.Instance._guards[i];
+            if (guard._index == guardIndex)
             {
                 return i;
             }
@@ -502,50 +502,50 @@ public class SingleGuardControl : MonoBehaviour
     public void OnOpenAttrDetail()
     {
         Utils.ClearChildren(_attr_detail_parent.transform);
-        GuardianSpirit g = GuardianSpiritManager.Instance._guards[_guard_index];
+        GuardianSpirit guard = GuardianSpiritManager.Instance._guards[_guard_index];
 
         // 吞食几率
-        float chance = g._attribute._chance;
+        float chance = guard._attribute._chance;
         // 有灵魂袋，增加融合吞食成功率
         if (MapControl.Instance.HasHufu(HuFu.HuFuType.LingHunDai))
             chance += 5;
         // The 90 cap is applied only when a hero is assigned; without one, base plus charm is
         // shown uncapped.
-        if (g._hero_index != -1)
+        if (guard._hero_index != -1)
         {
-            chance += DataControl.Instance._heros[g._hero_index]._charAttribute._add_guard_chance;
+            chance += DataControl.Instance._heros[guard._hero_index]._charAttribute._add_guard_chance;
             chance = Mathf.Min(chance, 90);
         }
         ShowAttrDetail(Localization.Get("guard_attr_chance"), chance.ToString("f1") + "%", chance >= 90);
 
         // 质子
-        ShowAttrDetail(Localization.Get("guard_attr_zizhi"), g._zizhi.ToString("f0"));
+        ShowAttrDetail(Localization.Get("guard_attr_zizhi"), guard._zizhi.ToString("f0"));
 
-        if (g.GetGuardType() == GuardianSpiritTemplate.TType.Phy)
+        if (guard.GetGuardType() == GuardianSpiritTemplate.TType.Phy)
         {
-            ShowAttrDetail(Localization.Get("attr_phy_attack"), g._attribute._attack.ToString("f0"));
-            ShowAttrDetail(Localization.Get("attr_phy_double_percent"), g._attribute._attack_double_percent.ToString("f0") + "%");
-            ShowAttrDetail(Localization.Get("attr_phy_double_value"), g._attribute._attack_double_value.ToString("f0") + "%");
-            ShowAttrDetail(Localization.Get("attr_rate"), g._attribute._attack_rate.ToString("f0") + "%");
-            ShowAttrDetail(Localization.Get("attr_stun"), g._attribute._stun.ToString("f0") + "%", g._attribute._stun >= 100);
-            ShowAttrDetail(Localization.Get("attr_slow"), g._attribute._slow.ToString("f0") + "%", g._attribute._slow >= 100);
-            ShowAttrDetail(Localization.Get("attr_forbid_magic"), g._attribute._forbid_magic.ToString("f0") + "%", g._attribute._forbid_magic >= 100);
-            ShowAttrDetail(Localization.Get("attr_blindness"), g._attribute._blindness.ToString("f0") + "%", g._attribute._blindness >= 100);
-            ShowAttrDetail(Localization.Get("attr_noheal"), g._attribute._noheal.ToString("f0") + "%", g._attribute._noheal >= 100);
-            ShowAttrDetail(Localization.Get("attr_stone"), g._attribute._stone.ToString("f0") + "%", g._attribute._stone >= 100);
-            ShowAttrDetail(Localization.Get("attr_sleep"), g._attribute._sleep.ToString("f0") + "%", g._attribute._sleep >= 100);
+            ShowAttrDetail(Localization.Get("attr_phy_attack"), guard._attribute._attack.ToString("f0"));
+            ShowAttrDetail(Localization.Get("attr_phy_double_percent"), guard._attribute._attack_double_percent.ToString("f0") + "%");
+            ShowAttrDetail(Localization.Get("attr_phy_double_value"), guard._attribute._attack_double_value.ToString("f0") + "%");
+            ShowAttrDetail(Localization.Get("attr_rate"), guard._attribute._attack_rate.ToString("f0") + "%");
+            ShowAttrDetail(Localization.Get("attr_stun"), guard._attribute._stun.ToString("f0") + "%", guard._attribute._stun >= 100);
+            ShowAttrDetail(Localization.Get("attr_slow"), guard._attribute._slow.ToString("f0") + "%", guard._attribute._slow >= 100);
+            ShowAttrDetail(Localization.Get("attr_forbid_magic"), guard._attribute._forbid_magic.ToString("f0") + "%", guard._attribute._forbid_magic >= 100);
+            ShowAttrDetail(Localization.Get("attr_blindness"), guard._attribute._blindness.ToString("f0") + "%", guard._attribute._blindness >= 100);
+            ShowAttrDetail(Localization.Get("attr_noheal"), guard._attribute._noheal.ToString("f0") + "%", guard._attribute._noheal >= 100);
+            ShowAttrDetail(Localization.Get("attr_stone"), guard._attribute._stone.ToString("f0") + "%", guard._attribute._stone >= 100);
+            ShowAttrDetail(Localization.Get("attr_sleep"), guard._attribute._sleep.ToString("f0") + "%", guard._attribute._sleep >= 100);
         }
 
-        if (g.GetGuardType() == GuardianSpiritTemplate.TType.Magic)
+        if (guard.GetGuardType() == GuardianSpiritTemplate.TType.Magic)
         {
-            ShowAttrDetail(Localization.Get("attr_magic_attack"), g._attribute._attack_magic.ToString("f0"));
-            ShowAttrDetail(Localization.Get("attr_magic_double_percent"), g._attribute._attack_magic_double_percent.ToString("f0") + "%");
-            ShowAttrDetail(Localization.Get("attr_magic_double_value"), g._attribute._attack_magic_double_value.ToString("f0") + "%");
+            ShowAttrDetail(Localization.Get("attr_magic_attack"), guard._attribute._attack_magic.ToString("f0"));
+            ShowAttrDetail(Localization.Get("attr_magic_double_percent"), guard._attribute._attack_magic_double_percent.ToString("f0") + "%");
+            ShowAttrDetail(Localization.Get("attr_magic_double_value"), guard._attribute._attack_magic_double_value.ToString("f0") + "%");
         }
 
-        ShowAttrDetail(Localization.Get("attr_gold"), g._attribute._gold.ToString("f0") + "%");
-        ShowAttrDetail(Localization.Get("attr_exp"), g._attribute._exp.ToString("f0") + "%");
-        ShowAttrDetail(Localization.Get("attr_mf"), g._attribute._mf.ToString("f0"));
+        ShowAttrDetail(Localization.Get("attr_gold"), guard._attribute._gold.ToString("f0") + "%");
+        ShowAttrDetail(Localization.Get("attr_exp"), guard._attribute._exp.ToString("f0") + "%");
+        ShowAttrDetail(Localization.Get("attr_mf"), guard._attribute._mf.ToString("f0"));
 
         Utils.RefreshUIGrid(_attr_detail_parent);
     }
