@@ -1,5 +1,5 @@
 // The player's input through the host: taps reach only the scene's shown buttons, so the game's
-// gates hold; each control scheme walks with its own input (J04, J35).
+// gates hold; each control scheme walks with its own input.
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
@@ -40,7 +40,7 @@ public class HostInputTests
 	/// the screen's centre), scheme 4 to a clicked tile; the stick is not shown with 3 and 4.
 	/// </summary>
 	[Fact]
-	public void J04_EachControlSchemeWalksWithItsOwnInput()
+	public void EachControlSchemeWalksWithItsOwnInput()
 	{
 		using (HostSession s = new HostSession()) {
 			s.NewGame();
