@@ -237,7 +237,6 @@ public static class Inspector
 		if (parent != null) {
 			go.transform.parent = parent;
 		}
-		T c = go.AddComponent<T>();
-		return c;
+		return go.AddComponent<T>();
 	}
 }
