@@ -217,15 +217,15 @@ namespace UnityEngine
 
 		static bool Message(Type type, string name, object value, out MethodInfo method, out object[] args)
 		{
-			MethodInfo none = null;
+			MethodInfo parameterless = null;
 			for (Type k = type; k != null && k != typeof(MonoBehaviour); k = k.BaseType) {
 				foreach (MethodInfo m in k.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
 					if (m.Name != name)
 						continue;
 					ParameterInfo[] ps = m.GetParameters();
 					if (ps.Length == 0) {
-						if (none == null)
-							none = m;
+						if (parameterless == null)
+							parameterless = m;
 						continue;
 					}
 					if (ps.Length != 1)
@@ -243,9 +243,9 @@ namespace UnityEngine
 					}
 				}
 			}
-			method = none;
+			method = parameterless;
 			args = null;
-			return none != null;
+			return parameterless != null;
 		}
 	}
 }

@@ -47,8 +47,8 @@ namespace UnityEngine
 				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
 				return null;
 			}
-			bool one = found.GetParameters().Length == 1;
-			IEnumerator routine = (IEnumerator)Engine.Invoke(found, this, one ? new[] { value } : null);
+			bool takesValue = found.GetParameters().Length == 1;
+			IEnumerator routine = (IEnumerator)Engine.Invoke(found, this, takesValue ? new[] { value } : null);
 			return routine == null ? null : StartCoroutine(routine);
 		}
 

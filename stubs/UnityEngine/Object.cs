@@ -127,7 +127,7 @@ namespace UnityEngine
 			go.layer = src.layer;
 			go.tag = src.tag;
 			map[src] = go;
-			Transform st = src.transform;
+			Transform srcTransform = src.transform;
 			foreach (Component c in src._components) {
 				Component copy;
 				if (c is Transform) {
@@ -141,12 +141,12 @@ namespace UnityEngine
 				}
 				map[c] = copy;
 			}
-			go.transform._localPosition = st._localPosition;
-			go.transform._localScale = st._localScale;
-			foreach (Transform child in st._children) {
-				GameObject cc = CloneTree(child.gameObject, map);
-				cc.transform._parent = go.transform;
-				go.transform._children.Add(cc.transform);
+			go.transform._localPosition = srcTransform._localPosition;
+			go.transform._localScale = srcTransform._localScale;
+			foreach (Transform child in srcTransform._children) {
+				GameObject childCopy = CloneTree(child.gameObject, map);
+				childCopy.transform._parent = go.transform;
+				go.transform._children.Add(childCopy.transform);
 			}
 			return go;
 		}
