@@ -1,8 +1,8 @@
 // Tests of the battle's main loop (BattleControl.StartBattleAsyc, src/BattleControl.BattleLoop.cs): a new
 // game past the guide; the first hero walks into the standing group of floor 1 at (5,6), made
 // weaker through its difficulty ratio. (A win with its exp and gold:
-// BattleJobTests.Awards_BossKeyGroup_ThenGoldGroup; an escape:
-// BattleJobTests.Battle_ManaRefusal_Escape_AutoBattle; a loss: BattleJobTests.Death_DeadScreen_Tombstone_Resurrect.)
+// BattleTests.Awards_BossKeyGroup_ThenGoldGroup; an escape:
+// BattleTests.Battle_ManaRefusal_Escape_AutoBattle; a loss: BattleTests.Death_DeadScreen_Tombstone_Resurrect.)
 using System;
 using UnityEngine;
 using Xunit;

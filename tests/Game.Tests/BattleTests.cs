@@ -8,7 +8,7 @@ using UnityEngine;
 using Xunit;
 
 [Collection("Engine")]
-public class BattleJobTests
+public class BattleTests
 {
 	// ---------------------------------------------------------------- helpers
 
